@@ -1,0 +1,129 @@
+using UnityEngine;
+
+// Token: 0x020000B8 RID: 184
+public class IntroSeagullScript : PatternUnitScript
+{
+	// Token: 0x06000524 RID: 1316 RVA: 0x000031B4 File Offset: 0x000013B4
+	public override void OnDespawn()
+	{
+		base.OnDespawn();
+		// A timer other than -1 means the gull is still stuck to the player; despawning must undo
+		// that so SeagullCount stays balanced.
+		if (this.timer != -1f)
+		{
+			this.timer = -1f;
+			base.transform.SetParent(SpawnerScript.Instance.transform);
+			MHControlScript.Instance.SeagullCount--;
+			this.speed = new Vector3(-2f, -4f, 0f);
+			this.anim.enabled = true;
+		}
+	}
+
+	// Token: 0x06000525 RID: 1317 RVA: 0x0003121C File Offset: 0x0002F41C
+	public void Down()
+	{
+		// Knocked down: no more contacts, falls to the lower left turned 90 degrees.
+		this.col.enabled = false;
+		this.speed = new Vector3(-2f, -4f, 0f);
+		base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+		SpecialEffects.Instance.createEffect(1, base.transform.position, default(Vector3), 0f);
+	}
+
+	// Token: 0x06000526 RID: 1318 RVA: 0x000031C8 File Offset: 0x00001BC8
+	private void OnTriggerEnter2D(Collider2D collider)
+	{
+		if (collider.gameObject.tag == "Player")
+		{
+			// Without invincibility the gull latches onto the player instead of dealing damage.
+			if (!MHControlScript.Instance.Invincible)
+			{
+				this.col.enabled = false;
+				this.speed = Vector3.zero;
+				this.anim.enabled = false;
+				base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+				base.transform.SetParent(MHControlScript.Instance.transform);
+				// Placed halfway between gull and player and pulled 0.12 toward the camera on z so
+				// it draws in front.
+				base.transform.position = 0.5f * (base.transform.position + MHControlScript.Instance.transform.position) - new Vector3(0f, 0f, 0.02f) - new Vector3(0f, 0f, 0.1f);
+				this.rend.sortingLayerName = "Player";
+				this.rend.sortingOrder = 3;
+				MHControlScript.Instance.SeagullCount++;
+				QuestController.TotalSeagullCount();
+				QuestController.SeagullCount(MHControlScript.Instance.SeagullCount);
+				// Starting the timer at 0 marks the gull as attached.
+				this.timer = 0f;
+				return;
+			}
+			// With invincibility on, the gull counts as a shield hit and drops away.
+			QuestController.BonusWeaponHit("Seagull", true);
+			QuestController.ShieldHit("Seagull");
+			if (GameState.challenge)
+			{
+				BonusGain.Spawn(base.transform.position);
+			}
+			MHControlScript.Instance.takeDamage(0.5f * (base.transform.position + this.col.gameObject.transform.position), false);
+			this.col.enabled = false;
+			this.speed = new Vector3(-2f, -4f, 0f);
+			base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+			return;
+		}
+		else if (collider.gameObject.tag == "Weapon")
+		{
+			this.col.enabled = false;
+			this.speed = new Vector3(-2f, -4f, 0f);
+			base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+			WeaponScript.Instance.collide(0.5f * (base.transform.position + this.col.gameObject.transform.position));
+		}
+	}
+
+	// Token: 0x06000527 RID: 1319 RVA: 0x000034D4 File Offset: 0x000016D4
+	private void Awake()
+	{
+		this.rend = base.GetComponent<SpriteRenderer>();
+	}
+
+	// Token: 0x06000528 RID: 1320 RVA: 0x00031468 File Offset: 0x0002F668
+	public override void OnSpawnerUpdate()
+	{
+		base.OnSpawnerUpdate();
+		if (this.timer != -1f)
+		{
+			this.timer += Time.deltaTime;
+			// After timeout (5 s) the gull detaches, falls and is no longer counted on the player.
+			if (this.timer > this.timeout)
+			{
+				this.timer = -1f;
+				this.speed = new Vector3(-2f, -4f, 0f);
+				this.anim.enabled = true;
+				base.transform.SetParent(SpawnerScript.Instance.transform);
+				MHControlScript.Instance.SeagullCount--;
+			}
+		}
+		if (base.transform.position.x < -11f)
+		{
+			this.returnToPool();
+			// Sorting is reset because the pooled gull may still carry the player layer from being
+			// attached.
+			base.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
+			this.rend.sortingOrder = 0;
+			return;
+		}
+		if (base.transform.position.y < GameValues.DrownPosition)
+		{
+			SpecialEffects.Instance.createEffect(0, base.transform.position, new Vector3(-2f, 0f, 0f), 2f);
+			base.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
+			base.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
+			this.rend.sortingOrder = 0;
+			this.returnToPool();
+		}
+	}
+
+	// Token: 0x04000409 RID: 1033
+	private SpriteRenderer rend;
+
+	// Token: 0x0400040A RID: 1034
+	private float timeout = 5f;
+
+	// Token: 0x0400040B RID: 1035
+	private float timer = -1f;
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using pelrarix;
+using System.Collections;
+
+public class SkyScript : RenderedObject 
+{
+    public static SkyScript Instance;
+    private readonly Color end = new Color(1, .3f, .3f, 1f);
+    private SpriteRenderer mr;
+
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        Instance = this;
+        mr = objectRenderer as SpriteRenderer;
+    }
+
+    /// <summary>
+    /// Returns quietly before any sky exists; instant sets the colour at once, otherwise a fade
+    /// runs for about one second.
+    /// </summary>
+    public static void ChangeSkyColor(bool red, bool instant = false)
+    {
+        if (Instance == null)
+            return;
+
+        if (instant)
+        {
+            Instance.gameObject.SetActive(true);
+            if (red)
+            {
+                Instance.mr.color = Instance.end;
+            }
+            else
+            {
+                Instance.mr.color = SpriteManagement.VisibleWhite;
+            }
+        }
+        else
+        {
+            Instance.gameObject.SetActive(true);
+            Instance.toRed = red;
+            // A fade already running shares t and toRed with this one, so the two advance together
+            // and end early.
+            Instance.StartCoroutine(Instance.Fade());
+        }
+    }
+
+    private float t = 0;
+    private bool toRed = false;
+
+    public IEnumerator Fade()
+    {
+        while (t < 1)
+        {
+            t += Time.deltaTime;
+            if (toRed)
+                mr.color = Color.Lerp(SpriteManagement.VisibleWhite, end, t);
+            else
+                mr.color = Color.Lerp(end, SpriteManagement.VisibleWhite, t);
+            
+            yield return null;
+        }
+        // Reset so the next fade starts from the beginning colour.
+        t = 0;
+        yield return null;
+    }
+}

@@ -2,6 +2,13 @@ using UnityEngine;
 
 public class EventInfo : MonoBehaviour
 {
+    // Values for progress, the count of completed quests; 3 or more makes a level gold.
+    public enum ModeProgress
+    {
+        secret = 3,
+        completed = 2
+    }
+
     public bool DrivenBySpawner;
     [HideInInspector]
     public int progress;

@@ -40,7 +40,7 @@ public class ParachuteManScript : UnitBaseScript {
 
         if(LoadableObjectManager.loadedLevel == 4 &&
             Tutorial.state == Tutorial.TutorialState.Parachute) {
-            new pelrarix.Timer(1.4f, false,
+            new Timer(1.4f, false,
                 new Timer.ActivationDelegate(Tutorial.Instance.ParachuteHint));
         }
 

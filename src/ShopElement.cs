@@ -11,7 +11,8 @@ public class ShopElement
     public enum Group
     {
         Garage,
-        Lavka
+        Lavka,
+        Potions
     }
 
     public PushControl control;

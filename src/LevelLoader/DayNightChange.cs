@@ -56,8 +56,8 @@ namespace LevelLoader{
 			hands = pooler.PrefabPools [0];
 			clouds = pooler.PrefabPools [1];
 			// Both pools start with frozen spawn intervals.
-			hands.Spawner.Interval.Frozen = true;
-			clouds.Spawner.Interval.Frozen = true;
+			(hands.Spawner as IntervalSpawner).Interval.Frozen = true;
+			(clouds.Spawner as IntervalSpawner).Interval.Frozen = true;
 			count = CloudCount;
 		}
 

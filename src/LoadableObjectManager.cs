@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Static registry of the persistent LoadableObjects; sends them the level and game events.
+/// </summary>
+public class LoadableObjectManager : MonoBehaviour
+{
+    /// <summary>
+    /// Build indices of the scenes.
+    /// </summary>
+    public enum SceneType
+    {
+        Boot,
+        MainMenu,
+        Game,
+        Comics,
+        Tutorial
+    }
+
+    public enum World
+    {
+        world1,
+        world2,
+        world3
+    }
+
+    public static int loadedLevel;
+
+    private static List<LoadableObject> objects = new List<LoadableObject>();
+
+    public static void Add(LoadableObject obj)
+    {
+        DontDestroyOnLoad(obj.gameObject);
+        objects.Add(obj);
+    }
+
+    protected virtual void Start()
+    {
+        SceneManager.sceneLoaded += LevelLoaded;
+        Broadcast(o => o.OnInit());
+    }
+
+    public static void LoadLevel(int n)
+    {
+        loadedLevel = n;
+        SceneManager.LoadScene(n);
+    }
+
+    // LoadScene finishes later, at the end of the frame, so OnLevelLoad waits for the new scene.
+    private static void LevelLoaded(Scene scene, LoadSceneMode mode)
+    {
+        Broadcast(o => o.OnLevelLoad(loadedLevel));
+    }
+
+    public static void Pause(bool paused)
+    {
+        Broadcast(o => o.OnGamePaused(paused));
+    }
+
+    public static void GameStart()
+    {
+        Broadcast(o => o.OnGameStart());
+    }
+
+    public static void GameOver()
+    {
+        Broadcast(o => o.OnGameOver());
+    }
+
+    public static void LevelCleared()
+    {
+        Broadcast(o => o.OnLevelCleared());
+    }
+
+    public static void ResetLevel()
+    {
+        Broadcast(o => o.OnLevelReset());
+    }
+
+    private static void Broadcast(Action<LoadableObject> hook)
+    {
+        // A copy, since hooks may register more objects; destroyed ones are skipped.
+        foreach (LoadableObject obj in objects.ToArray())
+        {
+            if (obj != null)
+            {
+                hook(obj);
+            }
+        }
+    }
+}

@@ -1,0 +1,2 @@
+// Stand-in for the SimpleJSON library: src only names its namespace in a using.
+namespace SimpleJSON { internal class Placeholder { } }

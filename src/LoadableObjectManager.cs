@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Static registry of the persistent LoadableObjects; sends them the level and game events.
+/// Static registry of the LoadableObjects; sends them the level and game events.
 /// </summary>
 public class LoadableObjectManager : MonoBehaviour
 {
@@ -33,26 +33,23 @@ public class LoadableObjectManager : MonoBehaviour
 
     public static void Add(LoadableObject obj)
     {
-        DontDestroyOnLoad(obj.gameObject);
         objects.Add(obj);
     }
 
     protected virtual void Start()
     {
-        SceneManager.sceneLoaded += LevelLoaded;
         Broadcast(o => o.OnInit());
     }
 
+    /// <summary>
+    /// loadedLevel is set first, since the new scene's objects read it in Awake; OnLevelLoad
+    /// follows once the scene is loaded.
+    /// </summary>
     public static void LoadLevel(int n)
     {
         loadedLevel = n;
         SceneManager.LoadScene(n);
-    }
-
-    // LoadScene finishes later, at the end of the frame, so OnLevelLoad waits for the new scene.
-    private static void LevelLoaded(Scene scene, LoadSceneMode mode)
-    {
-        Broadcast(o => o.OnLevelLoad(loadedLevel));
+        Broadcast(o => o.OnLevelLoad(n));
     }
 
     public static void Pause(bool paused)

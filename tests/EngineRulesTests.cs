@@ -2,10 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // Rules of src/ classes that the jobs rest on, driven by the engine stand-in's frame loop.
-public class EngineRulesTests : System.IDisposable
+public class EngineRulesTests : GameTest
 {
-    public EngineRulesTests() { Host.Clear(); }
-    public void Dispose() { Host.Clear(); }
 
     [Fact]
     public void FullScreenSizingFollowsTheCamerasOrthographicSize()

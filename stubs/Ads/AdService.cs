@@ -9,6 +9,7 @@ namespace Ads
         public static int InterstitialsShown { get; private set; }
         public static int RewardedShown { get; private set; }
 
+        public static void Reset() { InterstitialsShown = 0; RewardedShown = 0; }
         public static void ShowInterstitial() { InterstitialsShown++; }
         public static void ShowRewarded(Action<bool> finished) { RewardedShown++; finished(true); }
     }

@@ -362,6 +362,7 @@ namespace UnityEngine
             scenes.Clear(); exceptions.Clear();
             activeScene = 0;
             Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
+            Screen.width = 1280; Screen.height = 720;
             Input.Clear();
             SceneManagement.SceneManager.ClearHandlers();
             foreach (Action hook in clearHooks) hook();

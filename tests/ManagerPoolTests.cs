@@ -209,4 +209,121 @@ public class ManagerPoolTests : GameTest
         Assert.Equal(5, SpawnerScript.Instance.transform.GetComponentsInChildren<CoinScript>(true).Length);
         Assert.Empty(Host.Exceptions);
     }
+
+    // The menu scene (build index 1) as far as the way to the level-unlock purchase reaches it. Each control
+    // has its own spot; the map's controls sit on the map page and the unlock control on the level preview.
+    sealed class Menu { public NewMenuScript script; public NewChapterScript map; }
+
+    static Menu MenuScene()
+    {
+        int spot = 0;
+        Func<GameObject, PushControl> control = on =>
+        {
+            var g = Make("Control" + spot, typeof(BoxCollider), typeof(SpriteRenderer), typeof(PushControl));
+            if (on != null) g.transform.SetParent(on.transform, false);
+            g.transform.position = new Vector3(-8 + spot % 14 * 1.2f, 4 - spot++ / 14 * 1.2f, 0);
+            return g.GetComponent<PushControl>();
+        };
+        Func<string, bool, GameObject> page = (name, on) =>
+        {
+            var g = Make(name, typeof(SpriteRenderer));
+            g.SetActive(on);
+            return g;
+        };
+        Func<GameObject, string, Text> text = (on, name) => Child(on, name, typeof(Text)).GetComponent<Text>();
+        MainCamera();
+        // The player's weapon (persistent); its Update needs the game's player, so it idles here.
+        var weapon = Make("Weapon", typeof(SpriteRenderer), typeof(AudioSource), typeof(WeaponScript)).GetComponent<WeaponScript>();
+        weapon.looks = new Sprite[1];
+        weapon.enabled = false;
+        var sounds = Make("MenuSounds", typeof(MenuSounds));
+        sounds.GetComponent<MenuSounds>().sources = Enumerable.Range(0, 4).Select(i => Child(sounds, "Clip" + i, typeof(AudioSource)).GetComponent<AudioSource>()).ToArray();
+        Make("Sprites", typeof(SpriteManager)).GetComponent<SpriteManager>().MoustacheSprites = new Sprite[4];
+        var money = Make("Money", typeof(MoneyInfo)).GetComponent<MoneyInfo>();
+        money.text = text(money.gameObject, "Coins");
+        money.altText = text(money.gameObject, "AltCoins");
+        money.words = text(money.gameObject, "Words");
+        money.texts = new[] { "", "" };
+        money.primary = Child(money.gameObject, "Primary");
+        money.secondary = Child(money.gameObject, "Secondary");
+        var quests = Make("Quests", typeof(MenuQuestDisplay)).GetComponent<MenuQuestDisplay>();
+        quests.tasks = new Text[0];
+        quests.LvName = text(quests.gameObject, "Name");
+        quests.moustache = Child(quests.gameObject, "Moustache", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        quests.moustacheSprites = new Sprite[4];
+
+        var menu = Make("Menu", typeof(Animator), typeof(SpriteRenderer), typeof(NewMenuScript)).GetComponent<NewMenuScript>();
+        menu.main = page("Main", true);
+        menu.chapt = page("Chapters", false);
+        menu.LvlPreview = page("LevelPreview", false);
+        menu.book = page("Book", false);
+        menu.page = page("Page", false);
+        menu.ChapterEntrance = page("Entrance", false);
+        menu.AuthorPages = new[] { page("Authors1", false), page("Authors2", false) };
+        menu.previews = Enumerable.Range(0, 4).Select(i => page("Preview" + i, false)).ToArray();
+        menu.descriptions = Enumerable.Range(0, 4).Select(i => page("Description" + i, false)).ToArray();
+        menu.World1Pics = menu.World2Pics = new GameObject[0];
+        menu.bookBackground = Make("BookBackground", typeof(Animator));
+        menu.Intro = Make("Intro", typeof(Animator), typeof(MainMenuActivator)).GetComponent<Animator>();
+        menu.border = Make("Border", typeof(SpriteRenderer), typeof(PointerScript)).GetComponent<PointerScript>();
+        menu.controls = Enumerable.Range(0, 35).Select(i => control(i == 34 ? menu.LvlPreview : null)).ToArray();
+        // The chapter buttons are the chapter objects whose colliders lock them.
+        menu.chapterObjs = new[] { 4, 5, 8, 9 }.Select(i => menu.controls[i].gameObject).ToArray();
+        menu.RealMerch = new PushControl[0];
+        menu.backControls = new BaseControl[0];
+        menu.AuthorSwitch = new BaseControl[] { control(null) };
+        menu.premium = Make("Purchaser", typeof(Purchaser)).GetComponent<Purchaser>();
+        GameObject map = page("Map1", false), hand = Child(map, "Hand", typeof(Animator), typeof(SpriteRenderer));
+        var chapter = new NewChapterScript
+        {
+            main = map, back = control(map), select = control(map), shop = control(map), transitionTime = 0.5f,
+            levels = Enumerable.Range(0, 10).Select(i => control(map)).ToArray(),
+            lockIcons = Enumerable.Range(0, 10).Select(i => Child(map, "Icon" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray(),
+            locks = Enumerable.Range(0, 10).Select(i => Child(map, "Lock" + i)).ToArray(),
+            mh = Child(map, "Marker", typeof(MovingObject)).GetComponent<MovingObject>(),
+            handAnim = hand.GetComponent<Animator>(), handRend = hand.GetComponent<SpriteRenderer>(),
+        };
+        menu.newChapters = new[] { chapter };
+        return new Menu { script = menu, map = chapter };
+    }
+
+    [Fact]
+    public void LevelUnlockPurchaseLeavesAllAsItWasUnpaidAndUnlocksTheSelectedLevelWhenPaid()
+    {
+        Menu menu = null;
+        Boot(() => menu = MenuScene());
+        GameState.TutorialFinished = true;
+        NewMenuScript script = menu.script;
+        script.Intro.SendMessage("Transition");
+        Tap(script.controls[0].gameObject);
+        Host.Run(2f);
+        Tap(script.controls[5].gameObject);
+        Host.Run(2f);
+        Tap(menu.map.select.gameObject);
+        Host.Run(2f);
+        Assert.True(script.LvlPreview.activeSelf);
+        EventInfo level = SpawnerScript.EventInfos[0][0];
+        BaseControl unlock = script.controls[34];
+
+        Tap(unlock.gameObject);
+        Assert.Equal(0, level.progress);
+        Assert.Equal(0, GameState.coins);
+        Assert.Equal(1, GameState.progress);
+        Assert.True(script.controls[0].Active && unlock.Active);
+
+        Billing.AppStore.AnswerPaid(true);
+        Tap(unlock.gameObject);
+        Assert.Equal(3, level.progress);
+        // The coins of the three moustaches not yet won: 20 + 25 + 30; the next level opens.
+        Assert.Equal(75, GameState.coins);
+        Assert.Equal(2, GameState.progress);
+        Assert.Equal(2, menu.map.opened);
+        Assert.False(unlock.GetComponent<Collider>().enabled);
+        Assert.True(script.controls[0].Active);
+        level.progress = GameState.coins = 0;
+        GameState.load();
+        Assert.Equal(3, level.progress);
+        Assert.Equal(75, GameState.coins);
+        Assert.Empty(Host.Exceptions);
+    }
 }

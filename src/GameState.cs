@@ -180,9 +180,9 @@ public static class GameState
             // The binder allows only types from the save assembly, the Twitter token assembly and
             // plain System collections; anything else makes Deserialize throw.
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/saveData.dat", FileMode.Open);
-            SaveData data = (SaveData)bf.Deserialize(file);
-            file.Close();
+            SaveData data;
+            using (FileStream file = File.Open(Application.persistentDataPath + "/saveData.dat", FileMode.Open))
+                data = (SaveData)bf.Deserialize(file);
 
             // A save with a different version string is deleted and progress starts over instead
             // of being migrated.

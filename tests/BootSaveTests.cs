@@ -90,6 +90,19 @@ public class BootSaveTests : GameTest
         return g.GetComponent<PushControl>();
     }
 
+    // The game's start as it reaches the music and the pause panel (the rest of a game's start is
+    // the gameplay jobs'), then the pause button's call of the panel.
+    static void OpenPause()
+    {
+        CustomLoadingManager.world = 0;
+        CustomLoadingManager.level = 0;
+        LoadableObjectManager.loadedLevel = 2;
+        SceneManager.LoadScene(2);
+        MusicScript.Instance.OnGameStart();
+        PauseScript.Instance.OnGameStart();
+        PauseScript.Instance.call();
+    }
+
     static float Mixer(string name)
     {
         float value;
@@ -104,11 +117,10 @@ public class BootSaveTests : GameTest
         SceneManager.LoadScene(0);
 
         Assert.True(File.Exists(SaveFile));
-        Assert.Equal(new[] { "session start" }, Google.Hits.Take(1));
+        Assert.Equal("session start", Google.Hits[0]);
         Assert.StartsWith("event Global FirstLaunch ", Google.Hits[1]);
-        Assert.Equal(1f, MusicScript.MusicVolume);
-        Assert.Equal(1f, MusicScript.SoundVolume);
-        Assert.Equal(1f, Read().MusicVolume);
+        Assert.Equal((1f, 1f), (MusicScript.MusicVolume, MusicScript.SoundVolume));
+        Assert.Equal((1f, 1f), (Read().MusicVolume, Read().SoundVolume));
         Host.Run(2.9f);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Host.Run(0.2f);
@@ -138,15 +150,8 @@ public class BootSaveTests : GameTest
     {
         MenuBoot();
         Relaunch(MenuBoot);  // a save that was read once holds the extra-data dictionary
-        GameState.coins = 345;
-        GameState.progress = 14;
-        GameState.IngameTime = 77.5f;
-        GameState.DoubleCoins = 2;
-        GameState.ChallengeRecord = 900;
-        MHControlScript.Brutan = 2;
-        WeaponScript.Grade = 1;
-        StarScoreDisplay.Grade = 3;
-        ParachuteManScript.Grade = 4;
+        GameState.coins = 345; GameState.progress = 14; GameState.IngameTime = 77.5f; GameState.DoubleCoins = 2; GameState.ChallengeRecord = 900;
+        MHControlScript.Brutan = 2; WeaponScript.Grade = 1; StarScoreDisplay.Grade = 3; ParachuteManScript.Grade = 4;
         for (int i = 0; i < 4; i++) BonusInterface.Instance.elements[i].Grade = 3 - i;
         BonusInterface.Grade = 3;
         for (int i = 0; i < GameState.size; i++)
@@ -157,19 +162,13 @@ public class BootSaveTests : GameTest
         CloakRoomManager.States = new[] { 1, 0, 2, 1, 0, 0, 2, 1, 3 };
         GameState.TutorialFinished = GameState.World2Unlocked = GameState.SecretCompleted = true;
         GameState.AuthorRewardGiven = GameState.FreeSurvivalGiven = GameState.SecretInfo = true;
-        GameState.LastAdWatched = "ad";
-        GameState.AdCount = 3;
-        MusicScript.MusicVolume = 0.25f;
-        MusicScript.SoundVolume = 0f;
+        GameState.LastAdWatched = "ad"; GameState.AdCount = 3;
+        MusicScript.MusicVolume = 0.25f; MusicScript.SoundVolume = 0f;
         GameState.AddCoins(5);
 
         Relaunch(MenuBoot);
 
-        Assert.Equal(350, GameState.coins);
-        Assert.Equal(14, GameState.progress);
-        Assert.Equal(77.5f, GameState.IngameTime);
-        Assert.Equal(2, GameState.DoubleCoins);
-        Assert.Equal(900, GameState.ChallengeRecord);
+        Assert.Equal((350, 14, 77.5f, 2, 900), (GameState.coins, GameState.progress, GameState.IngameTime, GameState.DoubleCoins, GameState.ChallengeRecord));
         Assert.Equal(new[] { 2, 1, 3, 4 }, GameState.GarageGrades);
         Assert.Equal(new[] { 2, 1, 3, 4 }, new[] { MHControlScript.Brutan, WeaponScript.Grade, (int)StarScoreDisplay.Grade, ParachuteManScript.Grade });
         Assert.Equal(new[] { 3, 2, 1, 0 }, GameState.LavkaGrades);
@@ -181,10 +180,7 @@ public class BootSaveTests : GameTest
         Assert.True(GameState.TutorialFinished && GameState.World2Unlocked && GameState.SecretCompleted);
         Assert.True(GameState.AuthorRewardGiven && GameState.FreeSurvivalGiven && GameState.SecretInfo);
         Assert.False(GameState.NoAds || GameState.PremiumPurchase || GameState.PdfUnlocked);
-        Assert.Equal("ad", GameState.LastAdWatched);
-        Assert.Equal(3, GameState.AdCount);
-        Assert.Equal(0.25f, MusicScript.MusicVolume);
-        Assert.Equal(0f, MusicScript.SoundVolume);
+        Assert.Equal(("ad", 3, 0.25f, 0f), (GameState.LastAdWatched, GameState.AdCount, MusicScript.MusicVolume, MusicScript.SoundVolume));
         Assert.Empty(Host.Exceptions);
     }
 
@@ -195,14 +191,10 @@ public class BootSaveTests : GameTest
 
         MenuBoot();
 
-        Assert.Equal(0, GameState.coins);
-        Assert.Equal(1, GameState.progress);
-        Assert.False(GameState.World2Unlocked);
+        Assert.Equal((0, 1, false), (GameState.coins, GameState.progress, GameState.World2Unlocked));
         Assert.Contains(Google.Hits, h => h.StartsWith("event Global FirstLaunch "));
         GameState.SaveData file = Read();
-        Assert.Equal("final", file.version);
-        Assert.Equal(0, file.coins);
-        Assert.Equal(1, file.progress);
+        Assert.Equal(("final", 0, 1), (file.version, file.coins, file.progress));
         Assert.Empty(Host.Exceptions);
     }
 
@@ -286,17 +278,8 @@ public class BootSaveTests : GameTest
         Assert.Equal("menu", source.clip.name);
         Assert.True(source.isPlaying);
 
-        // World 1, level 1 is played: the game scene, the start of the game that reaches the
-        // music and the pause panel (the rest of a game's start is the gameplay jobs'), and the
-        // pause button, which calls the panel.
-        CustomLoadingManager.world = 0;
-        CustomLoadingManager.level = 0;
-        LoadableObjectManager.loadedLevel = 2;
-        SceneManager.LoadScene(2);
-        MusicScript.Instance.OnGameStart();
-        PauseScript.Instance.OnGameStart();
+        OpenPause();  // in world 1, level 1
         Assert.StartsWith("w1", source.clip.name);
-        PauseScript.Instance.call();
         Assert.Equal(-80f, Mixer("SoundVolume"));
         PushControl musicToggle = PauseScript.Instance.SwitchMusic, soundToggle = PauseScript.Instance.SwitchSound;
         Assert.Equal("music on", musicToggle.GetComponent<SpriteRenderer>().sprite.name);
@@ -304,9 +287,7 @@ public class BootSaveTests : GameTest
         Tap(musicToggle.gameObject);
         Tap(soundToggle.gameObject);
 
-        Assert.Equal(0f, MusicScript.MusicVolume);
-        Assert.Equal(0f, MusicScript.SoundVolume);
-        Assert.Equal(-80f, Mixer("MusicVolume"));
+        Assert.Equal((0f, 0f, -80f), (MusicScript.MusicVolume, MusicScript.SoundVolume, Mixer("MusicVolume")));
         Assert.Equal("music off", musicToggle.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("sound off", soundToggle.GetComponent<SpriteRenderer>().sprite.name);
         GameState.AddCoins(10);
@@ -314,10 +295,164 @@ public class BootSaveTests : GameTest
 
         Relaunch(MusicBoot);
 
-        Assert.Equal(0f, MusicScript.MusicVolume);
-        Assert.Equal(0f, MusicScript.SoundVolume);
-        Assert.Equal(-80f, Mixer("MusicVolume"));
-        Assert.Equal(-80f, Mixer("SoundVolume"));
+        Assert.Equal((0f, 0f), (MusicScript.MusicVolume, MusicScript.SoundVolume));
+        Assert.Equal((-80f, -80f), (Mixer("MusicVolume"), Mixer("SoundVolume")));
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void J29_VolumesMapToTheMixerAndThePauseMutesSoundsUntilResume()
+    {
+        MusicScript m = Build(() => Make("Music", typeof(AudioSource), typeof(MusicScript)).GetComponent<MusicScript>());
+        m.mixer = new AudioMixer();
+        m.standard = new AudioMixerSnapshot();
+        m.effected = new AudioMixerSnapshot();
+
+        m.SetMusicVolume(0.5f);
+        Assert.Equal(-20f, Mixer("MusicVolume"), 3);
+        m.SetMusicVolume(0f);
+        Assert.Equal(-80f, Mixer("MusicVolume"));
+        m.SetSoundVolume(0.5f);
+        Assert.Equal(-24f, Mixer("SoundVolume"), 3);
+        m.OnGamePaused(true);
+        Assert.Equal(-80f, Mixer("SoundVolume"));
+        Assert.Equal(0.5f, MusicScript.SoundVolume);
+        Assert.Same(m.effected, AudioMixerSnapshot.current);
+        m.OnGamePaused(false);
+        Assert.Equal(-24f, Mixer("SoundVolume"), 3);
+        Assert.Same(m.standard, AudioMixerSnapshot.current);
+        // A change made while paused reaches the mixer on resume.
+        m.OnGamePaused(true);
+        m.PauseSoundChange(1f);
+        Assert.Equal(-80f, Mixer("SoundVolume"));
+        m.OnGamePaused(false);
+        Assert.Equal(-8f, Mixer("SoundVolume"), 3);
+    }
+
+    [Fact]
+    public void J29_TheTogglesRestoreTheVolumeTheyMutedOrFullVolume()
+    {
+        MusicBoot();
+        MusicScript.Instance.SetMusicVolume(0.6f);
+        MusicScript.Instance.PauseSoundChange(0f);
+        OpenPause();
+        GameObject musicToggle = PauseScript.Instance.SwitchMusic.gameObject, soundToggle = PauseScript.Instance.SwitchSound.gameObject;
+        Assert.Equal("sound off", soundToggle.GetComponent<SpriteRenderer>().sprite.name);
+
+        Tap(musicToggle);
+        Assert.Equal(0f, MusicScript.MusicVolume);
+        Tap(musicToggle);
+        Assert.Equal(0.6f, MusicScript.MusicVolume);
+        Assert.Equal(-16f, Mixer("MusicVolume"), 3);
+        Tap(soundToggle);
+        Assert.Equal(1f, MusicScript.SoundVolume);
+        Assert.Equal("sound on", soundToggle.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void J29_GameMusicRotatesEvery90SecondsAndBossLevelsPlayTheBossTrack()
+    {
+        MusicBoot();
+        MusicScript m = MusicScript.Instance;
+        AudioSource source = m.GetComponent<AudioSource>();
+        CustomLoadingManager.world = 0;
+        CustomLoadingManager.level = 3;
+        m.OnGameStart();
+        string first = source.clip.name;
+        Assert.StartsWith("w1", first);
+        Host.Run(89f, 0.5f);
+        Assert.Equal(first, source.clip.name);
+        Host.Run(1.5f, 0.5f);
+        Assert.NotEqual(first, source.clip.name);
+        Assert.StartsWith("w1", source.clip.name);
+
+        CustomLoadingManager.level = 9;
+        m.OnGameStart();
+        Assert.Same(m.BossMusic[0], source.clip);
+        CustomLoadingManager.world = 2;
+        m.OnGameStart();
+        Assert.Equal("w2", source.clip.name);
+        m.OnLevelCleared();
+        Assert.Same(m.win, source.clip);
+        Host.Run(91f, 0.5f);
+        Assert.Same(m.win, source.clip);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // The Lavka page of the menu, inactive until the player opens it.
+    static GameObject LavkaPage()
+    {
+        GameObject page = Make("Lavka");
+        page.SetActive(false);
+        ShopManager shop = page.AddComponent<ShopManager>();
+        shop.group = ShopElement.Group.Lavka;
+        shop.elements = Enumerable.Range(0, 4).Select(i => new ShopElement
+        {
+            id = i,
+            group = ShopElement.Group.Lavka,
+            control = Child(page, "Item" + i, typeof(BoxCollider), typeof(PushControl)).GetComponent<PushControl>(),
+        }).ToArray();
+        shop.locks = Enumerable.Range(0, 4).Select(i => Child(page, "Lock" + i)).ToArray();
+        shop.environment = new GameObject[0];
+        shop.gradeInfo = new SpriteRenderer[0];
+        shop.buyButtons = new[] { Child(page, "Buy", typeof(SpriteRenderer), typeof(BoxCollider), typeof(PushControl)) };
+        shop.altBuy = Child(page, "AltBuy", typeof(BoxCollider), typeof(PushControl)).GetComponent<PushControl>();
+        return page;
+    }
+
+    [Fact]
+    public void J32_BootAndAShopVisitReachBothAnalyticsServices()
+    {
+        GameObject lavka = null;
+        Boot(() => { Menu(); lavka = LavkaPage(); });
+        Assert.Equal("session start", Google.Hits[0]);
+        Assert.StartsWith("event Global FirstLaunch ", Google.Hits[1]);
+        Assert.Empty(GameAnalyticsSDK.GameAnalytics.Events);  // the menu's load is no level start
+
+        lavka.SetActive(true);
+
+        Assert.Equal(new[] { "design Global:ShopVisited 1" }, GameAnalyticsSDK.GameAnalytics.Events);
+        Assert.Matches(@"^event Global ShopVisited \d\d:\d\d \d\d \S+, \d{4} 0$", Google.Hits[2]);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void J32_EventIdsAsTheManagersCommentsGiveThem()
+    {
+        Boot();
+        AnalyticsManager a = AnalyticsManager.Instance;
+        var ga = GameAnalyticsSDK.GameAnalytics.Events;
+        Google.Hits.Clear();
+
+        a.ProgressionLevelEvent(LevelStatus.Start, 2, 3, 0);
+        a.ProgressionLevelEvent(LevelStatus.Fail, 1, 10, 2);
+        a.ProgressionLevelEvent(LevelStatus.Complete, 0, 1, 0);  // world 0 (the tutorial) is not reported
+        a.LevelCompletedProgress(5);
+        a.DeathEvent("Water", 12.5f);
+        a.CustomLevelRestarted();
+        a.GarageVisited();
+        a.PurchaseEvent(150, ShopElement.Group.Lavka, "Shield", 2);
+        a.PurchaseEvent(40, ShopElement.Group.Potions, "Potion", 1);
+        a.CoinGainEvent(30, "1", 4);
+        a.TutorialLessonPassed(1, 3f);
+
+        Assert.Equal(new[]
+        {
+            "progression Start level/world2/level3 0",
+            "progression Fail level/world1/level10 2",
+            "design Gameplay:LevelCleared:Level5 0",
+            "design Gameplay:Death:Water " + 12.5f,
+            "design LevelRestart 1",
+            "design Global:GarageVisited 1",
+            "resource Sink Coins 150 Magic Shield level 2",
+            "resource Sink Coins 40 Boost Potion level 1",
+            "resource Source Coins 30 1  level 4",
+            "design Tutorial:Lesson1 3",
+        }, ga);
+        Assert.Equal("event Gameplay LevelCleared 5 0", Google.Hits[0]);
+        Assert.Equal("event Gameplay Death Water 12", Google.Hits[1]);  // halves round to even
+        Assert.StartsWith("event Global GarageVisited ", Google.Hits[2]);
+        Assert.Equal(3, Google.Hits.Count);
     }
 }

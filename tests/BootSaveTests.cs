@@ -116,7 +116,7 @@ public class BootSaveTests : GameTest
         Host.RegisterScene(0, BootScene.Build);
         SceneManager.LoadScene(0);
 
-        Assert.True(File.Exists(SaveFile));
+        Assert.True(File.Exists(SaveFile), string.Join("\n", Host.Exceptions));
         Assert.Equal("session start", Google.Hits[0]);
         Assert.StartsWith("event Global FirstLaunch ", Google.Hits[1]);
         Assert.Equal((1f, 1f), (MusicScript.MusicVolume, MusicScript.SoundVolume));
@@ -370,13 +370,13 @@ public class BootSaveTests : GameTest
         CustomLoadingManager.level = 9;
         m.OnGameStart();
         Assert.Same(m.BossMusic[0], source.clip);
-        CustomLoadingManager.world = 2;
-        m.OnGameStart();
-        Assert.Equal("w2", source.clip.name);
         m.OnLevelCleared();
         Assert.Same(m.win, source.clip);
         Host.Run(91f, 0.5f);
-        Assert.Same(m.win, source.clip);
+        Assert.Same(m.win, source.clip);  // only game music rotates
+        CustomLoadingManager.world = 2;  // the secret level has no boss track
+        m.OnGameStart();
+        Assert.Equal("w2", source.clip.name);
         Assert.Empty(Host.Exceptions);
     }
 

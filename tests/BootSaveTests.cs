@@ -223,7 +223,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J30_TheLanguageFollowsTheSystemAndTheTextsFollowTheLanguage()
+    public void J30_TheLanguageIdFollowsTheSystemLanguage()
     {
         Assert.Equal(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? 0 : 1, GameState.LanguageId);
         // GameState's static constructor runs once a process; a fresh load of the game's assembly

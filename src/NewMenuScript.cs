@@ -348,7 +348,7 @@ public class NewMenuScript : MonoBehaviour
 		controls[18].OnActivate += delegate () { Exit(); };
 		controls[19].OnActivate += delegate () { ExitCanceled(); };
 		controls[20].OnActivate += delegate () { RealMerchReturn(); };
-		controls[21].OnActivate += delegate () { GoToMenu(IAP); };
+		controls[21].OnActivate += delegate () { RealMerchEnter(); };
 		controls[22].OnActivate += delegate () { back(); };
 		controls[22].OnActivate += delegate () { ChallengeInfo.SetVisible(false); };
 		controls[22].OnActivate += delegate () { GameState.challenge = false; };

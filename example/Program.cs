@@ -24,6 +24,8 @@ public static class BootScene
         canvasScript.bint = Child(canvas, "Bonus", typeof(BonusInterface)).GetComponent<BonusInterface>();
         canvasScript.bint.elements = new BonusElement[4];
         for (int i = 0; i < 4; i++) canvasScript.bint.elements[i] = Element(canvasScript.bint.gameObject, i);
+        var informer = Child(canvas, "QuestInformer", typeof(QuestInformer)).GetComponent<QuestInformer>();
+        informer.obj = Child(informer.gameObject, "Text", typeof(Text)).GetComponent<Text>();
 
         var spawner = new GameObject("Spawner", typeof(SpawnerScript)).GetComponent<SpawnerScript>();
         spawner.World1 = World(spawner.gameObject, 1);

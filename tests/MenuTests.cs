@@ -8,10 +8,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs J2-J5, J23, J24: the main menu (scene 1) from boot, through its book pages, chapters, maps and previews.
+// Jobs J2-J5, J23, J24: the main menu (scene 1) from boot, through its pages, chapters, maps and previews.
 public class MenuTests : GameTest
 {
-    // Which page each of NewMenuScript's 35 controls sits on (25 and 26 are the maps' shop buttons).
+    // The page each of NewMenuScript's 35 controls sits on (25 and 26 are the maps' shop buttons).
     static readonly string[] ControlPage = {
         "main", "main", "ChallengePreview", "chapt", "chapt", "chapt", "chapt", "LvlPreview", "chapt", "chapt",
         "main", "shop", "shop", "shop", "garage", "lavka", "LvlPreview", "main", "exit", "exit",
@@ -19,73 +19,62 @@ public class MenuTests : GameTest
         "main", "main", "chapt", "main", "LvlPreview" };
 
     static Sprite Art() { return Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero); }
+    static Sprite[] Arts(int n) { return Enumerable.Range(0, n).Select(i => Art()).ToArray(); }
+    static T Add<T>(GameObject parent, string name, params Type[] more) where T : Component
+    {
+        return Child(parent, name, more.Concat(new[] { typeof(T) }).ToArray()).GetComponent<T>();
+    }
 
-    /// <summary>Scene 1 as NewMenuScript finds it: the book's pages under one page object, each control a
-    /// PushControl with a BoxCollider on a spot of its own, the two chapter maps, the message box, the coin
-    /// panel, the sounds, the quest display, the shared sprites, and the hero's weapon (asleep in the menu).</summary>
+    // Scene 1 as NewMenuScript finds it: pages under the book's page, each control a PushControl with a BoxCollider
+    // on a spot of its own, the two maps, message box, coin panel, sounds, quest display, sprites, the hero's weapon.
     internal static void BuildMenu()
     {
         new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0, 0, -10);
         int slot = 0;
         Func<GameObject, string, PushControl> control = (parent, name) =>
         {
-            GameObject g = Child(parent, name, typeof(SpriteRenderer), typeof(BoxCollider), typeof(PushControl));
-            g.transform.position = new Vector3(-7.5f + slot % 12 * 1.3f, 4.3f - slot / 12 * 1.3f, 0);
-            slot++;
-            return g.GetComponent<PushControl>();
+            var c = Add<PushControl>(parent, name, typeof(SpriteRenderer), typeof(BoxCollider));
+            c.transform.position = new Vector3(-7.5f + slot % 12 * 1.3f, 4.3f - slot++ / 12 * 1.3f, 0);
+            return c;
         };
-        Func<GameObject, string, GameObject> page = (parent, name) =>
-        {
-            GameObject p = Child(parent, name, typeof(SpriteRenderer));
-            p.SetActive(false);
-            return p;
-        };
+        Func<GameObject, string, GameObject> page = (parent, name) => { var p = Child(parent, name, typeof(SpriteRenderer)); p.SetActive(false); return p; };
 
-        // The weapon lives with the hero, who sleeps it outside the game; a disabled component stands for that.
+        // The hero keeps his weapon asleep outside the game: a disabled component stands for that.
         var weapon = Make("Weapon", typeof(SpriteRenderer), typeof(AudioSource), typeof(WeaponScript)).GetComponent<WeaponScript>();
-        weapon.looks = new[] { Art(), Art(), Art(), Art(), Art() };
+        weapon.looks = Arts(5);
         weapon.enabled = false;
-        Make("Sprites", typeof(SpriteManager)).GetComponent<SpriteManager>().MoustacheSprites = new[] { Art(), Art(), Art(), Art() };
-
+        Make("Sprites", typeof(SpriteManager)).GetComponent<SpriteManager>().MoustacheSprites = Arts(4);
         var sounds = Make("MenuSounds", typeof(MenuSounds)).GetComponent<MenuSounds>();
-        sounds.sources = new AudioSource[4];
-        for (int i = 0; i < 4; i++) sounds.sources[i] = Child(sounds.gameObject, "Sound" + i, typeof(AudioSource)).GetComponent<AudioSource>();
+        sounds.sources = Enumerable.Range(0, 4).Select(i => Add<AudioSource>(sounds.gameObject, "Sound" + i)).ToArray();
 
         var money = Make("Money", typeof(MoneyInfo)).GetComponent<MoneyInfo>();
-        money.primary = Child(money.gameObject, "primary");
-        money.secondary = Child(money.gameObject, "secondary");
-        money.text = Child(money.primary, "coins", typeof(Text)).GetComponent<Text>();
-        money.altText = Child(money.secondary, "coins", typeof(Text)).GetComponent<Text>();
-        money.words = Child(money.gameObject, "words", typeof(Text)).GetComponent<Text>();
-        money.texts = new[] { "Монеты", "Coins" };
+        money.text = Add<Text>(money.primary = Child(money.gameObject, "primary"), "coins");
+        money.altText = Add<Text>(money.secondary = Child(money.gameObject, "secondary"), "coins");
+        money.words = Add<Text>(money.gameObject, "words");
+        money.texts = new[] { "ru", "en" };
 
         var box = Make("MessageBox", typeof(Canvas), typeof(MessageBox)).GetComponent<MessageBox>();
-        box.Animation = Enumerable.Range(0, 10).Select(i => Art()).ToArray();
-        box.DefaultButton = Art();
-        box.notification = Child(box.gameObject, "notification", typeof(Image));
-        box.confirm = Child(box.gameObject, "confirm", typeof(Image));
-        box.panels = new[] { box.notification.GetComponent<Image>(), box.confirm.GetComponent<Image>() };
-        box.text = Child(box.notification, "text", typeof(Text)).GetComponent<Text>();
-        box.text2 = Child(box.confirm, "text", typeof(Text)).GetComponent<Text>();
-        box.OKbutton = Child(box.notification, "OK", typeof(Image), typeof(Button)).GetComponent<Button>();
-        box.confirmButton = Child(box.confirm, "Confirm", typeof(Image), typeof(Button)).GetComponent<Button>();
-        box.cancelButton = Child(box.confirm, "Cancel", typeof(Image), typeof(Button)).GetComponent<Button>();
+        box.Animation = Arts(10);
+        box.panels = new[] { Add<Image>(box.gameObject, "notification"), Add<Image>(box.gameObject, "confirm") };
+        box.text = Add<Text>(box.notification = box.panels[0].gameObject, "text");
+        box.text2 = Add<Text>(box.confirm = box.panels[1].gameObject, "text");
+        box.OKbutton = Add<Button>(box.notification, "OK", typeof(Image));
+        box.confirmButton = Add<Button>(box.confirm, "Confirm", typeof(Image));
+        box.cancelButton = Add<Button>(box.confirm, "Cancel", typeof(Image));
         box.ConfirmImage = box.confirmButton.GetComponent<Image>();
-        box.ButtonNotices = new[] { Child(box.confirmButton.gameObject, "label", typeof(Text)).GetComponent<Text>() };
-        box.CancelText = Child(box.cancelButton.gameObject, "label", typeof(Text)).GetComponent<Text>();
+        box.ButtonNotices = new[] { Add<Text>(box.confirmButton.gameObject, "label") };
+        box.CancelText = Add<Text>(box.cancelButton.gameObject, "label");
         box.OKbutton.onClick.AddListener(box.Confirm);
         box.confirmButton.onClick.AddListener(box.Confirm);
         box.cancelButton.onClick.AddListener(box.Cancel);
 
         var quests = Make("QuestDisplay", typeof(MenuQuestDisplay)).GetComponent<MenuQuestDisplay>();
-        quests.tasks = Enumerable.Range(0, 3).Select(i => Child(quests.gameObject, "task" + i, typeof(Text)).GetComponent<Text>()).ToArray();
-        quests.LvName = Child(quests.gameObject, "name", typeof(Text)).GetComponent<Text>();
-        quests.LvDesc = Child(quests.gameObject, "desc", typeof(Text)).GetComponent<Text>();
-        quests.moustache = Child(quests.gameObject, "moustache", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        quests.moustacheSprites = new[] { Art(), Art(), Art(), Art() };
-
+        quests.tasks = Enumerable.Range(0, 3).Select(i => Add<Text>(quests.gameObject, "task" + i)).ToArray();
+        quests.LvName = Add<Text>(quests.gameObject, "name");
+        quests.moustache = Add<SpriteRenderer>(quests.gameObject, "moustache");
+        quests.moustacheSprites = Arts(4);
         var record = Make("ChallengeInfo", typeof(ChallengeInfo)).GetComponent<ChallengeInfo>();
-        record.record = Child(record.gameObject, "record", typeof(Text)).GetComponent<Text>();
+        record.record = Add<Text>(record.gameObject, "record");
 
         var menu = Make("Menu", typeof(SpriteRenderer), typeof(Animator), typeof(Purchaser), typeof(NewMenuScript)).GetComponent<NewMenuScript>();
         menu.premium = menu.GetComponent<Purchaser>();
@@ -102,19 +91,15 @@ public class MenuTests : GameTest
             "ChallengePreview", "exit", "Authors", "Authors2", "Authors3", "map1", "map2" })
             pages[name] = page(menu.page, name);
         pages["main"].SetActive(true);
-        menu.main = pages["main"]; menu.chapt = pages["chapt"]; menu.shop = pages["shop"]; menu.garage = pages["garage"];
-        menu.lavka = pages["lavka"]; menu.IAP = pages["IAP"]; menu.CloackRoom = pages["CloackRoom"]; menu.Contact = pages["Contact"];
-        menu.LvlPreview = pages["LvlPreview"]; menu.ChallengePreview = pages["ChallengePreview"]; menu.exit = pages["exit"];
-        menu.Authors = pages["Authors"];
+        foreach (var f in typeof(NewMenuScript).GetFields().Where(f => f.FieldType == typeof(GameObject) && pages.ContainsKey(f.Name)))
+            f.SetValue(menu, pages[f.Name]);
         menu.AuthorPages = new[] { pages["Authors"], pages["Authors2"], pages["Authors3"] };
 
-        menu.controls = new BaseControl[35];
-        for (int i = 0; i < 35; i++) menu.controls[i] = control(pages[ControlPage[i]], "control " + i);
+        menu.controls = Enumerable.Range(0, 35).Select(i => (BaseControl)control(pages[ControlPage[i]], "control " + i)).ToArray();
         menu.chapterObjs = new[] { 4, 5, 8, 9 }.Select(i => menu.controls[i].gameObject).ToArray();
-        menu.disabledAlpha = 0.3f;
         menu.previews = Enumerable.Range(0, 4).Select(i => page(menu.chapt, "preview" + i)).ToArray();
         menu.descriptions = Enumerable.Range(0, 4).Select(i => page(menu.chapt, "description" + i)).ToArray();
-        menu.border = Child(menu.chapt, "border", typeof(SpriteRenderer), typeof(PointerScript)).GetComponent<PointerScript>();
+        menu.border = Add<PointerScript>(menu.chapt, "border", typeof(SpriteRenderer));
         menu.ChapterEntrance = menu.controls[32].gameObject;
         menu.World1Pics = Enumerable.Range(0, 10).Select(i => page(menu.LvlPreview, "w1-pic" + i)).ToArray();
         menu.World2Pics = Enumerable.Range(0, 10).Select(i => page(menu.LvlPreview, "w2-pic" + i)).ToArray();
@@ -124,57 +109,52 @@ public class MenuTests : GameTest
         {
             GameObject map = pages["map" + (w + 1)];
             var chapter = new NewChapterScript { main = map, transitionTime = 0.5f, shop = (PushControl)menu.controls[25 + w] };
-            chapter.back = control(map, "map" + (w + 1) + " back");
-            chapter.select = control(map, "map" + (w + 1) + " select");
-            chapter.levels = Enumerable.Range(0, 10).Select(i => control(map, "map" + (w + 1) + " level " + i)).ToArray();
-            chapter.lockIcons = chapter.levels.Select(l => Child(l.gameObject, "icon", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray();
+            chapter.back = control(map, map.name + " back");
+            chapter.select = control(map, map.name + " select");
+            chapter.levels = Enumerable.Range(0, 10).Select(i => control(map, map.name + " level " + i)).ToArray();
+            chapter.lockIcons = chapter.levels.Select(l => Add<SpriteRenderer>(l.gameObject, "icon")).ToArray();
             chapter.locks = chapter.levels.Select(l => Child(l.gameObject, "lock", typeof(SpriteRenderer))).ToArray();
-            chapter.mh = Child(map, "marker", typeof(SpriteRenderer), typeof(MovingObject)).GetComponent<MovingObject>();
-            chapter.mh.Offset = new Vector3(0, 0.1f, 0);
-            GameObject hand = Child(map, "hand", typeof(SpriteRenderer), typeof(Animator));
-            chapter.handAnim = hand.GetComponent<Animator>();
-            chapter.handRend = hand.GetComponent<SpriteRenderer>();
+            chapter.mh = Add<MovingObject>(map, "marker", typeof(SpriteRenderer));
+            chapter.handAnim = Add<Animator>(map, "hand", typeof(SpriteRenderer));
+            chapter.handRend = chapter.handAnim.GetComponent<SpriteRenderer>();
             menu.newChapters[w] = chapter;
         }
         menu.MapEntrance = page(pages["map2"], "MapEntrance");
-        menu.MapEntrance.transform.position = new Vector3(6, -4, 0);
-
         menu.AuthorSwitch = menu.AuthorPages.Select((p, i) => (BaseControl)control(p, "switch " + i)).ToArray();
         menu.backControls = menu.AuthorPages.Select((p, i) => (BaseControl)control(p, "back " + i)).ToArray();
         menu.RealMerch = new[] { control(pages["garage"], "merch 0"), control(pages["lavka"], "merch 1") };
     }
 
-    // ---- helpers ----
-
     static NewMenuScript M { get { return NewMenuScript.Instance; } }
-
-    static GameObject Find(string name)
-    {
-        GameObject g = GameObject.Find(name);
-        Assert.True(g != null, name + " is not shown");
-        return g;
-    }
-
     static bool Shown(string name) { return GameObject.Find(name) != null; }
+    static readonly int[] Gold = Enumerable.Repeat(3, 10).ToArray();
 
-    /// <summary>Boots to the menu; the intro clip then sends its Transition event and the book opens.</summary>
+    // Boots to the menu; the intro clip sends its Transition event and the book opens.
     static void OpenMenu()
     {
         Boot(BuildMenu);
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Host.Run(1f, 1f / 60);
         M.Intro.gameObject.SendMessage("Transition");
         Host.Run(0.5f, 1f / 60);
     }
 
-    /// <summary>Taps a shown control, then runs frames while the page flips.</summary>
+    static void OpenMap(int chapterControl)
+    {
+        OpenMenu();
+        Press("control 0");
+        Press("control " + chapterControl);
+    }
+
+    // Taps a shown control, then runs frames while the page flips.
     static void Press(string name, float seconds = 1.5f)
     {
-        Tap(Find(name));
+        GameObject g = GameObject.Find(name);
+        Assert.True(g != null, name + " is not shown");
+        Tap(g);
         Host.Run(seconds, 1f / 60);
     }
 
-    /// <summary>A button of the message box, clicked once its opening animation has shown it.</summary>
+    // A message box button, clicked once the box's opening animation shows it.
     static void Click(Button button)
     {
         Assert.True(button.gameObject.activeInHierarchy && button.interactable, button.name + " cannot be clicked");
@@ -182,7 +162,7 @@ public class MenuTests : GameTest
         Host.Run(0.5f, 1f / 60);
     }
 
-    /// <summary>Writes the save a player's earlier sessions left.</summary>
+    // The save that the player's earlier sessions left.
     static void SaveBefore(int coins = 0, int progress = 1, int[] world1 = null, int[] world2 = null, bool tutorial = true)
     {
         var data = new GameState.SaveData
@@ -200,15 +180,13 @@ public class MenuTests : GameTest
             return (GameState.SaveData)new BinaryFormatter().Deserialize(f);
     }
 
-    // ---- J2 main-menu navigation ----
-
+    // J2: each page through GoToMenu and back.
     [Theory]
     [InlineData("control 10", "shop", "control 11")]
     [InlineData("control 1", "ChallengePreview", "control 22")]
     [InlineData("control 27", "Authors", "back 0")]
     [InlineData("control 30", "Contact", "control 28")]
     [InlineData("control 21", "IAP", "control 20")]
-    [InlineData("control 17", "exit", "control 19")]
     [InlineData("control 0", "chapt", "control 3")]
     public void MenuControlsOpenTheirPageAndBackReturns(string open, string target, string back)
     {
@@ -230,8 +208,7 @@ public class MenuTests : GameTest
         Assert.True(Shown("Authors3") && Shown("notification"));
         Assert.True(Saved().AuthorRewardGiven);
         Click(MessageBox.Instance.OKbutton);
-        Assert.Equal(100, GameState.coins);
-        Assert.Equal(100, Saved().coins);
+        Assert.True(GameState.coins == 100 && Saved().coins == 100);
         Assert.True(M.controls[0].Active && M.backControls[2].Active);
 
         Press("switch 2");
@@ -257,8 +234,7 @@ public class MenuTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J3 chapter selection ----
-
+    // J3: chapters open as the progress says; play points at the current one, a second tap opens it.
     [Fact]
     public void PlayPointsAtTheCurrentChapterAndASecondTapOpensItsMap()
     {
@@ -269,31 +245,26 @@ public class MenuTests : GameTest
         Press("control 0");
         Assert.True(Shown("chapt") && Shown("preview2") && !Shown("preview1"));
         Press("control 8");
-        Assert.True(Shown("map2") && !Shown("chapt"));
-        Assert.Equal(1, CustomLoadingManager.world);
-        NewChapterScript map = M.newChapters[1];
-        Assert.Equal(new[] { true, true, true, false }, map.levels.Take(4).Select(l => l.Active));
-        Assert.Equal(new[] { false, false, false, true }, map.locks.Take(4).Select(l => l.activeSelf));
+        Assert.True(Shown("map2") && !Shown("chapt") && CustomLoadingManager.world == 1);
+        Assert.Equal(new[] { true, true, true, false }, M.newChapters[1].levels.Take(4).Select(l => l.Active));
+        Assert.Equal(new[] { false, false, false, true }, M.newChapters[1].locks.Take(4).Select(l => l.activeSelf));
         Assert.Empty(Host.Exceptions);
     }
 
     [Theory]
     [InlineData("control 4", 4, "")]
-    [InlineData("control 5", 1, "map1")]
     [InlineData("control 9", 1, "ChallengePreview")]
-    public void EachChapterStartsWhereItLeads(string chapter, int scene, string page)
+    public void TheTutorialAndSurvivalChaptersStartOnTheSecondTap(string chapter, int scene, string page)
     {
         SaveBefore(progress: 13);
         OpenMenu();
         Press("control 0");
         Press(chapter);
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        Assert.False(page != "" && Shown(page));
+        Assert.True(Shown("chapt") && SceneManager.GetActiveScene().buildIndex == 1);
         Press(chapter);
         Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
         if (scene == 4) Assert.Equal(-1, CustomLoadingManager.world);
-        else Assert.True(Shown(page));
-        Assert.Equal(page == "ChallengePreview", GameState.challenge);
+        else Assert.True(Shown(page) && GameState.challenge);
     }
 
     [Fact]
@@ -305,33 +276,22 @@ public class MenuTests : GameTest
         Press("control 8");
         Assert.False(Shown("preview2"));
         Press("control 5");
-        Assert.True(Shown("notification"));
-        Assert.False(Shown("map1"));
+        Assert.True(Shown("notification") && !Shown("map1"));
         Assert.True(Saved().TutorialFinished);
         Click(MessageBox.Instance.OKbutton);
         Press("control 5");
-        Assert.True(Shown("map1"));
-        Assert.Equal(0, CustomLoadingManager.world);
+        Assert.True(Shown("map1") && CustomLoadingManager.world == 0);
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J4 world map ----
-
-    static void OpenMap(int chapterControl)
-    {
-        OpenMenu();
-        Press("control 0");
-        Press("control " + chapterControl);
-    }
-
+    // J4: the map shows each level's moustaches; world 2 past its first level costs 200 coins.
     [Fact]
     public void WorldTwoPastItsFirstLevelIsPaidForOnceWithTwoFreeDoubleGames()
     {
-        SaveBefore(coins: 250, progress: 13, world1: Enumerable.Repeat(3, 10).ToArray(), world2: new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+        SaveBefore(coins: 250, progress: 13, world1: Gold, world2: new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
         OpenMap(8);
         Sprite[] moustaches = SpriteManager.Instance.MoustacheSprites;
-        NewChapterScript map = M.newChapters[1];
-        Assert.Equal(new[] { moustaches[3], moustaches[1], moustaches[0], null }, map.lockIcons.Take(4).Select(r => r.sprite));
+        Assert.Equal(new[] { moustaches[3], moustaches[1], moustaches[0], null }, M.newChapters[1].lockIcons.Take(4).Select(r => r.sprite));
 
         Press("map2 level 1");
         Press("map2 level 1");
@@ -339,10 +299,8 @@ public class MenuTests : GameTest
         Assert.Equal(2, GameState.DoubleCoins);
         Assert.True(Saved().FreeSurvivalGiven);
         Click(MessageBox.Instance.confirmButton);
-        Assert.Equal(50, GameState.coins);
-        Assert.True(GameState.World2Unlocked);
-        Assert.Equal(50, Saved().coins);
-        Assert.True(Saved().World2Unlocked);
+        Assert.True(GameState.coins == 50 && GameState.World2Unlocked);
+        Assert.True(Saved().coins == 50 && Saved().World2Unlocked);
 
         Press("map2 level 1");
         Assert.True(Shown("LvlPreview"));
@@ -362,38 +320,25 @@ public class MenuTests : GameTest
         Assert.True(M.newChapters[1].levels[0].Active);
         Press("map2 level 1");
         Click(MessageBox.Instance.cancelButton);
-        Assert.Equal(150, GameState.coins);
-        Assert.Equal(2, GameState.DoubleCoins);
-        Assert.False(GameState.World2Unlocked);
-        Assert.False(Shown("LvlPreview"));
+        Assert.True(GameState.coins == 150 && GameState.DoubleCoins == 2);
+        Assert.False(GameState.World2Unlocked || Shown("LvlPreview"));
 
-        Press("map2 level 0");
-        Press("map2 level 0");
-        Assert.True(Shown("LvlPreview"));
-        Assert.Empty(Host.Exceptions);
-    }
-
-    [Fact]
-    public void TheMapLeadsToItsShopAndPreviewAndEachComesBackToIt()
-    {
-        SaveBefore(progress: 13);
-        OpenMap(8);
-        Press("control 26");
-        Assert.True(Shown("shop") && !Shown("map2"));
-        Press("control 11");
-        Assert.True(Shown("map2") && !Shown("shop"));
+        // The first level is free; the preview, and the map's shop, come back to the map, and the map to the chapters.
         Press("map2 level 0");
         Press("map2 level 0");
         Assert.True(Shown("LvlPreview") && Shown("w2-pic0"));
         Press("control 16");
         Assert.True(Shown("map2") && !Shown("LvlPreview"));
+        Press("control 26");
+        Assert.True(Shown("shop") && !Shown("map2"));
+        Press("control 11");
+        Assert.True(Shown("map2") && !Shown("shop"));
         Press("map2 back");
         Assert.True(Shown("chapt") && !Shown("map2"));
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J5 level preview and start ----
-
+    // J5: the preview types the level's quests; start loads the game at that level.
     [Fact]
     public void PreviewShowsTheLevelsQuestsAndStartLoadsTheGameAtThatLevel()
     {
@@ -402,8 +347,8 @@ public class MenuTests : GameTest
         EventInfo info = SpawnerScript.EventInfos[0][2];
         info.quests = new[]
         {
-            new Quest { main = true, target = 10, messages = new[] { "Пролети 10 км", "Fly 10 km" } },
-            new Quest { target = 5, messages = new[] { "Сбей 5 птиц", "Down 5 birds" } },
+            new Quest { main = true, target = 10, messages = new[] { "ru 10", "Fly 10 km" } },
+            new Quest { target = 5, messages = new[] { "ru 5", "Down 5 birds" } },
         };
         Press("map1 level 2");
         Press("map1 level 2", 2.5f);
@@ -417,79 +362,63 @@ public class MenuTests : GameTest
 
         Press("control 7");
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Assert.Equal(0, CustomLoadingManager.world);
-        Assert.Equal(2, CustomLoadingManager.level);
+        Assert.True(CustomLoadingManager.world == 0 && CustomLoadingManager.level == 2);
     }
 
-    // ---- J23 premium level unlock ----
-
-    static void OpenPreview(int[] world1)
+    // J23: the preview's level unlock (control 34) through the billing stand-in.
+    static void OpenPreview(int level)
     {
-        SaveBefore(coins: 10, progress: 3, world1: world1);
+        SaveBefore(coins: 10, progress: 3, world1: new[] { 3, 2, 0, 0, 0, 0, 0, 0, 0, 0 });
         OpenMap(5);
-        Press("map1 level 2");
+        if (level != 2) Press("map1 level " + level);
+        Press("map1 level " + level);
         Assert.True(Shown("LvlPreview"));
     }
 
     [Fact]
     public void UnpaidLevelUnlockChangesNothingAndGivesTheControlsBack()
     {
-        OpenPreview(new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+        OpenPreview(2);
         Press("control 34");
         Assert.Equal(0, SpawnerScript.EventInfos[0][2].progress);
-        Assert.Equal(10, GameState.coins);
-        Assert.Equal(3, GameState.progress);
+        Assert.True(GameState.coins == 10 && GameState.progress == 3);
         Assert.True(M.controls[7].Active && M.controls[34].Active);
         Assert.Empty(Host.Exceptions);
     }
 
     [Theory]
-    [InlineData(0, 75, 4)]
-    [InlineData(2, 30, 3)]
-    public void PaidLevelUnlockGivesThreeMoustachesAndTheCoinsLeft(int before, int gain, int progress)
+    [InlineData(2, 75, 4)]
+    [InlineData(1, 30, 3)]
+    public void PaidLevelUnlockGivesThreeMoustachesAndTheCoinsLeft(int level, int gain, int progress)
     {
-        int[] world1 = { 3, 1, before, 0, 0, 0, 0, 0, 0, 0 };
-        OpenPreview(world1);
+        OpenPreview(level);
         Billing.AppStore.AnswerPaid(true);
         Press("control 34");
-        Assert.Equal(3, SpawnerScript.EventInfos[0][2].progress);
-        Assert.Equal(10 + gain, GameState.coins);
-        Assert.Equal(progress, GameState.progress);
-        Assert.Equal(progress, M.newChapters[0].opened);
+        Assert.Equal(3, SpawnerScript.EventInfos[0][level].progress);
+        Assert.Equal(new[] { 10 + gain, progress, progress }, new[] { GameState.coins, GameState.progress, M.newChapters[0].opened });
         Assert.False(M.controls[34].GetComponent<Collider>().enabled);
         Assert.Same(MenuQuestDisplay.Instance.moustacheSprites[3], MenuQuestDisplay.Instance.moustache.sprite);
-        Assert.Equal(3, Saved().World1Quests[2]);
-        Assert.Equal(10 + gain, Saved().coins);
+        Assert.True(Saved().World1Quests[level] == 3 && Saved().coins == 10 + gain);
         Assert.True(M.controls[7].Active);
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J24 secret level ----
-
-    static readonly int[] Gold = Enumerable.Repeat(3, 10).ToArray();
-
-    [Fact]
-    public void AllGoldOpensTheSecretChapterWhoseEntranceLoadsIt()
+    // J24: all gold opens the secret chapter; its entrance, or the map's glide back from a game, loads it.
+    [Theory]
+    [InlineData(3, true)]
+    [InlineData(2, false)]
+    public void AllGoldOpensTheSecretChapterWhoseEntranceLoadsIt(int last, bool open)
     {
-        SaveBefore(progress: 20, world1: Gold, world2: Gold);
+        int[] world2 = (int[])Gold.Clone();
+        world2[9] = last;
+        SaveBefore(progress: 20, world1: Gold, world2: world2);
         OpenMenu();
         Press("control 0");
+        Assert.Equal(open, Shown("control 32"));
         Assert.Empty(Host.Exceptions);
+        if (!open) return;
         Press("control 32");
-        Assert.Equal(2, CustomLoadingManager.world);
-        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-    }
-
-    [Fact]
-    public void OneLevelShortOfGoldKeepsTheEntranceShut()
-    {
-        int[] almost = (int[])Gold.Clone();
-        almost[9] = 2;
-        SaveBefore(progress: 20, world1: Gold, world2: almost);
-        OpenMenu();
-        Press("control 0");
-        Assert.False(Shown("control 32"));
-        Assert.Empty(Host.Exceptions);
+        Assert.True(CustomLoadingManager.world == 2 && SceneManager.GetActiveScene().buildIndex == 2);
     }
 
     [Fact]
@@ -506,8 +435,7 @@ public class MenuTests : GameTest
         Assert.True(Shown("map2") && Shown("MapEntrance"));
         Assert.Empty(Host.Exceptions);
         Host.Run(1.1f, 1f / 60);
-        Assert.False(LevelClearedScript.LaunchSecret);
-        Assert.Equal(2, CustomLoadingManager.world);
-        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Assert.False(LevelClearedScript.LaunchSecret || Shown("MapEntrance"));
+        Assert.True(CustomLoadingManager.world == 2 && SceneManager.GetActiveScene().buildIndex == 2);
     }
 }

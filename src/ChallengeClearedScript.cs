@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// End screen of a survival run, shown by MHControlScript instead of the game-over panel. It
-/// totals the score, keeps the record, uses up a try and leads back to the menu.
+/// totals the score, keeps the record and leads back to the menu.
 /// </summary>
 public class ChallengeClearedScript : MonoBehaviour
 {
@@ -43,7 +43,6 @@ public class ChallengeClearedScript : MonoBehaviour
             GameState.save();
         }
         record.text = GameState.ChallengeRecord.ToString();
-        GameState.ChallengeTries--;
         if (GameState.GooglePlayAuth)
             Social.ReportScore(total, Constants.leaderboard_challengescore, success => { });
         LoadableObjectManager.GameOver();

@@ -32,14 +32,12 @@ public class ChallengeScore : MonoBehaviour {
 		ScoreText = GetComponent<Text>();
 	}
 
-	/// <summary>
-	/// Coins are not cleared here, so they carry over between runs.
-	/// </summary>
 	public static void Reset() {
 		if(Instance != null) {
 		Instance.score = 0f;
 		Instance.bonus = 0f;
 		Instance.combo = 0f;
+		Instance.coins = 0f;
 		}
 	}
 	public static void Start() {

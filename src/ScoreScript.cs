@@ -86,6 +86,8 @@ public class ScoreScript : MonoBehaviour
 
         if (LoadableObjectManager.loadedLevel == 2)
             QuestController.CoinCollected();
+        if (GameState.challenge)
+            ChallengeScore.AddCoin();
 
      
         CoinRep.transform.DOScale(1.2f, 0.2f).OnComplete(delegate () {

@@ -284,6 +284,7 @@ public class CloakRoomManager : MonoBehaviour
 			break;
 		}
 		stateButton.sprite = stateSprites[States[currentId]];
+		GameState.save();
 	}
 
 	public void ControlPush(int id)

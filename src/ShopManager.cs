@@ -295,7 +295,8 @@ public class ShopManager : MonoBehaviour
 
         if(activeElement != -1)
         {
-            if(GameState.SpendCoins(elements[activeElement].GetPrice()))
+            int price = elements[activeElement].GetPrice();
+            if(GameState.SpendCoins(price))
             {
                 switch(group)
                 {
@@ -372,7 +373,7 @@ public class ShopManager : MonoBehaviour
                         MenuSounds.PlaySound(MenuSounds.ClipName.Buy);
                         Debug.Log(elements[activeElement].name.name);
                         // Reported grade is the one just reached.
-                        AnalyticsManager.Instance.PurchaseEvent(elements[activeElement].GetPrice(),
+                        AnalyticsManager.Instance.PurchaseEvent(price,
                                                                 group,
                                                                 elements[activeElement].name.name,
                                                                 elements[activeElement].currentGrade);

@@ -22,14 +22,14 @@ public class SurvivalTests : GameTest
         canvas.buttons = new GameObject[0];
         canvas.StoryScore = new[] { Child(canvas.gameObject, "StoryScore") };
         canvas.ChallengeScore = new[] { Child(canvas.gameObject, "ChallengeScore", typeof(Text), typeof(ChallengeScore)) };
-        var score = Child(canvas.gameObject, "Coins", typeof(Image), typeof(ScoreScript)).GetComponent<ScoreScript>();
+        var score = Add<ScoreScript>(canvas.gameObject, "Coins", typeof(Image));
         score.imagePrefab = Host.Prefab("digit", typeof(Image));
-        score.numbers = Enumerable.Range(0, 10).Select(i => new Sprite()).ToArray();
+        score.numbers = new Sprite[10];
         score.size = 3;
-        score.CoinRep = Child(canvas.gameObject, "CoinRep", typeof(Image)).GetComponent<Image>();
-        var timers = Child(canvas.gameObject, "BonusTimers", typeof(BonusTimers)).GetComponent<BonusTimers>();
-        timers.images = new[] { Child(timers.gameObject, "t0", typeof(Image)).GetComponent<Image>() };
-        timers.texts = new[] { Child(timers.gameObject, "n0", typeof(Text)).GetComponent<Text>() };
+        score.CoinRep = Add<Image>(canvas.gameObject, "CoinRep");
+        var timers = Add<BonusTimers>(canvas.gameObject, "BonusTimers");
+        timers.images = new[] { Add<Image>(timers.gameObject, "t0") };
+        timers.texts = new[] { Add<Text>(timers.gameObject, "n0") };
 
         var spawner = GameObject.Find("Spawner").GetComponent<SpawnerScript>();
         spawner.feathers = Child(spawner.gameObject, "Feathers");
@@ -58,12 +58,12 @@ public class SurvivalTests : GameTest
         mh.flames = Child(hero, "Flames", typeof(Animator));
         mh.baloon = Child(hero, "Baloon", typeof(Animator));
         mh.CloakRoomUpgrades = Enumerable.Range(0, 5).Select(i => Child(hero, "Upgrade" + i)).ToArray();
-        mh.CloakRoomElementsController = Child(hero, "Cloak", typeof(CloakRoomAnimation)).GetComponent<CloakRoomAnimation>();
+        mh.CloakRoomElementsController = Add<CloakRoomAnimation>(hero, "Cloak");
         mh.CloakRoomElementsController.elements = new Transform[0];
         var shield = Child(hero, "Shield", typeof(SpriteRenderer), typeof(CircleCollider2D));
         mh.shield = shield.GetComponent<SpriteRenderer>();
         mh.shieldCollider = shield.GetComponent<CircleCollider2D>();
-        var arrow = Child(hero, "Arrow", typeof(ArrowScript)).GetComponent<ArrowScript>();
+        var arrow = Add<ArrowScript>(hero, "Arrow");
         arrow.maxCharge = new Vector3(1, 1);
         var weapon = Make("Weapon", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AudioSource), typeof(WeaponScript));
         weapon.tag = "Weapon";
@@ -72,8 +72,8 @@ public class SurvivalTests : GameTest
         ws.cooldowns = new[] { 2f, 1.6f, 1.3f, 1f };
         ws.looks = Enumerable.Range(0, 5).Select(i => new Sprite()).ToArray();
         ws.maxCharge = new Vector3(10, 2, 0);
-        ws.rainbow = Child(weapon, "Rainbow", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-        ws.wc = Child(weapon, "Cooldown", typeof(WeaponCooldown)).GetComponent<WeaponCooldown>();
+        ws.rainbow = Add<ParticleSystem>(weapon, "Rainbow");
+        ws.wc = Add<WeaponCooldown>(weapon, "Cooldown");
         ws.wc.mat = new Material();
         ws.wc.limits = new Vector2(1, 2);
         mh.weapon = weapon;
@@ -95,12 +95,12 @@ public class SurvivalTests : GameTest
         // Lives and speed on a HUD canvas of their own.
         var hud = Make("HUD", typeof(Canvas), typeof(ProgressiveSpeedScript));
         var speed = hud.GetComponent<ProgressiveSpeedScript>();
-        speed.percentage = Child(hud, "Speed", typeof(Text)).GetComponent<Text>();
+        speed.percentage = Add<Text>(hud, "Speed");
         speed.increaseInterval = 1f;
         speed.increaseStep = 0.5f;
         speed.maxSpeedBoost = 2f;
         speed.maxSpawnBoost = 2f;
-        var lives = Child(hud, "Lives", typeof(Image), typeof(StarScoreDisplay)).GetComponent<StarScoreDisplay>();
+        var lives = Add<StarScoreDisplay>(hud, "Lives", typeof(Image));
         lives.step = 1;
         lives.DefaultTweenPositions = new Vector3[4];
         mh.lives = lives.gameObject;
@@ -139,6 +139,11 @@ public class SurvivalTests : GameTest
         back.layers2 = Enumerable.Range(0, 3).Select(i => new Layer { pool = new PrefabPool { prefab = section, Name = "layer" + i, PoolSize = 2 }, scrollspeed = 1 }).ToList();
     }
 
+    static T Add<T>(GameObject parent, string name, params Type[] more) where T : Component
+    {
+        return Child(parent, name, more.Concat(new[] { typeof(T) }).ToArray()).GetComponent<T>();
+    }
+
     /// <summary>An interval pool of units (coins by default), spawned once from a point at a speed.</summary>
     internal static PrefabPool Pool(string name, Vector3 at, Vector3 speed, Type unit = null)
     {
@@ -173,7 +178,7 @@ public class SurvivalTests : GameTest
     {
         camera();
         var sounds = Make("MenuSounds", typeof(MenuSounds)).GetComponent<MenuSounds>();
-        sounds.sources = Enumerable.Range(0, 4).Select(i => Child(sounds.gameObject, "s" + i, typeof(AudioSource)).GetComponent<AudioSource>()).ToArray();
+        sounds.sources = Enumerable.Range(0, 4).Select(i => Add<AudioSource>(sounds.gameObject, "s" + i)).ToArray();
         var book = Make("Menu", typeof(Animator), typeof(SpriteRenderer), typeof(NewMenuScript));
         var menu = book.GetComponent<NewMenuScript>();
         foreach (string page in new[] { "exit", "book", "page", "main", "chapt", "shop", "garage", "lavka", "IAP", "CloackRoom", "Authors", "Contact", "LvlPreview", "ChapterEntrance", "MapEntrance" })
@@ -181,15 +186,15 @@ public class SurvivalTests : GameTest
         Child(menu.main, "Cover", typeof(SpriteRenderer));
         menu.ChallengePreview = Child(book, "ChallengePreview");
         menu.ChallengePreview.SetActive(false);
-        var tries = Child(menu.ChallengePreview, "Tries", typeof(ChallengeTriesScript)).GetComponent<ChallengeTriesScript>();
-        tries.elements = Enumerable.Range(0, ChallengeTriesScript.max).Select(i => Child(tries.gameObject, "try" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray();
-        var info = Child(book, "ChallengeInfo", typeof(ChallengeInfo)).GetComponent<ChallengeInfo>();
-        info.record = Child(info.gameObject, "Record", typeof(Text)).GetComponent<Text>();
+        var tries = Add<ChallengeTriesScript>(menu.ChallengePreview, "Tries");
+        tries.elements = Enumerable.Range(0, ChallengeTriesScript.max).Select(i => Add<SpriteRenderer>(tries.gameObject, "try" + i)).ToArray();
+        var info = Add<ChallengeInfo>(book, "ChallengeInfo");
+        info.record = Add<Text>(info.gameObject, "Record");
         menu.AuthorPages = new[] { Child(book, "a0"), Child(book, "a1") };
-        menu.border = Child(book, "Border", typeof(PointerScript)).GetComponent<PointerScript>();
+        menu.border = Add<PointerScript>(book, "Border");
         menu.bookBackground = Child(book, "BookBackground", typeof(Animator));
         menu.Intro = Child(book, "Intro", typeof(Animator), typeof(MainMenuActivator)).GetComponent<Animator>();
-        menu.Transition = Child(book, "Transition", typeof(Animator)).GetComponent<Animator>();
+        menu.Transition = Add<Animator>(book, "Transition");
         menu.controls = Enumerable.Range(0, 35).Select(i => Button(book, "control" + i, 100 + 3 * i, 0).GetComponent<PushControl>()).ToArray();
         menu.controls[1].transform.position = new Vector3(-3, -2, 0);
         menu.controls[2].transform.SetParent(menu.ChallengePreview.transform, false);

@@ -139,6 +139,7 @@ public class ShopTests : GameTest
         Assert.Equal(1, MHControlScript.Brutan);
         Assert.Equal(250, GameState.coins);
         Assert.True(garage.elements[0].description.activeSelf);
+        Assert.Contains("resource Sink Coins 50 Magic Name0 level 1", GameAnalyticsSDK.GameAnalytics.Events);
 
         MHControlScript.Brutan = 0;
         GameState.coins = 0;
@@ -149,11 +150,10 @@ public class ShopTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, 1, 50)]
     [InlineData(1, 1, 50)]
     [InlineData(2, 3, 200)] // the extra life is a single step to the top
     [InlineData(3, 1, 50)]
-    public void EachGarageItemRaisesItsOwnGradeAndReportsThePriceSpent(int item, int grade, int price)
+    public void EachOtherGarageItemRaisesItsOwnGradeAndReportsThePriceSpent(int item, int grade, int price)
     {
         BootToShops(1000);
         Buy(garage, item);

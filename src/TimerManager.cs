@@ -71,9 +71,11 @@ public class TimerManager : LoadableObject {
                 toAdd.Clear();
             }
 
-            foreach (Timer timer in timers)
+            // By index: a timer's action can clear the list, as the level-end timer does through
+            // OnLevelCleared.
+            for (int i = 0; i < timers.Count; i++)
             {
-                timer.step(Time.deltaTime);
+                timers[i].step(Time.deltaTime);
             }
         }
     }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using pelrarix;
 using UnityEngine;
@@ -9,29 +11,26 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>What a world-1 level holds: its main distance quest and where its barons and coins come from.</summary>
+/// <summary>What a level holds: its main distance quest, and where and how often its barons and coins come.</summary>
 public class LevelSetup
 {
-    public float distance = 60, baronEvery = 100;
+    public float distance = 60, baronEvery = 100, coinEvery = 100;
     public Vector3 baronAt = new Vector3(11, 8), baronSpeed, coinAt = new Vector3(11, 8), coinSpeed;
 }
 
 /// <summary>
-/// The game scene (build index 2) and the persistent objects it plays with. Persistent(setup) completes the boot
-/// scene (call it when scene 0 has loaded, before its first frame): hero, weapon, HUD on the boot canvas, panels,
-/// music, timers, background, the regular and world-1 pools and their quests. Build() is scene 2: camera, ceiling,
-/// water and the slow-time hand.
+/// The game scene (build index 2), Build, and what it plays with, Persistent: called when the boot scene has loaded
+/// (before its first frame), it adds what that scene holds besides the example's objects: hero, weapon, controls, the
+/// HUD on the boot canvas, the panels, music, timers, background, the regular pools and world 1's barons and quests.
 /// </summary>
 public static class GameScene
 {
     public static void Build()
     {
-        var cam = O("Main Camera", null, typeof(Camera), typeof(CameraShakeScript));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 0, -10);
+        O("Main Camera", null, typeof(Camera), typeof(CameraShakeScript)).tag = "MainCamera";
+        Camera.main.transform.position = new Vector3(0, 0, -10);
         var top = Border("Ceiling", 5).AddComponent<TopBorderScript>();
-        top.DefaultViewportPos = new Vector3(.5f, 1, 0);
-        top.SecretViewportPos = new Vector3(.5f, 1.2f, 0);
+        top.DefaultViewportPos = new Vector3(.5f, 1, 0); top.SecretViewportPos = new Vector3(.5f, 1.2f, 0);
         Border("Water", -5);
         O("SwipeHand", null, typeof(Animator), typeof(SwipeHandScript));
     }
@@ -40,75 +39,66 @@ public static class GameScene
     {
         O("ScreenInfo", null, typeof(ScreenInfo));
         O("Timers", null, typeof(TimerManager));
-        var snd = O("MenuSounds", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(MenuSounds));
-        snd.GetComponent<MenuSounds>().sources = snd.GetComponents<AudioSource>();
-        var sprites = C<SpriteManager>("Sprites", null);
-        sprites.World1Islands = Ss(10); sprites.World2Islands = Ss(10); sprites.MoustacheSprites = Ss(4);
+        var snd = C<MenuSounds>("MenuSounds", null);
+        snd.sources = Enumerable.Range(0, 4).Select(i => snd.gameObject.AddComponent<AudioSource>()).ToArray();
+        C<SpriteManager>("Sprites", null);
         var money = C<MoneyInfo>("Money", null);
-        money.text = C<Text>("Coins", money.gameObject); money.altText = C<Text>("Alt", money.gameObject);
-        money.words = C<Text>("Words", money.gameObject); money.texts = new[] { "Монеты", "Coins" };
+        money.text = C<Text>("Coins", money.gameObject); money.altText = money.words = C<Text>("Alt", money.gameObject);
+        money.texts = new[] { "Монеты", "Coins" };
         var fx = C<SpecialEffects>("Effects", null);
         fx.prefabs = Enumerable.Range(0, 6).Select(i => Host.Prefab("Effect" + i, typeof(Animator))).ToArray();
-        fx.animNames = fx.prefabs.Select(p => p.name).ToArray();
-        fx.poolSize = 2;
+        fx.animNames = fx.prefabs.Select(p => p.name).ToArray(); fx.poolSize = 2;
         var music = C<MusicScript>("Music", null, typeof(AudioSource));
-        music.InGame = music.InGame2 = new[] { new AudioClip(), new AudioClip() };
-        music.BossMusic = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
-        music.menu = new AudioClip(); music.win = new AudioClip(); music.lose = new AudioClip();
         music.mixer = new AudioMixer(); music.standard = new AudioMixerSnapshot(); music.effected = new AudioMixerSnapshot();
         var speed = C<ProgressiveSpeedScript>("Speed", null);
         speed.percentage = C<Text>("Percent", speed.gameObject);
         speed.increaseInterval = 5; speed.increaseStep = .05f; speed.maxSpeedBoost = 1.5f; speed.maxSpawnBoost = 2;
-
         var bg = C<BackgroundPooler>("Background", null);
         bg.parents = new[] { O("Plains", bg.gameObject), O("Mountains", bg.gameObject) };
         bg.envParents = new[] { O("Env1", bg.gameObject), O("Env2", bg.gameObject) };
-        bg.backgroundCamera = O("BackCam", bg.gameObject, typeof(Camera));
-        bg.backcam = bg.backgroundCamera.transform;
+        bg.backcam = (bg.backgroundCamera = O("BackCam", bg.gameObject, typeof(Camera))).transform;
         bg.environment = new[] { C<VisualPooler>("env-w1", bg.gameObject), C<VisualPooler>("env-w2", bg.gameObject) };
-        GameObject section = Host.Prefab("Section", typeof(SpriteRenderer), typeof(RenderedObject));
-        section.GetComponent<SpriteRenderer>().sprite = S();
-        bg.layers = Enumerable.Range(0, 3).Select(i => new Layer { pool = new PrefabPool { prefab = section, Name = "layer" + i, PoolSize = 1 }, scrollspeed = 1 }).ToList();
-        bg.layers2 = new System.Collections.Generic.List<Layer>(); bg.SecretLevel = new System.Collections.Generic.List<Layer>();
+        bg.layers = Layers(); bg.layers2 = Layers(); bg.SecretLevel = new List<Layer>();
 
         // The boot canvas: lives, coins, weapon cooldown and bonus timers in its hideable slots, the quest ticker.
         CanvasScript cs = CanvasScript.Instance;
-        cs.buttons = new GameObject[0]; cs.StoryScore = new GameObject[0]; cs.ChallengeScore = new GameObject[0];
-        foreach (BonusElement e in cs.bint.elements) { e.numbers.images = new Image[0]; e.numbers.sprites = Ss(10); }
-        cs.hideable[0].AddComponent<RectTransform>();
-        var lives = cs.hideable[0].AddComponent<StarScoreDisplay>();
-        lives.step = 1; lives.DefaultTweenPositions = new Vector3[4]; lives.empty = lives.half = lives.full = S(); lives.tweenDuration = .5f;
-        cs.hideable[1].AddComponent<RectTransform>();
-        var score = cs.hideable[1].AddComponent<ScoreScript>();
-        score.imagePrefab = Host.Prefab("Digit", typeof(Image)); score.numbers = Ss(10); score.size = 3;
-        score.CoinRep = C<Image>("CoinIcon", cs.hideable[1]);
-        var cooldown = cs.hideable[5].AddComponent<WeaponCooldown>();
-        cooldown.mat = new Material(); cooldown.limits = new Vector2(-1, 1);
-        var timers = cs.hideable[6].AddComponent<BonusTimers>();
-        timers.images = new[] { C<Image>("Shield", cs.hideable[6]), C<Image>("Slow", cs.hideable[6]) };
-        timers.texts = new[] { C<Text>("ShieldTime", cs.hideable[6]), C<Text>("SlowTime", cs.hideable[6]) };
+        cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
+        foreach (BonusElement e in cs.bint.elements) Art(e.numbers).images = new Image[0];
+        GameObject[] slot = cs.hideable;
+        slot[0].AddComponent<RectTransform>();
+        var lives = Art(slot[0].AddComponent<StarScoreDisplay>());
+        lives.step = 1; lives.DefaultTweenPositions = new Vector3[4];
+        slot[1].AddComponent<RectTransform>();
+        var score = Art(slot[1].AddComponent<ScoreScript>());
+        score.imagePrefab = Host.Prefab("Digit", typeof(Image)); score.size = 3; score.CoinRep = C<Image>("CoinIcon", slot[1]);
+        var cooldown = slot[5].AddComponent<WeaponCooldown>();
+        cooldown.mat = new Material();
+        var timers = slot[6].AddComponent<BonusTimers>();
+        timers.images = new[] { C<Image>("Shield", slot[6]), C<Image>("Slow", slot[6]) };
+        timers.texts = new[] { C<Text>("ShieldTime", slot[6]), C<Text>("SlowTime", slot[6]) };
         var ticker = C<QuestInformer>("QuestInfo", cs.gameObject, typeof(Text));
         ticker.obj = cs.questInfo = ticker.GetComponent<Text>();
         ticker.images = new GameObject[0]; ticker.xLimits = new Vector2(-12, 12); ticker.y = 4; ticker.speed = new Vector3(-6, 0, 0);
 
-        // The spawner's regular pools (coins, then parachutes) and each world-1 level's barons and quests.
+        // The spawner's regular pools (coins, parachutes) and each world-1 level's barons and quests.
         SpawnerScript spawner = SpawnerScript.Instance;
         spawner.feathers = O("Feathers", spawner.gameObject);
         GameObject coin = Unit<CoinScript>("Coin", true);
-        coin.GetComponent<CoinScript>().CoinsFreq = Enumerable.Repeat(1f, 10).ToArray();
-        spawner.RegularPooler.PrefabPools.Add(Pool("coins", coin, 2, s.coinAt, s.coinSpeed, 100));
+        coin.GetComponent<CoinScript>().CoinsFreq = Enumerable.Repeat(10 / (s.coinEvery + 1.5f), 10).ToArray();
+        spawner.RegularPooler.PrefabPools.Add(Pool("coins", coin, 2, s.coinAt, s.coinSpeed, s.coinEvery));
         spawner.RegularPooler.PrefabPools.Add(Pool("parachutes", Unit<ParachuteManScript>("Parachute", true), 1, new Vector3(-5.33f, 6), new Vector3(0, -1.5f), 15));
         for (int i = 0; i < spawner.World1.Length; i++)
         {
             spawner.World1[i].PrefabPools.Add(Pool("barons" + i, Unit<BaronScript>("Baron", false), 3, s.baronAt, s.baronSpeed, s.baronEvery));
             spawner.World1[i].GetComponent<EventInfo>().quests = new[]
             {
-                new Quest { main = true, resetProgress = true, type = QuestController.QuestType.DistanceTraveled, target = s.distance, condition = "", messages = new[] { "Лети", "Fly" } },
-                new Quest { type = QuestController.QuestType.WeaponHit, target = 1, condition = "Baron", messages = new[] { "Собей барона", "Hit a baron" } },
-                new Quest { type = QuestController.QuestType.HitsInARow, target = 2, condition = "Baron", messages = new[] { "Два подряд", "Two in a row" } },
+                Quest(QuestController.QuestType.DistanceTraveled, s.distance, "", "Fly", true),
+                Quest(QuestController.QuestType.WeaponHit, 1, "Baron", "Hit a baron"),
+                Quest(QuestController.QuestType.HitsInARow, 2, "Baron", "Two in a row"),
             };
         }
 
+        // Controls: pause, and the halves of the screen (behind the buttons) to climb and to throw.
         var ctl = C<ControlsScript>("Controls", null);
         ctl.pauseControl = Button<PushControl>("Pause", ctl.gameObject, 7.5f, 4.2f);
         GameObject up = Area("Up", ctl.gameObject, -4.45f, typeof(HoldControl), typeof(InputEndedControl));
@@ -118,23 +108,20 @@ public static class GameScene
         var weapon = O("Weapon", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AudioSource), typeof(WeaponScript));
         weapon.tag = "Weapon";
         weapon.GetComponent<BoxCollider2D>().size = new Vector2(.5f, .5f);
-        var ws = weapon.GetComponent<WeaponScript>();
-        ws.wc = cooldown; ws.cooldowns = new[] { 2f, 1.5f, 1f, .5f }; ws.looks = Ss(5); ws.maxCharge = new Vector3(8, 4, 0);
+        weapon.transform.position = new Vector3(1.5f, .3f);
+        var ws = Art(weapon.GetComponent<WeaponScript>());
+        ws.wc = cooldown; ws.cooldowns = new[] { 2f, 1.5f, 1f, .5f }; ws.maxCharge = new Vector3(8, 4, 0);
         ws.rainbow = C<ParticleSystem>("Rainbow", weapon);
 
         var hero = O("MH", null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(CloakRoomAnimation), typeof(MHControlScript));
         hero.tag = "Player";
         hero.GetComponent<Rigidbody2D>().isKinematic = true;
-        hero.GetComponent<CloakRoomAnimation>().elements = new Transform[0];
-        weapon.transform.position = hero.transform.position + new Vector3(1.5f, .3f);
         var mh = hero.GetComponent<MHControlScript>();
+        (mh.CloakRoomElementsController = hero.GetComponent<CloakRoomAnimation>()).elements = new Transform[0];
         mh.hand = C<Animator>("Hand", hero, typeof(SpriteRenderer));
         mh.hole = O("Hole", hero, typeof(Animator)); mh.flames = O("Flames", hero, typeof(Animator)); mh.baloon = O("Baloon", hero, typeof(Animator));
-        mh.lives = lives.gameObject; mh.weapon = weapon;
-        mh.shield = C<SpriteRenderer>("Shield", hero, typeof(CircleCollider2D));
-        mh.shieldCollider = mh.shield.GetComponent<Collider2D>();
-        mh.CloakRoomElementsController = hero.GetComponent<CloakRoomAnimation>();
-        mh.CloakRoomUpgrades = new GameObject[0];
+        mh.lives = lives.gameObject; mh.weapon = weapon; mh.CloakRoomUpgrades = new GameObject[0];
+        mh.shieldCollider = (mh.shield = C<SpriteRenderer>("Shield", hero, typeof(CircleCollider2D))).GetComponent<Collider2D>();
         mh.Limits = Enumerable.Repeat(new Vector2(-1.5f, 3), 4).ToArray(); mh.accel = new[] { 6f, 7f, 8f, 9f };
         mh.repair1 = new[] { "Repair1", "Repair1-2" }; mh.repair2 = new[] { "Repair2", "Repair2-2" };
         mh.gamePos = new Vector3(.2f, .6f, 0); mh.menuPos = new Vector3(.5f, .5f, 0);
@@ -144,53 +131,43 @@ public static class GameScene
         C<ArrowScript>("Arrow", hero).maxCharge = ws.maxCharge;
 
         var pause = C<PauseScript>("PausePanel", null, typeof(Animator));
-        pause.pause = S(); pause.play = S(); pause.pauseButtonPos = new Vector3(.95f, .9f, -1);
+        pause.pauseButtonPos = new Vector3(.95f, .9f, -1);
         pause.picture = C<SpriteRenderer>("Island", pause.gameObject);
-        ctl.restartControl = Button<PushControl>("Restart", pause.gameObject, -1.5f, -3);
-        ctl.resetControl = Button<PushControl>("ToMenu", pause.gameObject, 0, -3);
-        pause.AltContinue = Button<PushControl>("Continue", pause.gameObject, 1.5f, -3);
-        pause.SwitchMusic = Button<PushControl>("Music", pause.gameObject, -1.5f, 3);
-        pause.SwitchSound = Button<PushControl>("Sound", pause.gameObject, 0, 3);
-        pause.music = Ss(2); pause.sound = Ss(2);
-        pause.elements = new[] { ctl.restartControl.gameObject, ctl.resetControl.gameObject, pause.SwitchMusic.gameObject, pause.SwitchSound.gameObject };
-        pause.StandardElements = new GameObject[0]; pause.ChallengeElements = new GameObject[0];
+        PushControl[] row = Row(pause.gameObject, -3, "Restart", "ToMenu", "Continue"), toggles = Row(pause.gameObject, 3, "Music", "Sound");
+        ctl.restartControl = row[0]; ctl.resetControl = row[1]; pause.AltContinue = row[2];
+        pause.SwitchMusic = toggles[0]; pause.SwitchSound = toggles[1];
+        pause.elements = new[] { row[0], row[1], toggles[0], toggles[1] }.Select(c => c.gameObject).ToArray();
+        pause.StandardElements = pause.ChallengeElements = new GameObject[0];
 
         var quests = C<PauseQuestDisplay>("QuestPanel", null, typeof(Canvas));
         quests.tasks = Enumerable.Range(0, 3).Select(i => C<Text>("Task" + i, quests.gameObject)).ToArray();
         quests.pauseTasks = Enumerable.Range(0, 3).Select(i => C<Text>("PauseTask" + i, quests.gameObject)).ToArray();
         quests.LvName = C<Text>("LevelName", quests.gameObject);
-        quests.moustache = C<SpriteRenderer>("Moustache", quests.gameObject); quests.moustacheSprites = Ss(4);
-        quests.coinInfo = O("CoinInfo", quests.gameObject); quests.coins = C<Text>("Coins", quests.coinInfo);
-        quests.coinInfoCleared = O("CoinInfoCleared", quests.gameObject); quests.coinsCleared = C<Text>("Coins", quests.coinInfoCleared);
+        quests.moustache = C<SpriteRenderer>("Moustache", quests.gameObject);
+        quests.coins = C<Text>("Coins", quests.coinInfo = O("CoinInfo", quests.gameObject));
+        quests.coinsCleared = C<Text>("Coins", quests.coinInfoCleared = O("CoinInfoCleared", quests.gameObject));
 
         var over = C<GameOverScript>("GameOver", null, typeof(Animator));
         over.transform.position = new Vector3(0, 0, -5);
         over.groups = new[] { O("Plain", over.gameObject), O("Continue", over.gameObject), O("Garage", over.gameObject) };
-        ctl.gameOverResetControl = Button<PushControl>("ToMenu", over.gameObject, -2, 2.5f);
-        ctl.gameOverRestartControl = Button<PushControl>("Again", over.gameObject, 2, 2.5f);
-        over.controls = new[] { ctl.gameOverResetControl, ctl.gameOverRestartControl };
-        over.resume = Button<PushControl>("Resume", over.groups[1], 0, 2.5f);
-        over.shop = Button<PushControl>("Shop", over.groups[2], 0, 2.5f);
-        over.xPositions = Enumerable.Repeat(new Vector2(-2, 2), 3).ToArray();
-        over.numbers = Ss(10); over.numObjs = new GameObject[0];
+        over.controls = row = Row(over.gameObject, 2.5f, "ToMenu", "Again");
+        ctl.gameOverResetControl = row[0]; ctl.gameOverRestartControl = row[1];
+        over.resume = Row(over.groups[1], 2.5f, "Resume")[0]; over.shop = Row(over.groups[2], 2.5f, "Shop")[0];
+        over.xPositions = Enumerable.Repeat(new Vector2(-2, 2), 3).ToArray(); over.numObjs = new GameObject[0];
 
         var cleared = C<LevelClearedScript>("LevelCleared", null, typeof(Animator));
         cleared.transform.position = new Vector3(0, 0, -5);
         cleared.defaultScale = Vector3.one;
-        cleared.LevelClearedRestart = Button<PushControl>("Replay", cleared.gameObject, -3, -2.5f);
-        ctl.levelClearedResetControl = Button<PushControl>("Map", cleared.gameObject, -1, -2.5f);
-        ctl.levelClearedNext = Button<PushControl>("Next", cleared.gameObject, 1, -2.5f);
-        cleared.ShareResult = Button<PushControl>("Share", cleared.gameObject, 3, -2.5f);
-        cleared.controls = new[] { cleared.LevelClearedRestart, ctl.levelClearedResetControl, ctl.levelClearedNext, cleared.ShareResult };
+        cleared.controls = row = Row(cleared.gameObject, -2.5f, "Replay", "Menu", "Next", "Share");
+        cleared.LevelClearedRestart = row[0]; ctl.levelClearedResetControl = row[1]; ctl.levelClearedNext = row[2]; cleared.ShareResult = row[3];
+        cleared.textLocals = new[] { O("Ru", cleared.gameObject), O("En", cleared.gameObject) };
         cleared.elements = new GameObject[0];
-        cleared.moustache = C<SpriteRenderer>("Moustache", cleared.gameObject); cleared.moustacheSprites = Ss(4);
-        cleared.moustacheBase = O("MoustacheBase", cleared.gameObject); cleared.text = O("Text", cleared.gameObject);
+        cleared.moustache = C<SpriteRenderer>("Moustache", cleared.gameObject);
+        cleared.moustacheBase = O("MoustacheBase", cleared.gameObject);
         cleared.stamps = Enumerable.Range(0, 3).Select(i => O("Stamp" + i, cleared.gameObject, typeof(SpriteRenderer), typeof(ParticleSystem)))
             .Select(g => new Stamp { main = g, rend = g.GetComponent<SpriteRenderer>(), ps = g.GetComponent<ParticleSystem>(), localizations = Ss(2) }).ToArray();
         cleared.picture = C<SpriteRenderer>("Island", cleared.gameObject);
-        cleared.unlockInfo = O("Unlock", cleared.gameObject);
-        cleared.bonusPic = C<SpriteRenderer>("Power", cleared.unlockInfo); cleared.bonusSprites = Ss(4);
-        cleared.textLocals = new[] { O("Ru", cleared.gameObject), O("En", cleared.gameObject) };
+        cleared.bonusPic = C<SpriteRenderer>("Power", cleared.unlockInfo = O("Unlock", cleared.gameObject));
     }
 
     static GameObject O(string name, GameObject parent, params Type[] components)
@@ -202,11 +179,30 @@ public static class GameScene
 
     static T C<T>(string name, GameObject parent, params Type[] more) where T : Component
     {
-        return O(name, parent, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+        return Art(O(name, parent, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>());
+    }
+
+    // Art is not here: blank sprites and silent clips wherever a component's field wants them.
+    static T Art<T>(T c) where T : Component
+    {
+        var clip = new AudioClip();
+        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(c) == null))
+        {
+            if (f.FieldType == typeof(Sprite)) f.SetValue(c, S());
+            else if (f.FieldType == typeof(Sprite[])) f.SetValue(c, Ss(10));
+            else if (f.FieldType == typeof(AudioClip)) f.SetValue(c, clip);
+            else if (f.FieldType == typeof(AudioClip[])) f.SetValue(c, new[] { clip, clip, clip });
+        }
+        return c;
     }
 
     static Sprite S() { return Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero); }
     static Sprite[] Ss(int n) { return Enumerable.Range(0, n).Select(i => S()).ToArray(); }
+
+    static Quest Quest(QuestController.QuestType type, float target, string condition, string message, bool main = false)
+    {
+        return new Quest { main = main, resetProgress = main, type = type, target = target, condition = condition, messages = new[] { message, message } };
+    }
 
     static T Button<T>(string name, GameObject parent, float x, float y) where T : BaseControl
     {
@@ -215,7 +211,12 @@ public static class GameScene
         return b;
     }
 
-    // A half of the screen that the hero's controls take, behind the buttons.
+    // Buttons side by side, 2 units apart.
+    static PushControl[] Row(GameObject parent, float y, params string[] names)
+    {
+        return names.Select((n, i) => Button<PushControl>(n, parent, 2 * i + 1 - names.Length, y)).ToArray();
+    }
+
     static GameObject Area(string name, GameObject parent, float x, params Type[] controls)
     {
         GameObject g = O(name, parent, new[] { typeof(BoxCollider) }.Concat(controls).ToArray());
@@ -232,6 +233,13 @@ public static class GameScene
         g.GetComponent<BoxCollider2D>().size = new Vector2(40, 1);
         g.GetComponent<BoxCollider2D>().isTrigger = true;
         return g;
+    }
+
+    static List<Layer> Layers()
+    {
+        GameObject section = Host.Prefab("Section", typeof(SpriteRenderer), typeof(RenderedObject));
+        section.GetComponent<SpriteRenderer>().sprite = S();
+        return Enumerable.Range(0, 3).Select(i => new Layer { pool = new PrefabPool { prefab = section, PoolSize = 1 }, scrollspeed = 1 }).ToList();
     }
 
     static GameObject Unit<T>(string tag, bool trigger) where T : Component
@@ -257,18 +265,25 @@ public static class GameScene
 public class LevelPlayTests : GameTest
 {
     static MHControlScript Hero { get { return MHControlScript.Instance; } }
+    static ControlsScript Controls { get { return ControlsScript.Instance; } }
+    static Quest[] Quests { get { return QuestController.cur.quests; } }
 
     static void Play(LevelSetup setup = null, int level = 0, Action<GameState.SaveData> saved = null)
     {
         if (saved != null) Save(saved);
-        setup = setup ?? new LevelSetup();
-        SceneManager.sceneLoaded += (scene, mode) => { if (scene.buildIndex == 0) Host.Build(() => GameScene.Persistent(setup)); };
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.buildIndex == 0) Host.Build(() => GameScene.Persistent(setup ?? new LevelSetup())); };
         Boot(() => new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" });
         Host.RegisterScene(2, GameScene.Build);
         CustomLoadingManager.world = MenuQuestDisplay.chapter = 0;
         CustomLoadingManager.level = MenuQuestDisplay.part = level;
+        Start();
+    }
+
+    // As the level preview's start button does; the hand then lowers the hero to its start.
+    static void Start()
+    {
         LoadableObjectManager.LoadLevel(2);
-        Host.Run(1.1f); // the hand lowers the hero to its start
+        Host.Run(1.1f);
     }
 
     // A save file as an earlier session left it.
@@ -276,8 +291,8 @@ public class LevelPlayTests : GameTest
     {
         var data = new GameState.SaveData
         {
-            version = GameState.Version, progress = 1, GarageGrades = new int[4], LavkaGrades = new int[4],
-            World1Quests = new int[10], World2Quests = new int[10], CloakRoomState = new int[9], BonusUnlocked = 1, MusicVolume = 1, SoundVolume = 1,
+            version = GameState.Version, progress = 1, GarageGrades = new int[4], LavkaGrades = new int[4], World1Quests = new int[10],
+            World2Quests = new int[10], CloakRoomState = new int[9], BonusUnlocked = 1, MusicVolume = 1, SoundVolume = 1,
         };
         edit(data);
         using (FileStream f = File.Create(Application.persistentDataPath + "/saveData.dat")) new BinaryFormatter().Serialize(f, data);
@@ -300,7 +315,7 @@ public class LevelPlayTests : GameTest
             Frame(TouchPhase.Stationary, Hero.transform.position.y < height ? held.Concat(new[] { Hero.upControl }).ToArray() : held);
     }
 
-    static void Hold(Component control, float seconds) { Fly(seconds, float.MinValue, control); }
+    static void Tap(Component control) { Tap(control.gameObject); }
 
     // Falls into the water and lies there until the game-over panel has shown its buttons (its clip's event).
     static void Die()
@@ -320,16 +335,14 @@ public class LevelPlayTests : GameTest
     public void LoadingTheGameSceneStartsTheLevel()
     {
         Play();
-
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         SpawnerScript spawner = SpawnerScript.Instance;
-        Assert.True(spawner.RegularPooler.PrefabPools[0].Inited);
+        Assert.True(spawner.RegularPooler.PrefabPools.All(p => p.Inited));
         Assert.Single(spawner.RegularPooler.PrefabPools[0].Pooled);
         Assert.Single(spawner.World1[0].PrefabPools[0].Pooled);
         Assert.Same(spawner.World1[0].GetComponent<EventInfo>(), QuestController.cur);
-        Assert.True(Hero.gameObject.activeSelf);
+        Assert.True(Hero.working);
         Assert.Equal(3f, StarScoreDisplay.Instance.value);
-        Assert.Equal(1, GameState.GameStartCount);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -338,7 +351,7 @@ public class LevelPlayTests : GameTest
     {
         Play();
         float start = Hero.transform.position.y;
-        Hold(Hero.upControl, .5f);
+        Fly(.5f, 9);
         Assert.True(Hero.transform.position.y > start);
         Frame(TouchPhase.Ended, Hero.afterUpControl);
         Host.Run(1);
@@ -346,15 +359,17 @@ public class LevelPlayTests : GameTest
         Host.Run(1);
         Assert.True(Hero.transform.position.y < top);
 
-        for (int i = 0; i < 150 && Hero.upControl.Active; i++) Frame(TouchPhase.Stationary, Hero.upControl);
+        for (int i = 0; i < 150 && Hero.upControl.Active; i++) Fly(1f / 30, 9);
         float ceiling = Hero.transform.position.y;
-        Hold(Hero.upControl, .2f);
+        Fly(.2f, 9); // still holding, but the bounce leads down
         Assert.InRange(ceiling, 3.9f, 4.2f);
         Assert.True(Hero.transform.position.y < ceiling);
 
         Host.Run(4);
         Assert.True(MHControlScript.DeathSequence);
         Assert.Equal(0f, StarScoreDisplay.Instance.value);
+        Tap(Controls.pauseControl); // no pause while dying
+        Assert.False(PauseScript.paused);
         Host.Run(2);
         Assert.True(GameOverScript.Instance.gameObject.activeSelf);
         Assert.Equal(1, GameOverScript.DeathCount);
@@ -362,17 +377,26 @@ public class LevelPlayTests : GameTest
     }
 
     [Fact]
+    public void WaterAfterTheMainQuestBouncesInsteadOfKilling()
+    {
+        Play(new LevelSetup { distance = 4 });
+        Host.Run(4.3f); // falls and reaches the water within the second the level takes to end
+        Assert.False(MHControlScript.DeathSequence);
+        Assert.True(LevelClearedScript.Instance.gameObject.activeSelf);
+        Assert.True(Hero.transform.position.y > -4);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void HoldChargesReleaseThrowsAndTheCooldownFollowsTheGarageGrade()
     {
         Play(new LevelSetup { baronAt = new Vector3(-1.8f, 2) }, saved: d => d.GarageGrades[1] = 2);
-        Quest[] quests = QuestController.cur.quests;
         GameObject baron = SpawnerScript.Instance.World1[0].PrefabPools[0].Pooled[0].gameObject;
-        Fly(1, 1, Hero.fireControl);
-        Assert.True(ArrowScript.Instance.gameObject.activeSelf);
+        Fly(1, 1, Hero.fireControl); // a second's charge throws high, at the baron 2 ahead, 1 up
         Frame(TouchPhase.Ended, Hero.releaseControl);
         Fly(.5f);
-        Assert.True(quests[1].completed);
-        Assert.Equal(1f, quests[2].progress);
+        Assert.True(Quests[1].completed);
+        Assert.Equal(1f, Quests[2].progress);
         Assert.Equal("PlayerReacted", baron.tag);
 
         Fly(.3f, 1, Hero.fireControl); // grade 2 cools down for 1 s: no charge yet
@@ -382,7 +406,7 @@ public class LevelPlayTests : GameTest
         Assert.True(ArrowScript.Instance.gameObject.activeSelf);
         Frame(TouchPhase.Ended, Hero.releaseControl); // a weak throw drops into the water
         Fly(1);
-        Assert.Equal(0f, quests[2].progress);
+        Assert.Equal(0f, Quests[2].progress);
         Assert.Equal(-20f, Hero.weapon.transform.position.x);
         Assert.Empty(Host.Exceptions);
     }
@@ -391,7 +415,7 @@ public class LevelPlayTests : GameTest
     public void HitsCostLivesTheParachuteHealsAndTheLastLifeEndsTheGame()
     {
         Play(new LevelSetup { baronAt = new Vector3(3, 1), baronSpeed = new Vector3(-5, 0), baronEvery = 1.5f });
-        var lives = new System.Collections.Generic.List<float> { StarScoreDisplay.Instance.value };
+        var lives = new List<float> { StarScoreDisplay.Instance.value };
         for (int i = 0; i < 400 && !MHControlScript.DeathSequence; i++)
         {
             Fly(1f / 30);
@@ -399,8 +423,7 @@ public class LevelPlayTests : GameTest
         }
         Assert.Equal(new[] { 3f, 2f, 1f, 2f, 1f, 0f }, lives);
         Host.Run(3);
-        Assert.True(GameOverScript.Instance.gameObject.activeSelf);
-        Assert.True(GameOverScript.Instance.groups[0].activeSelf);
+        Assert.True(GameOverScript.Instance.groups[0].activeInHierarchy);
         Assert.True(QuestController.parachuteUsed);
         Assert.Empty(Host.Exceptions);
     }
@@ -424,11 +447,10 @@ public class LevelPlayTests : GameTest
     public void EnemiesAndDistanceAdvanceTheQuestsAndTheMainQuestEndsTheLevelASecondLater()
     {
         Play(new LevelSetup { distance = 4, baronAt = new Vector3(3, 1), baronSpeed = new Vector3(-5, 0) });
-        Quest[] quests = QuestController.cur.quests;
         Fly(1);
-        Assert.True(quests[1].completed); // the baron crashed into the hero
-        Assert.InRange(quests[0].progress, 1.8f, 2.1f);
-        while (!quests[0].completed) Fly(1f / 30);
+        Assert.True(Quests[1].completed); // the baron crashed into the hero
+        Assert.InRange(Quests[0].progress, 1.8f, 2.1f);
+        while (!Quests[0].completed) Fly(1f / 30);
         Assert.True(MHControlScript.LevelClearedSequence);
         Fly(.9f);
         Assert.False(LevelClearedScript.Instance.gameObject.activeSelf);
@@ -444,66 +466,68 @@ public class LevelPlayTests : GameTest
     {
         Play(new LevelSetup { distance = 2 }, saved: d => { d.progress = progress; d.World1Quests[0] = moustaches; });
         Clear();
-        Assert.Equal(advanced, GameState.progress);
-        Assert.Equal(reward, GameState.coins);
-        GameState.coins = -1;
-        GameState.progress = 0;
+        Assert.True(LevelClearedScript.Instance.controls.All(c => c.Active));
+        GameState.coins = GameState.progress = -1;
         GameState.load();
         Assert.Equal(reward, GameState.coins);
         Assert.Equal(advanced, GameState.progress);
         Assert.Equal(1, SpawnerScript.Instance.World1[0].GetComponent<EventInfo>().progress);
-        Assert.True(LevelClearedScript.Instance.controls.All(c => c.Active));
         Assert.Empty(Host.Exceptions);
     }
 
     [Theory]
     [InlineData("Replay", 0, 2, 0, 0)]
-    [InlineData("Map", 0, 1, 0, 0)] // to the menu's main page: only Next asks for the map
+    [InlineData("Menu", 0, 1, 0, 0)]
     [InlineData("Next", 0, 1, 0, 1)]
     [InlineData("Next", 9, 1, 1, 0)] // after world 1's last level comes world 2
-    public void TheClearedLevelsButtonsReplayOrGoToTheMap(string button, int level, int scene, int nextWorld, int nextLevel)
+    public void TheClearedLevelsButtonsReplayOrLeaveAndTheNextLevelStarts(string button, int level, int scene, int world, int next)
     {
         Play(new LevelSetup { distance = 2 }, level);
         Clear();
-        Tap(LevelClearedScript.Instance.transform.Find(button).gameObject);
+        Tap(LevelClearedScript.Instance.transform.Find(button));
         LevelClearedScript.Instance.SendMessage("ToMenu"); // the closing clip's event
         Host.Run(.5f);
         Assert.Equal(scene, LoadableObjectManager.loadedLevel);
-        Assert.Equal(nextWorld, CustomLoadingManager.world);
-        Assert.Equal(nextLevel, CustomLoadingManager.level);
-        Assert.Equal(button == "Next", NewMenuScript.JumpToMap);
-        Assert.Equal(scene == 2 ? 2 : 1, GameState.GameStartCount);
+        Assert.Equal(button == "Next", NewMenuScript.JumpToMap); // only Next asks the menu to open the map
+        Assert.Equal(world, CustomLoadingManager.world);
+        Assert.Equal(next, CustomLoadingManager.level);
+        if (scene == 1) Start();
+        Assert.Equal(2, GameState.GameStartCount);
+        Assert.Same(SpawnerScript.EventInfos[world][next], QuestController.cur);
+        Assert.True(Hero.working);
         Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
     public void PausingStopsTheLevelResumingGoesOnAndRestartAndMenuWork()
     {
-        Play();
-        GameObject pause = ControlsScript.Instance.pauseControl.gameObject;
-        Quest main = QuestController.cur.quests[0];
-        Tap(pause);
+        Play(new LevelSetup { baronAt = new Vector3(8, 8), baronSpeed = new Vector3(-1, 0) });
+        Transform hero = Hero.transform, baron = SpawnerScript.Instance.World1[0].PrefabPools[0].Pooled[0].transform;
+        Tap(Controls.pauseControl);
         Assert.True(PauseScript.paused);
-        float y = Hero.transform.position.y, distance = main.progress;
+        Vector3 at = hero.position + baron.position;
+        float distance = Quests[0].progress;
         Host.Run(1);
-        Assert.Equal(y, Hero.transform.position.y);
-        Assert.Equal(distance, main.progress);
-        Tap(pause);
+        Assert.Equal(at, hero.position + baron.position);
+        Assert.Equal(distance, Quests[0].progress);
+        PauseScript.Instance.SendMessage("ShowQuestDetails"); // the panel clip's event
+        Assert.Equal("Fly " + (int)distance + "/60", PauseQuestDisplay.Instance.pauseTasks[0].text);
+        Tap(PauseScript.Instance.AltContinue);
         Host.Run(.5f);
         Assert.False(PauseScript.paused);
-        Assert.True(Hero.transform.position.y < y);
-        Assert.True(main.progress > distance);
+        Assert.NotEqual(at, hero.position + baron.position);
+        Assert.True(Quests[0].progress > distance);
 
-        Tap(pause);
-        Tap(ControlsScript.Instance.restartControl.gameObject);
+        Tap(Controls.pauseControl);
+        Tap(Controls.restartControl);
         Host.Run(.2f);
         Assert.Equal(2, GameState.GameStartCount);
         Assert.False(PauseScript.paused);
-        Assert.InRange(main.progress, 0, .2f);
+        Assert.InRange(Quests[0].progress, 0, .2f);
 
         Host.Run(1);
-        Tap(pause);
-        Tap(ControlsScript.Instance.resetControl.gameObject);
+        Tap(Controls.pauseControl);
+        Tap(Controls.resetControl);
         Host.Run(.2f);
         Assert.Equal(1, LoadableObjectManager.loadedLevel);
         Assert.True(NewMenuScript.JumpToMap);
@@ -511,26 +535,31 @@ public class LevelPlayTests : GameTest
     }
 
     [Fact]
-    public void AfterAWatchedAdContinueBringsTheHeroBackAndTheMenuButtonLeaves()
+    public void AfterAWatchedAdContinueBringsTheHeroBackWithItsCoins()
     {
-        Play();
+        Play(new LevelSetup { coinAt = new Vector3(3, 1), coinSpeed = new Vector3(-6, 0), coinEvery = 2 });
         GameOverScript over = GameOverScript.Instance;
         Die();
-        Tap(ControlsScript.Instance.gameOverRestartControl.gameObject);
+        Tap(Controls.gameOverRestartControl);
         Die();
-        Tap(ControlsScript.Instance.gameOverRestartControl.gameObject);
+        Tap(Controls.gameOverRestartControl);
+        Fly(3); // catches a coin
         Die();
         Assert.True(over.groups[1].activeSelf); // every third game over offers to continue
-        Tap(over.resume.gameObject);
-        Host.Run(1.5f);
+        int coins = ScoreScript.Instance.getCurrentValue();
+        Assert.True(coins > 0);
+        Tap(over.resume);
+        Host.Run(.2f);
         Assert.Equal(1, Ads.AdService.RewardedShown);
+        Assert.Equal(coins, ScoreScript.Instance.getCurrentValue());
+        Host.Run(1.3f);
         Assert.False(MHControlScript.DeathSequence);
         Assert.True(Hero.working);
         Assert.Equal(1f, StarScoreDisplay.Instance.value);
         Assert.InRange(Hero.transform.position.y, 0, 2);
 
         Die();
-        Tap(ControlsScript.Instance.gameOverResetControl.gameObject);
+        Tap(Controls.gameOverResetControl);
         Host.Run(.2f);
         Assert.Equal(1, LoadableObjectManager.loadedLevel);
         Assert.Empty(Host.Exceptions);
@@ -542,17 +571,15 @@ public class LevelPlayTests : GameTest
     public void TheSecondGameOverOffersTheShopWhenCoinsAllowAnUpgrade(int coins, int group)
     {
         Play(saved: d => d.coins = coins);
-        GameOverScript over = GameOverScript.Instance;
         Die();
-        Tap(ControlsScript.Instance.gameOverRestartControl.gameObject);
+        Tap(Controls.gameOverRestartControl);
         Die();
-        Assert.True(over.groups[group].activeSelf);
+        Assert.True(GameOverScript.Instance.groups[group].activeSelf);
         if (group != 2) return;
-        Tap(over.shop.gameObject);
+        Tap(GameOverScript.Instance.shop);
         Host.Run(.2f);
         Assert.Equal(1, LoadableObjectManager.loadedLevel);
-        Assert.True(NewMenuScript.JumpToShop);
-        Assert.True(ShopManager.fromGame);
+        Assert.True(NewMenuScript.JumpToShop && ShopManager.fromGame);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -565,8 +592,8 @@ public class LevelPlayTests : GameTest
         for (int i = 0; i < 4; i++)
         {
             Assert.Equal(0, Ads.AdService.InterstitialsShown);
-            Tap(ControlsScript.Instance.pauseControl.gameObject);
-            Tap(ControlsScript.Instance.restartControl.gameObject);
+            Tap(Controls.pauseControl);
+            Tap(Controls.restartControl);
             Host.Run(1);
         }
         Assert.Equal(5, GameState.GameStartCount);

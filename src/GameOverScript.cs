@@ -93,6 +93,7 @@ public class GameOverScript : LoadableObject
         MusicScript.Instance.PlayGameMusic();
         SpawnerScript.Instance.Active = true;
         CanvasScript.Instance.OnGameStart();
+        QuestInformer.Instance.OnGameStart();
         // The panel is shown at this point, so this toggle hides it and resumes play.
         call();
         StarScoreDisplay.Instance.OnLevelReset();

@@ -29,8 +29,7 @@ public static class GameScene
     {
         O("Main Camera", null, typeof(Camera), typeof(CameraShakeScript)).tag = "MainCamera";
         Camera.main.transform.position = new Vector3(0, 0, -10);
-        var top = Border("Ceiling", 5).AddComponent<TopBorderScript>();
-        top.DefaultViewportPos = new Vector3(.5f, 1, 0); top.SecretViewportPos = new Vector3(.5f, 1.2f, 0);
+        Border("Ceiling", 5).AddComponent<TopBorderScript>().DefaultViewportPos = new Vector3(.5f, 1, 0);
         Border("Water", -5);
         O("SwipeHand", null, typeof(Animator), typeof(SwipeHandScript));
     }
@@ -51,7 +50,6 @@ public static class GameScene
         var music = C<MusicScript>("Music", null, typeof(AudioSource));
         music.mixer = new AudioMixer(); music.standard = new AudioMixerSnapshot(); music.effected = new AudioMixerSnapshot();
         var speed = C<ProgressiveSpeedScript>("Speed", null);
-        speed.percentage = C<Text>("Percent", speed.gameObject);
         speed.increaseInterval = 5; speed.increaseStep = .05f; speed.maxSpeedBoost = 1.5f; speed.maxSpawnBoost = 2;
         var bg = C<BackgroundPooler>("Background", null);
         bg.parents = new[] { O("Plains", bg.gameObject), O("Mountains", bg.gameObject) };
@@ -111,7 +109,6 @@ public static class GameScene
         weapon.transform.position = new Vector3(1.5f, .3f);
         var ws = Art(weapon.GetComponent<WeaponScript>());
         ws.wc = cooldown; ws.cooldowns = new[] { 2f, 1.5f, 1f, .5f }; ws.maxCharge = new Vector3(8, 4, 0);
-        ws.rainbow = C<ParticleSystem>("Rainbow", weapon);
 
         var hero = O("MH", null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(CloakRoomAnimation), typeof(MHControlScript));
         hero.tag = "Player";
@@ -124,7 +121,7 @@ public static class GameScene
         mh.shieldCollider = (mh.shield = C<SpriteRenderer>("Shield", hero, typeof(CircleCollider2D))).GetComponent<Collider2D>();
         mh.Limits = Enumerable.Repeat(new Vector2(-1.5f, 3), 4).ToArray(); mh.accel = new[] { 6f, 7f, 8f, 9f };
         mh.repair1 = new[] { "Repair1", "Repair1-2" }; mh.repair2 = new[] { "Repair2", "Repair2-2" };
-        mh.gamePos = new Vector3(.2f, .6f, 0); mh.menuPos = new Vector3(.5f, .5f, 0);
+        mh.gamePos = new Vector3(.2f, .6f, 0);
         mh.upControl = up.GetComponent<HoldControl>(); mh.afterUpControl = up.GetComponent<InputEndedControl>();
         mh.fireControl = fire.GetComponent<ViewportHoldControl>(); mh.releaseControl = fire.GetComponent<InputEndedControl>();
         mh.bonus = Button<BonusControl>("Bonus", ctl.gameObject, -7.5f, 4.2f);
@@ -153,7 +150,7 @@ public static class GameScene
         over.controls = row = Row(over.gameObject, 2.5f, "ToMenu", "Again");
         ctl.gameOverResetControl = row[0]; ctl.gameOverRestartControl = row[1];
         over.resume = Row(over.groups[1], 2.5f, "Resume")[0]; over.shop = Row(over.groups[2], 2.5f, "Shop")[0];
-        over.xPositions = Enumerable.Repeat(new Vector2(-2, 2), 3).ToArray(); over.numObjs = new GameObject[0];
+        over.xPositions = Enumerable.Repeat(new Vector2(-2, 2), 3).ToArray();
 
         var cleared = C<LevelClearedScript>("LevelCleared", null, typeof(Animator));
         cleared.transform.position = new Vector3(0, 0, -5);
@@ -557,6 +554,9 @@ public class LevelPlayTests : GameTest
         Assert.True(Hero.working);
         Assert.Equal(1f, StarScoreDisplay.Instance.value);
         Assert.InRange(Hero.transform.position.y, 0, 2);
+        float distance = Quests[0].progress;
+        Fly(1);
+        Assert.True(Quests[0].progress > distance); // the level goes on
 
         Die();
         Tap(Controls.gameOverResetControl);

@@ -24,8 +24,12 @@ public static class BootScene
         canvasScript.bint = Child(canvas, "Bonus", typeof(BonusInterface)).GetComponent<BonusInterface>();
         canvasScript.bint.elements = new BonusElement[4];
         for (int i = 0; i < 4; i++) canvasScript.bint.elements[i] = Element(canvasScript.bint.gameObject, i);
-        var informer = Child(canvas, "QuestInformer", typeof(QuestInformer)).GetComponent<QuestInformer>();
-        informer.obj = Child(informer.gameObject, "Text", typeof(Text)).GetComponent<Text>();
+        var informer = Child(canvas, "QuestInfo", typeof(Text), typeof(QuestInformer)).GetComponent<QuestInformer>();
+        informer.obj = canvasScript.questInfo = informer.GetComponent<Text>();
+        informer.images = new GameObject[0];
+        informer.xLimits = new Vector2(-12, 12);
+        informer.y = 4;
+        informer.speed = new Vector3(-6, 0, 0);
 
         var spawner = new GameObject("Spawner", typeof(SpawnerScript)).GetComponent<SpawnerScript>();
         spawner.World1 = World(spawner.gameObject, 1);

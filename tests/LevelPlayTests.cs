@@ -58,7 +58,7 @@ public static class GameScene
         bg.environment = new[] { C<VisualPooler>("env-w1", bg.gameObject), C<VisualPooler>("env-w2", bg.gameObject) };
         bg.layers = Layers(); bg.layers2 = Layers(); bg.SecretLevel = new List<Layer>();
 
-        // The boot canvas: lives, coins, weapon cooldown and bonus timers in its hideable slots, the quest ticker.
+        // The boot canvas: lives, coins, weapon cooldown and bonus timers in its hideable slots.
         CanvasScript cs = CanvasScript.Instance;
         cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
         foreach (BonusElement e in cs.bint.elements) Art(e.numbers).images = new Image[0];
@@ -74,9 +74,6 @@ public static class GameScene
         var timers = slot[6].AddComponent<BonusTimers>();
         timers.images = new[] { C<Image>("Shield", slot[6]), C<Image>("Slow", slot[6]) };
         timers.texts = new[] { C<Text>("ShieldTime", slot[6]), C<Text>("SlowTime", slot[6]) };
-        var ticker = C<QuestInformer>("QuestInfo", cs.gameObject, typeof(Text));
-        ticker.obj = cs.questInfo = ticker.GetComponent<Text>();
-        ticker.images = new GameObject[0]; ticker.xLimits = new Vector2(-12, 12); ticker.y = 4; ticker.speed = new Vector3(-6, 0, 0);
 
         // The spawner's regular pools (coins, parachutes) and each world-1 level's barons and quests.
         SpawnerScript spawner = SpawnerScript.Instance;

@@ -36,6 +36,7 @@ public class ShieldHandScript : LoadableObject
 
     protected override void Awake()
     {
+        base.Awake();
         Instance = this;
         Active = false;
         anim = GetComponent<Animator>();

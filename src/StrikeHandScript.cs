@@ -36,6 +36,7 @@ public class StrikeHandScript : LoadableObject {
     int phase;
 
     protected override void Awake() {
+        base.Awake();
         Instance = this;
         Active = false;
 

@@ -14,8 +14,11 @@ public class BonusControl : BaseControl
     private static float radius = 0.7f;
     private Vector3 touchPos;
     private Vector2 startPos;
-    private int trackedId = -1;
+    // The bonus finger is kept in BonusInterface, where the fire and release controls read it to
+    // skip that finger.
+    private int trackedId { get { return BonusInterface.Instance.TrackedId; } set { BonusInterface.Instance.TrackedId = value; } }
     private int alignment = -1;
+    private bool ended;
 
     /// <summary>
     /// 0 means no target, 1 to 4 pick the circle.
@@ -30,6 +33,7 @@ public class BonusControl : BaseControl
         BonusInfo.Instance.HideInfo();
         trackedId = -1;
         alignment = -1;
+        ended = false;
     }
 
     /// <summary>
@@ -55,6 +59,11 @@ public class BonusControl : BaseControl
 
     void Update()
     {
+        // A finished gesture keeps its finger for the frame it ended in, so controls updated
+        // after this one still skip it; it is let go here, on the next frame.
+        if (ended)
+            reset();
+
         if (!Active)
             return;
 
@@ -101,7 +110,7 @@ public class BonusControl : BaseControl
                             // resets.
                             if (alignment != -1)
                                 action();
-                            reset();
+                            ended = true;
                             return;
                         }
                         
@@ -135,7 +144,7 @@ public class BonusControl : BaseControl
                         action();
                     }
 
-                    reset();
+                    ended = true;
                 }
         }
 

@@ -27,10 +27,10 @@ public class BonusInterface : LoadableObject
 
     private int trackedId = -1;
     public int TrackedId
-    { get { return trackedId; } }
+    { get { return trackedId; } set { trackedId = value; } }
 
     private bool movingObjectActive = false;
-    public bool MovingObjectActive { get { return movingObjectActive; }
+    public bool MovingObjectActive { get { return movingObjectActive || trackedId != -1; }
         set { moving.SetActive(value); movingObjectActive = value; }
     }
 

@@ -99,13 +99,13 @@ namespace LevelLoader{
         }
 
 		/// <summary>
-		/// Only levels 2 and 4 start the cycle; any other level removes the sun.
+		/// Level 4 starts the cycle here; level 2 starts it on the GameStart that SpawnerScript sends
+		/// on that load. Any other level removes the sun.
 		/// </summary>
 		public override void OnLevelLoad (int level)
 		{
 			switch(level){
 			case 2:
-				OnGameStart ();
 				break;
 			case 4:
 				OnGameStart ();

@@ -34,12 +34,12 @@ public class CameraShakeScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the shake but leaves shaking as it is, so after a reset mid-shake later CameraShake
-    /// calls keep returning early.
+    /// Stops the shake and clears shaking, so the next CameraShake runs.
     /// </summary>
     public static void Reset()
     {
         Instance.StopAllCoroutines();
+        shaking = false;
         Instance.transform.position = DefaultPosition;
         return;
     }

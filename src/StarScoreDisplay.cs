@@ -89,7 +89,7 @@ public class StarScoreDisplay : LoadableObject {
             stars[(int)data].state = State.Half;
 
         if ((int)data <= maxValue / step) {
-            for (int i = (int)data; i < stars.Length; i++) {
+            for (int i = (int)data + 1; i < stars.Length; i++) {
                 stars[i].state = State.Empty;
             }
         }

@@ -53,11 +53,9 @@ public static class BonusActions
     public static void BonusSwipe()
     {
         int r = MHControlScript.Instance.bonus.Result;
-        // && binds tighter than ||, so this skips on no result, on a power whose icon is not shown
-        // (not unlocked yet), on the fist while already invincible, or on result 4 while the swipe
-        // hand is slowed.
-        if (r == 0 || !BonusInterface.Instance.elements[r - 1].obj.activeSelf ||
-            r == 3 && MHControlScript.Instance.Invincible ||
+        // && binds tighter than ||, so this skips on no result, on the fist while already
+        // invincible, or on result 4 while the swipe hand is slowed.
+        if (r == 0 || r == 3 && MHControlScript.Instance.Invincible ||
             r == 4 && SwipeHandScript.slowed)
             return;
         BonusInterface.Instance.Action(r - 1);

@@ -277,8 +277,8 @@ public class BonusHudTests : GameTest
     public void J13_EachPowerUnlocksAfterItsLevel()
     {
         StartLevel();
-        Swipe(2);
-        Assert.False(SwipeHandScript.slowed);
+        // Grade 1 shows the shield's icon alone.
+        Assert.Equal(new[] { false, false, false, true }, BonusInterface.Instance.elements.Select(e => e.obj.activeSelf).ToArray());
         foreach (var step in new[] { (0, 1), (4, 1), (1, 2), (1, 2), (4, 3), (6, 4), (6, 4) })
         {
             BonusInterface.SetGrade(step.Item1);

@@ -23,7 +23,7 @@ namespace GooglePlayGames
         public bool authenticated { get; private set; }
         public int LeaderboardsShown { get; private set; }
         public void Authenticate(Action<bool> callback) { authenticated = Host.SignInAnswer; callback(authenticated); }
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(authenticated); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (authenticated) Host.Achievements.Add(achievementID); callback(authenticated); }
         public void ReportScore(long score, string board, Action<bool> callback) { callback(authenticated); }
         public void ShowLeaderboardUI() { if (authenticated) LeaderboardsShown++; }
     }

@@ -13,6 +13,9 @@ namespace UnityEngine
         /// <summary>What the platform's sign-in answers (Social.localUser.Authenticate).</summary>
         public static bool SignInAnswer = true;
 
+        /// <summary>Achievements the sign-in service took (Social.ReportProgress while signed in), oldest first.</summary>
+        public static readonly List<string> Achievements = new List<string>();
+
         /// <summary>Exceptions that messages threw; as in Unity they were logged and the frame went on.</summary>
         public static IReadOnlyList<Exception> Exceptions { get { return Engine.exceptions; } }
 
@@ -26,7 +29,7 @@ namespace UnityEngine
         }
 
         /// <summary>Clears the world between runs: all objects, time, input and registered scenes.</summary>
-        public static void Clear() { Engine.Clear(); SignInAnswer = true; }
+        public static void Clear() { Engine.Clear(); SignInAnswer = true; Achievements.Clear(); }
 
         /// <summary>Registers the builder of a scene's objects, run by SceneManager.LoadScene(index).</summary>
         public static void RegisterScene(int index, Action build) { Engine.scenes[index] = build; }

@@ -71,9 +71,10 @@ public class TimerManager : LoadableObject {
                 toAdd.Clear();
             }
 
-            foreach (Timer timer in timers)
+            // By index: a timer's action may load a level, whose Reset empties the list.
+            for (int i = 0; i < timers.Count; i++)
             {
-                timer.step(Time.deltaTime);
+                timers[i].step(Time.deltaTime);
             }
         }
     }

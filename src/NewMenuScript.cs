@@ -527,7 +527,7 @@ public class NewMenuScript : MonoBehaviour
 			{
 				r.DOFade(0, 0.7f);
 			}
-			IntroLevel.first = false;
+			IntroLevel.first = !GameState.TutorialFinished;
 			ComicsScript.state = 0;
 			Invoke("SwitchPage", 0.7f);
 		}

@@ -306,6 +306,8 @@ public class Tutorial : MonoBehaviour
     public void ShieldTutorialPause()
     {
         LoadableObjectManager.Pause(true);
+        // The pause turns the controls off; the shield gesture (BonusInterface.Action) ends it.
+        MHControlScript.Instance.bonus.Active = true;
         TutorialText.Instance.Set(4, new Vector3(4.2f, -2.2f, 0), 0f);
         TutorialMask.Instance.Set(new Vector3(1.8f, -4.2f, 0));
         state = TutorialState.Shield;

@@ -71,8 +71,8 @@ public class ComicsPage
 			{
 				elements[2].transform.DOMoveX(-3.9f, 0.2f).OnComplete(delegate
 				{
-					elements[2].transform.DOMoveX(-4f, 0.1f);
-				}).OnComplete(FollowUp);
+					elements[2].transform.DOMoveX(-4f, 0.1f).OnComplete(FollowUp);
+				});
 			});
 		}
 	}

@@ -158,7 +158,7 @@ public class IntroLevel : MonoBehaviour
                         NewMenuScript.JumpToMap = true;
                         MenuQuestDisplay.chapter = 0;
                         MenuQuestDisplay.part = 0;
-                        // Resets the flag so a later visit starts at the intro again.
+                        // Resets the flag; NewMenuScript.startGame sets it again from TutorialFinished.
                         first = true;
                         ControlsScript.Instance.setPauseVisible(true);
                         ControlsScript.Instance.pauseControl.Active = true;

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Hand that comes down, grabs the player, carries him to holdPosition and holds him for the next
-/// lesson (state 0 attack, then coins); it lets go once the lesson clears MHControlScript.Intro.
+/// Hand that comes down, grabs the player, carries him to holdPosition and holds him for the
+/// attack lesson (state 0; Tutorial counts state up when it ends); it lets go once the lesson clears
+/// MHControlScript.Intro.
 /// </summary>
 public class TutorialHand : MonoBehaviour
 {
@@ -36,10 +37,6 @@ public class TutorialHand : MonoBehaviour
             LoadableObjectManager.Pause(true);
             Tutorial.Instance.attack.enabled = true;
             Tutorial.Instance.AttackTutorial();
-        }
-        else
-        {
-            Tutorial.Instance.ShowCoinTutorial();
         }
     }
 

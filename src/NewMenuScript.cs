@@ -669,7 +669,7 @@ public class NewMenuScript : MonoBehaviour
 	}
     void AuthCallback(bool res)
     {
-        GameState.GooglePlayAuth = true;
+        GameState.GooglePlayAuth = res;
     } 
 	void selectChapter(int id)
 	{

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Result card opened from the level-cleared screen, showing the moustaches won in that level;
-/// its close control hides it again.
+/// Result card opened from the level-cleared screen, showing the moustaches won in that level.
 /// </summary>
 public class ShareScreen : MonoBehaviour
 {
@@ -14,7 +13,6 @@ public class ShareScreen : MonoBehaviour
 
     public SpriteRenderer moustache;
     public Sprite[] moustacheSprites;
-    public PushControl close;
 
     public bool Active
     {
@@ -28,11 +26,6 @@ public class ShareScreen : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        close.Active = true;
-        close.OnActivate += delegate
-        {
-            Active = false;
-        };
         gameObject.SetActive(false);
     }
 }

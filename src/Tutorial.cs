@@ -271,9 +271,9 @@ public class Tutorial : MonoBehaviour
 
     public void ParachuteCheck()
     {
-        // Exact float equality: the lesson finishes only when value hits this sum precisely;
+        // The lesson finishes once the lives are full (a parachute caught unhurt heals above it);
         // otherwise pool 1 spawns again every 7 seconds.
-        if (StarScoreDisplay.Instance.value == StarScoreDisplay.maxValue - 1f + StarScoreDisplay.Grade / 3f)
+        if (StarScoreDisplay.Instance.value >= StarScoreDisplay.maxValue - 1f + StarScoreDisplay.Grade / 3f)
         {
             // Guards against a second hand spawn if this check runs again before the timer is
             // gone.

@@ -294,6 +294,25 @@ public class TutorialTests : GameTest
         RunUntil(() => LoadableObjectManager.loadedLevel == 4, 2);
     }
 
+    /// <summary>Movement: tap, mask and text show the way until the hero hits the ceiling; then five climbers passed.</summary>
+    void MovementAndObstacles()
+    {
+        Host.Run(1.2f);
+        Assert.Equal(Tutorial.TutorialState.Movement, Tutorial.state);
+        Assert.True(TutorialTap.Instance.gameObject.activeSelf && TutorialMask.Instance.gameObject.activeSelf);
+        Assert.Equal(Hints[0], TutorialText.Instance.text.text);
+        RunUntil(() => Tutorial.state != Tutorial.TutorialState.Movement, 4, () => Touch(Hero.upControl.transform.position, TouchPhase.Stationary));
+        Assert.False(TutorialText.Instance.gameObject.activeSelf || TutorialTap.Instance.gameObject.activeSelf);
+        RunUntil(() => Tutorial.MovingTutotialState == 5, 40, Fly(0.6f));
+        Assert.EndsWith("5/5", InfoPanel.Instance.text.text);
+    }
+
+    static void TapSea()
+    {
+        Touch(Vector3.zero, TouchPhase.Began); Host.RunFrame(1f / 30);
+        Touch(Vector3.zero, TouchPhase.Ended); Host.RunFrame(1f / 30);
+    }
+
     [Fact]
     public void NewPlayerGoesThroughTheTutorialLessonsToTheMenuAndItIsSaved()
     {
@@ -304,17 +323,7 @@ public class TutorialTests : GameTest
         RunUntil(() => LoadableObjectManager.loadedLevel == 4, 2);
         Assert.False(IntroLevel.first);
 
-        // Movement: the tap, the mask and the text show the way until the hero hits the ceiling.
-        Host.Run(1.2f);
-        Assert.Equal(Tutorial.TutorialState.Movement, Tutorial.state);
-        Assert.True(TutorialTap.Instance.gameObject.activeSelf && TutorialMask.Instance.gameObject.activeSelf);
-        Assert.Equal(Hints[0], TutorialText.Instance.text.text);
-        RunUntil(() => Tutorial.state != Tutorial.TutorialState.Movement, 4, () => Touch(Hero.upControl.transform.position, TouchPhase.Stationary));
-        Assert.False(TutorialText.Instance.gameObject.activeSelf || TutorialTap.Instance.gameObject.activeSelf);
-
-        // Obstacles: five climbers passed.
-        RunUntil(() => Tutorial.MovingTutotialState == 5, 40, Fly(0.6f));
-        Assert.EndsWith("5/5", InfoPanel.Instance.text.text);
+        MovementAndObstacles();
 
         // Parachute: a climber hits, the hint pauses the game until a tap, a parachute repairs.
         var lives = StarScoreDisplay.Instance;
@@ -322,8 +331,7 @@ public class TutorialTests : GameTest
         Assert.Equal(Hints[2], TutorialText.Instance.text.text);
         Assert.True(PauseScript.paused);
         Host.Run(1.6f);
-        Touch(Vector3.zero, TouchPhase.Began); Host.RunFrame(1f / 30);
-        Touch(Vector3.zero, TouchPhase.Ended); Host.RunFrame(1f / 30);
+        TapSea();
         float least = lives.value;
         RunUntil(() => Tutorial.Instance.hand.gameObject.activeSelf, 12, () => { Fly(-1.6f)(); least = Math.Min(least, lives.value); });
         Assert.Equal(2, least);
@@ -387,5 +395,29 @@ public class TutorialTests : GameTest
         Host.Run(1);
         Assert.Equal(-4f, frame.position.x, 3);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ParachuteLessonEndsAlsoForAHeroWhoCatchesAParachuteUnhurt()
+    {
+        BootPlay(null);
+        CustomLoadingManager.world = -1;
+        LoadableObjectManager.LoadLevel(4);
+        MovementAndObstacles();
+        RunUntil(() => TutorialText.Instance.gameObject.activeSelf, 6, Fly(0.6f));
+        Host.Run(1.6f);
+        TapSea();
+        RunUntil(() => Tutorial.Instance.hand.gameObject.activeSelf, 12, Fly(0.6f));
+        Assert.Equal(4, StarScoreDisplay.Instance.value);
+    }
+
+    [Fact]
+    public void PlayerWhoFinishedTheTutorialOpensTheIntroChapterStraightIntoIt()
+    {
+        GameState.TutorialFinished = true;
+        NewPlayerOpensTheIntroChapter();
+        Assert.False(IntroLevel.first);
+        Host.Run(1.2f);
+        Assert.Equal(Tutorial.TutorialState.Movement, Tutorial.state);
     }
 }

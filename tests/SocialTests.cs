@@ -1,16 +1,148 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using GooglePlayGames;
+using pelrarix;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static TutorialTests;
 
-// J33 Play Games, Facebook and sharing; J35 debug tools. The menu (scene 1) holds what NewMenuScript's
-// Awake and these jobs reach.
+// J33 Play Games, Facebook and sharing; J35 debug tools. Also the boot scene's play objects and the menu
+// (scene 1) with what NewMenuScript's Awake and the jobs reach, which TutorialTests uses too.
 public class SocialTests : GameTest
 {
+    internal static T C<T>(GameObject parent, string name, params Type[] more) where T : Component
+    {
+        var types = more.Concat(new[] { typeof(T) }).ToArray();
+        return (parent == null ? Make(name, types) : Child(parent, name, types)).GetComponent<T>();
+    }
+
+    internal static PushControl Btn(GameObject parent, string name, Vector3 at)
+    {
+        var b = C<PushControl>(parent, name, typeof(BoxCollider), typeof(SpriteRenderer));
+        b.transform.position = at;
+        return b;
+    }
+
+    /// <summary>Boots with the game's persistent play objects in scene 0 beside the example's.</summary>
+    internal static void BootPlay(Action menu)
+    {
+        SceneManager.sceneLoaded += (s, m) => { if (s.buildIndex == 0) Host.Build(PlayObjects); };
+        Boot(menu);
+        Host.RegisterScene(3, TutorialTests.Comics);
+        Host.RegisterScene(4, TutorialTests.TutorialScene);
+    }
+
+    static void PlayObjects()
+    {
+        Make("ScreenInfo", typeof(ScreenInfo));
+        GameObject canvas = CanvasScript.Instance.gameObject;
+        foreach (BonusElement e in CanvasScript.Instance.bint.elements) e.numbers.images = new[] { C<Image>(e.numbers.gameObject, "Digit") };
+        Make("Timers", typeof(TimerManager));
+        var music = C<MusicScript>(null, "Music", typeof(AudioSource));
+        music.mixer = new AudioMixer(); music.standard = new AudioMixerSnapshot(); music.effected = new AudioMixerSnapshot();
+        var speed = C<ProgressiveSpeedScript>(null, "Speed");
+        speed.maxSpeedBoost = 2; speed.maxSpawnBoost = 1; speed.increaseInterval = 10;
+        var fx = C<SpecialEffects>(null, "Effects");
+        fx.poolSize = 1; fx.animNames = new string[6];
+        fx.prefabs = Enumerable.Range(0, 6).Select(i => Host.Prefab("fx" + i, typeof(Animator))).ToArray();
+        var money = C<MoneyInfo>(null, "Money");
+        money.text = C<Text>(money.gameObject, "Coins"); money.altText = C<Text>(money.gameObject, "AltCoins");
+        money.words = C<Text>(money.gameObject, "Words"); money.texts = new[] { "Монеты", "Coins" };
+        money.primary = Child(money.gameObject, "Primary"); money.secondary = Child(money.gameObject, "Secondary");
+        var bg = C<BackgroundPooler>(null, "Background");
+        bg.environment = new[] { C<VisualPooler>(bg.gameObject, "Environment") };
+        bg.backcam = Child(bg.gameObject, "BackCam").transform;
+        bg.parents = bg.envParents = new GameObject[0];
+        bg.layers = new List<Layer>(); bg.layers2 = new List<Layer>(); bg.SecretLevel = new List<Layer>();
+
+        var mh = C<MHControlScript>(null, "MH", typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(CloakRoomAnimation));
+        mh.tag = "Player";
+        mh.CloakRoomElementsController = mh.GetComponent<CloakRoomAnimation>();
+        mh.CloakRoomElementsController.elements = new Transform[0];
+        mh.CloakRoomUpgrades = new GameObject[0];
+        mh.hand = C<Animator>(mh.gameObject, "Hand", typeof(SpriteRenderer));
+        mh.hole = Child(mh.gameObject, "Hole", typeof(Animator));
+        mh.flames = Child(mh.gameObject, "Flames", typeof(Animator));
+        mh.baloon = Child(mh.gameObject, "Baloon", typeof(Animator));
+        mh.shield = C<SpriteRenderer>(mh.gameObject, "Shield", typeof(BoxCollider2D));
+        mh.shieldCollider = mh.shield.GetComponent<BoxCollider2D>();
+        mh.lives = Child(canvas, "Lives", typeof(RectTransform), typeof(StarScoreDisplay));
+        var stars = mh.lives.GetComponent<StarScoreDisplay>();
+        stars.step = 1; stars.DefaultTweenPositions = new Vector3[4];
+        mh.Limits = new[] { new Vector2(-1.5f, 3) }; mh.accel = new[] { 6f };
+        mh.repair1 = mh.repair2 = new[] { "Repair" };
+        mh.gamePos = new Vector3(0.3f, 0.5f, 0);
+        C<ArrowScript>(mh.gameObject, "Arrow").maxCharge = Vector3.one;
+        var weapon = C<WeaponScript>(null, "Weapon", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AudioSource));
+        weapon.tag = "Weapon";
+        weapon.transform.position = Vector3.right;
+        weapon.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        weapon.cooldowns = new[] { 0.5f }; weapon.looks = new Sprite[1]; weapon.maxCharge = new Vector3(20, 3, 0);
+        weapon.wc = C<WeaponCooldown>(weapon.gameObject, "Cooldown");
+        weapon.wc.mat = new Material();
+        weapon.rainbow = C<ParticleSystem>(weapon.gameObject, "Rainbow");
+        mh.weapon = weapon.gameObject;
+
+        var controls = C<ControlsScript>(null, "Controls");
+        controls.pauseControl = Btn(controls.gameObject, "Pause", new Vector3(7.5f, 4.3f, 0));
+        controls.resetControl = Btn(controls.gameObject, "Reset", new Vector3(0, 30, 0));
+        controls.restartControl = Btn(controls.gameObject, "Restart", new Vector3(0, 32, 0));
+        controls.gameOverResetControl = Btn(controls.gameObject, "GameOverReset", new Vector3(0, 34, 0));
+        controls.gameOverRestartControl = Btn(controls.gameObject, "GameOverRestart", new Vector3(0, 36, 0));
+        controls.levelClearedResetControl = Btn(controls.gameObject, "ClearedReset", new Vector3(0, 38, 0));
+        controls.levelClearedNext = Btn(controls.gameObject, "ClearedNext", new Vector3(0, 40, 0));
+        // The in-game controls: climb on the left half, throw on the right, the bonus gesture below.
+        var up = Child(controls.gameObject, "Up", typeof(BoxCollider), typeof(HoldControl), typeof(InputEndedControl));
+        up.transform.position = new Vector3(-4.4f, -2, 0);
+        up.transform.localScale = new Vector3(8, 6, 1);
+        mh.upControl = up.GetComponent<HoldControl>(); mh.afterUpControl = up.GetComponent<InputEndedControl>();
+        var fire = Child(controls.gameObject, "Fire", typeof(BoxCollider), typeof(ViewportHoldControl), typeof(InputEndedControl));
+        fire.transform.localScale = new Vector3(8, 6, 1);
+        mh.fireControl = fire.GetComponent<ViewportHoldControl>(); mh.releaseControl = fire.GetComponent<InputEndedControl>();
+        mh.fireControl.ViewportCoords = new Vector3(0.75f, 0.3f, 0);
+        mh.bonus = C<BonusControl>(controls.gameObject, "BonusControl", typeof(BoxCollider));
+        mh.bonus.transform.position = new Vector3(1.8f, -4.2f, -1);
+        mh.bonus.transform.localScale = new Vector3(1.5f, 1.5f, 1);
+        var info = C<BonusInfo>(null, "BonusInfo");
+        info.circles = Enumerable.Range(0, 4).Select(i => Child(info.gameObject, "Circle" + i)).ToArray();
+
+        var pause = C<PauseScript>(null, "PausePanel", typeof(Animator));
+        pause.elements = new[] { Child(pause.gameObject, "Paused"), Child(pause.gameObject, "Continue") };
+        pause.StandardElements = pause.ChallengeElements = new GameObject[0];
+        pause.AltContinue = Btn(pause.gameObject, "AltContinue", new Vector3(0, 42, 0));
+        pause.SwitchMusic = Btn(pause.gameObject, "Music", new Vector3(0, 44, 0));
+        pause.SwitchSound = Btn(pause.gameObject, "Sound", new Vector3(0, 46, 0));
+        pause.music = pause.sound = new Sprite[2];
+
+        var cleared = C<LevelClearedScript>(null, "LevelCleared", typeof(Animator));
+        cleared.elements = cleared.textLocals = new GameObject[0];
+        cleared.defaultScale = Vector3.one;
+        cleared.unlockInfo = Child(cleared.gameObject, "UnlockInfo");
+        cleared.LevelClearedRestart = Btn(cleared.gameObject, "Restart", new Vector3(-5, -3, 0));
+        cleared.ShareResult = Btn(cleared.gameObject, "Share", new Vector3(5, -3, 0));
+        var card = C<ShareScreen>(cleared.gameObject, "ShareScreen");
+        card.moustache = C<SpriteRenderer>(card.gameObject, "Moustache");
+        card.moustacheSprites = Enumerable.Range(0, 4).Select(i => new Sprite { name = "moustache" + i }).ToArray();
+
+        C<SwipeHandScript>(canvas, "SwipeHand", typeof(Animator));
+        C<ShieldHandScript>(canvas, "ShieldHand", typeof(Animator), typeof(SpriteRenderer)).movingTime = 0.5f;
+        var timers = C<BonusTimers>(canvas, "BonusTimers");
+        timers.images = new[] { C<Image>(timers.gameObject, "I0"), C<Image>(timers.gameObject, "I1") };
+        timers.texts = new[] { C<Text>(timers.gameObject, "T0"), C<Text>(timers.gameObject, "T1") };
+        var panel = C<InfoPanel>(canvas, "InfoPanel");
+        panel.alpha = 0.1f;
+        panel.text = C<Text>(panel.gameObject, "Text");
+        panel.barBase = Child(panel.gameObject, "Bar");
+        panel.barFill = C<RectTransform>(panel.barBase, "Fill");
+        panel.left = Child(panel.barBase, "Left"); panel.right = Child(panel.barBase, "Right");
+    }
+
     /// <summary>The main menu as scene 1: the book's pages and their controls.</summary>
     internal static void Menu()
     {

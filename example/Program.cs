@@ -58,13 +58,14 @@ public static class BootScene
         };
     }
 
-    // A world's ten levels: a pooler each, named as the pool manager keys them, with the level's EventInfo.
+    // A world's ten levels: a pooler each, named as the pool manager keys them ("1-3" is world 1, level 3, as
+    // BigSeagullScript and SabreSeagull look them up), with the level's EventInfo.
     static VisualPooler[] World(GameObject parent, int world)
     {
         var levels = new VisualPooler[GameState.size];
         for (int i = 0; i < levels.Length; i++)
         {
-            GameObject level = Child(parent, "w" + world + "-l" + (i + 1), typeof(VisualPooler), typeof(EventInfo));
+            GameObject level = Child(parent, world + "-" + (i + 1), typeof(VisualPooler), typeof(EventInfo));
             EventInfo info = level.GetComponent<EventInfo>();
             info.world = world;
             info.level = i + 1;

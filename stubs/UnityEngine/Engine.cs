@@ -460,7 +460,9 @@ namespace UnityEngine
                 return list;
             }
             if (!v.GetType().IsSerializable) return null;
-            object result = Activator.CreateInstance(v.GetType(), true);
+            // As Unity's serializer: the default constructor where there is one, else no constructor.
+            object result = v.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(v.GetType(), true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
             map[v] = result;
             CopyFields(v, result, map);
             return result;

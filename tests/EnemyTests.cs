@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using pelrarix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// J10-J12: enemy spawning, enemies and bosses. The boot scene holds the example's objects plus the persistent
+// ones these jobs reach; the menu opens after 3 s, then the level loads in scene 2 as StartGameFinal loads it.
+public class EnemyTests : GameTest
+{
+    static SpawnerScript sp;
+    static MHControlScript mh;
+    static GameObject weapon;
+
+    static GameObject O(string n, GameObject p, params Type[] t)
+    {
+        var g = new GameObject(n, t);
+        if (p) g.transform.SetParent(p.transform, false);
+        return g;
+    }
+    static T C<T>(string n, GameObject p, params Type[] t) where T : Component { return O(n, p, t.Append(typeof(T)).ToArray()).GetComponent<T>(); }
+    static GameObject Cam() { var c = O("Main Camera", null, typeof(Camera)); c.tag = "MainCamera"; return c; }
+    static GameObject[] Many(int n, GameObject p) { return Enumerable.Range(0, n).Select(i => O("e" + i, p)).ToArray(); }
+
+    static IntervalSpawner Every(float min, float max, Vector3 pos, Vector3 speed)
+    {
+        var s = ScriptableObject.CreateInstance<IntervalSpawner>();
+        s.Interval = new GenerationInterval(min != max, min, max);
+        s.Position = new GenerationPosition(false, pos, pos);
+        s.Speed = new Speed(false, speed, speed);
+        return s;
+    }
+
+    // A pool of a prefab wired as the prefab would be: sprite, animator, sound, colliders, the unit's script and spawner.
+    static T Pool<T>(VisualPooler v, string tag, Spawner s, int size = 2, bool trigger = false, params Type[] t) where T : PoolableObject
+    {
+        var types = new[] { typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource) }.Concat(t.Length > 0 ? t : new[] { typeof(BoxCollider2D) });
+        GameObject prefab = Host.Prefab(tag, types.Append(typeof(T)).ToArray());
+        prefab.tag = tag;
+        foreach (var c in prefab.GetComponents<Collider2D>()) c.isTrigger = trigger;
+        T unit = prefab.GetComponent<T>();
+        if (unit is IntervalSpawnerObject) ((IntervalSpawnerObject)(object)unit).spawner = (IntervalSpawner)s;
+        if (unit is PatternSpawnerObject) ((PatternSpawnerObject)(object)unit).spawner = (PatternSpawner)s;
+        v.PrefabPools.Add(new PrefabPool { prefab = prefab, Name = v.name + tag, PoolSize = size, Spawner = s });
+        return unit;
+    }
+
+    static Quest Q(QuestController.QuestType type, string condition = "", float target = 1)
+    {
+        return new Quest { type = type, condition = condition, target = target, messages = new[] { "", "" } };
+    }
+
+    /// <summary>Boots, opens the menu and starts the level (world, level) in scene 2.</summary>
+    static void Play(int world, int level, Action scene0 = null, Action scene2 = null, params Quest[] quests)
+    {
+        UnityEngine.Random.InitState(7);
+        Host.RegisterScene(0, () => Boot(world, level, scene0, quests));
+        Host.RegisterScene(1, () => Cam());
+        Host.RegisterScene(2, () =>
+        {
+            Cam().AddComponent<CameraShakeScript>();
+            C<TopBorderScript>("TopBorder", null);
+            var timers = C<BonusTimers>("BonusTimers", null);
+            timers.images = new[] { C<Image>("i0", null), C<Image>("i1", null) };
+            timers.texts = new[] { C<Text>("t0", null), C<Text>("t1", null) };
+            C<SwipeHandScript>("SwipeHand", null, typeof(Animator));
+            var victory = C<BossVictoryScreen>("BossVictory", null, typeof(Animator), typeof(SpriteRenderer));
+            victory.rend = victory.GetComponent<SpriteRenderer>();
+            victory.bossPics = new Sprite[3];
+            if (scene2 != null) scene2();
+        });
+        SceneManager.LoadScene(0);
+        Host.Run(3.1f, 0.5f);
+        CustomLoadingManager.world = world;
+        CustomLoadingManager.level = level;
+        LoadableObjectManager.LoadLevel(2);
+        Host.Run(1.2f, 0.1f);
+    }
+
+    static void Boot(int world, int level, Action scene0, Quest[] quests)
+    {
+        // Started before the canvas hides, as its Start builds the stars that OnGameStart moves.
+        var lives = C<StarScoreDisplay>("Lives", null, typeof(RectTransform));
+        lives.step = 1;
+        lives.DefaultTweenPositions = new Vector3[4];
+        BootScene.Build();
+        GameObject canvas = GameObject.Find("Canvas");
+        lives.transform.SetParent(canvas.transform, false);
+        var cs = canvas.GetComponent<CanvasScript>();
+        cs.questInfo = C<Text>("QuestInfo", canvas);
+        cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
+        foreach (BonusElement e in cs.bint.elements) e.numbers.images = new Image[0];
+        var score = C<ScoreScript>("Score", canvas, typeof(RectTransform));
+        score.imagePrefab = Host.Prefab("Digit", typeof(Image));
+        score.numbers = new Sprite[10];
+        score.size = 3;
+        score.CoinRep = C<Image>("CoinRep", canvas);
+
+        sp = GameObject.Find("Spawner").GetComponent<SpawnerScript>();
+        sp.feathers = O("Feathers", sp.gameObject);
+        foreach (VisualPooler v in sp.World1.Concat(sp.World2).Concat(new[] { sp.ChallengeMode, sp.SecretLevel, sp.RegularPooler }))
+            v.InitializeOnAwake = false;
+        Pool<CoinScript>(sp.RegularPooler, "Coin", Every(4, 6, new Vector3(11, 4.5f), new Vector3(-2.5f, 0)), 1, true).CoinsFreq = Enumerable.Repeat(1f, 10).ToArray();
+        Pool<ParachuteManScript>(sp.RegularPooler, "Parachute", Every(15, 15, new Vector3(-4.4f, 6), new Vector3(0, -1)), 1, true);
+        var levels = world == 2 ? null : (world == 0 ? sp.World1 : sp.World2);
+        if (levels != null) levels[level].GetComponent<EventInfo>().quests = quests;
+
+        var hero = O("Hero", null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(MHControlScript));
+        hero.tag = "Player";
+        mh = hero.GetComponent<MHControlScript>();
+        mh.hand = C<Animator>("Hand", hero, typeof(SpriteRenderer));
+        mh.hole = O("Hole", hero, typeof(Animator));
+        mh.flames = O("Flames", hero, typeof(Animator));
+        mh.baloon = O("Baloon", hero, typeof(Animator));
+        mh.lives = lives.gameObject;
+        mh.CloakRoomUpgrades = new GameObject[0];
+        mh.CloakRoomElementsController = C<CloakRoomAnimation>("Cloak", hero);
+        mh.CloakRoomElementsController.elements = new Transform[0];
+        mh.shield = C<SpriteRenderer>("Shield", hero, typeof(CircleCollider2D));
+        mh.shieldCollider = mh.shield.GetComponent<Collider2D>();
+        mh.Limits = new[] { new Vector2(-1.5f, 3) };
+        mh.accel = new[] { 6f };
+        mh.repair1 = mh.repair2 = new[] { "Repair", "Repair", "Repair" };
+        mh.gamePos = new Vector3(0.25f, 0.5f);
+        C<ArrowScript>("Arrow", hero).maxCharge = Vector3.one;
+        var controls = O("Controls", hero);
+        mh.upControl = C<HoldControl>("Up", controls, typeof(BoxCollider));
+        mh.afterUpControl = C<InputEndedControl>("AfterUp", controls, typeof(BoxCollider));
+        mh.fireControl = C<ViewportHoldControl>("Fire", controls, typeof(BoxCollider));
+        mh.releaseControl = C<InputEndedControl>("Release", controls, typeof(BoxCollider));
+        mh.bonus = C<BonusControl>("Bonus", controls, typeof(BoxCollider));
+        weapon = O("Weapon", null, typeof(SpriteRenderer), typeof(AudioSource), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(WeaponScript));
+        weapon.tag = "Weapon";
+        mh.weapon = weapon;
+        var ws = weapon.GetComponent<WeaponScript>();
+        ws.cooldowns = new[] { 1f, 1f, 1f, 1f };
+        ws.looks = new Sprite[1];
+        ws.wc = C<WeaponCooldown>("Cooldown", weapon);
+        ws.wc.mat = new Material();
+
+        var cc = C<ControlsScript>("Controls", null);
+        BaseControl[] b = Enumerable.Range(0, 7).Select(i => (BaseControl)C<PushControl>("c" + i, cc.gameObject, typeof(BoxCollider), typeof(SpriteRenderer))).ToArray();
+        cc.pauseControl = b[0]; cc.resetControl = b[1]; cc.restartControl = b[2]; cc.gameOverResetControl = b[3];
+        cc.gameOverRestartControl = b[4]; cc.levelClearedResetControl = b[5]; cc.levelClearedNext = b[6];
+        var pause = C<PauseScript>("Pause", null, typeof(Animator));
+        pause.elements = pause.StandardElements = pause.ChallengeElements = new GameObject[0];
+        pause.AltContinue = pause.SwitchMusic = C<PushControl>("Music", pause.gameObject, typeof(BoxCollider));
+        pause.SwitchSound = C<PushControl>("Sound", pause.gameObject, typeof(BoxCollider));
+        var music = C<MusicScript>("Music", null, typeof(AudioSource));
+        music.mixer = new UnityEngine.Audio.AudioMixer();
+        music.standard = new UnityEngine.Audio.AudioMixerSnapshot();
+        music.effected = new UnityEngine.Audio.AudioMixerSnapshot();
+        music.InGame = music.InGame2 = new AudioClip[2];
+        music.BossMusic = new AudioClip[3];
+        C<TimerManager>("Timers", null);
+        var speed = C<ProgressiveSpeedScript>("Speed", null);
+        speed.percentage = C<Text>("Percent", speed.gameObject);
+        speed.increaseInterval = 3; speed.increaseStep = 0.5f; speed.maxSpeedBoost = 2; speed.maxSpawnBoost = 3;
+        var informer = C<QuestInformer>("Informer", null);
+        informer.obj = C<Text>("Ticker", informer.gameObject);
+        informer.images = new GameObject[0];
+        informer.xLimits = new Vector2(-10, 10);
+        informer.speed = Vector3.left;
+        var fx = C<SpecialEffects>("Effects", null);
+        fx.prefabs = Enumerable.Range(0, 7).Select(i => Host.Prefab("fx" + i, typeof(Animator))).ToArray();
+        fx.animNames = fx.prefabs.Select(p => p.name).ToArray();
+        fx.poolSize = 2;
+        var bg = C<BackgroundPooler>("Backgrounds", null);
+        bg.backcam = O("BackCam", bg.gameObject).transform;
+        bg.parents = Many(3, bg.gameObject);
+        bg.envParents = Many(3, bg.gameObject);
+        bg.environment = Enumerable.Range(0, 3).Select(i => C<VisualPooler>("env" + i, bg.gameObject)).ToArray();
+        Func<List<Layer>> layers = () => Enumerable.Range(0, 3).Select(i => new Layer
+        {
+            pool = new PrefabPool { prefab = Host.Prefab("Section", typeof(SpriteRenderer), typeof(RenderedObject)), PoolSize = 1 }
+        }).ToList();
+        bg.layers = layers();
+        bg.layers2 = layers();
+        bg.SecretLevel = new List<Layer>();
+        var bar = C<BossHealthBar>("BossBar", null);
+        bar.left = O("Outline", bar.gameObject);
+        bar.text = O("BossName", bar.gameObject);
+        bar.mat = new Material();
+        if (scene0 != null) scene0();
+    }
+
+    static VisualPooler LevelPooler { get { return CustomLoadingManager.world == 2 ? sp.SecretLevel : (CustomLoadingManager.world == 0 ? sp.World1 : sp.World2)[CustomLoadingManager.level]; } }
+    static List<PoolableObject> Live(string tag) { return sp.GetComponentsInChildren<PoolableObject>().Where(u => u.tag == tag || u.name.StartsWith(tag)).ToList(); }
+
+    static PatternSpawner Pattern(int n, Vector3 pos, Vector3 offset, float step, Vector3 speed, StepModifier mod = null)
+    {
+        var p = ScriptableObject.CreateInstance<PatternSpawner>();
+        p.Delay = new GenerationInterval(false, 0.5f, 0);
+        p.Step = new GenerationInterval(false, step, 0);
+        p.Position = new GenerationPosition(false, pos, pos);
+        p.Offset = new GenerationPosition(false, offset, offset);
+        p.Quantity = Count(n);
+        p.Speed = new Speed(false, speed, speed);
+        p.Modifier = mod ?? new StepModifier();
+        return p;
+    }
+    static ObjectQuantity Count(int n)
+    {
+        var q = (ObjectQuantity)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectQuantity));
+        q.min = n;
+        return q;
+    }
+
+    // Runs frames for the given time; the sizes of the waves (units a pool has just put at its spawn line, x 11).
+    static List<int> Waves(PrefabPool pool, float seconds)
+    {
+        var waves = new List<int>();
+        for (float end = Time.time + seconds; Time.time < end;)
+        {
+            Host.RunFrame(0.1f);
+            int n = pool.Pooled.Count(u => u.transform.position.x > 10.99f);
+            if (n > 0) waves.Add(n);
+        }
+        return waves;
+    }
+
+    static climberScript Climber(VisualPooler v, IntervalSpawner s, bool upsideDown = false)
+    {
+        var c = Pool<climberScript>(v, "Climber", s, 2);
+        c.top = C<BoxCollider2D>("top", c.gameObject);
+        c.bot = C<BoxCollider2D>("bot", c.gameObject);
+        c.up = C<BoxCollider2D>("up", c.gameObject);
+        c.upsideDown = upsideDown;
+        return c;
+    }
+
+    // J10: the level's pools spawn through their interval spawners, faster as the speed ramps up; units keep
+    // apart; a reset despawns them and the next start spawns again.
+    [Fact]
+    public void LevelPoolsSpawnOnTheirIntervalsFasterAsTheSpeedRampsAndAgainAfterAReset()
+    {
+        Play(0, 0, () =>
+        {
+            Climber(sp.World1[0], Every(3, 3, new Vector3(11, -2.5f), new Vector3(-2.5f, 0)));
+            Pool<BaronScript>(sp.World1[0], "Baron", Every(1, 1, new Vector3(11, -1), new Vector3(-3, 0)), 3);
+        });
+        PrefabPool barons = sp.World1[0].PrefabPools[1];
+        Assert.NotEmpty(Live("Climber"));
+        // A climber spawned at the bottom, so every baron comes at the safe height above it.
+        Assert.All(barons.Pooled, b => Assert.InRange(b.transform.position.y, 0.9f, 2.6f));
+        int slow = Waves(barons, 2).Sum();
+        Host.Run(3.4f, 0.1f);
+        Assert.Equal(2f, ProgressiveSpeedScript.Instance.CurrentSpeed);
+        int fast = Waves(barons, 2).Sum();
+        Assert.InRange(slow, 1, 3);
+        Assert.InRange(fast, 5, 7);
+
+        LoadableObjectManager.ResetLevel();
+        Host.RunFrame(1f / 30);
+        Assert.Empty(Live("Baron"));
+        Assert.Empty(Live("Climber"));
+        LoadableObjectManager.GameStart();
+        Host.Run(1.1f, 0.1f);
+        Assert.NotEmpty(Live("Baron"));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J10: a pattern spawns rows of its quantity centred on its position, and its modifier changes the next
+    // wave, mirrored back at its limits.
+    [Fact]
+    public void PatternWavesComeInCentredRowsThatChangeEachWave()
+    {
+        var mod = new StepModifier { QuantityModified = true, QModifier = new QuantityModifier { QuantityChange = Count(1), QuantityLimited = true, QuantityLimits = new Vector2(1, 4), InvertOnLimitReach = true } };
+        Play(0, 1, () => Pool<PatternHeliScript>(sp.World1[1], "Heli", Pattern(3, new Vector3(11, 0), Vector3.up, 1, new Vector3(-4, 0), mod), 4));
+        PrefabPool helis = sp.World1[1].PrefabPools[0];
+        Assert.Equal(new[] { -1f, 0f, 1f }, helis.Pooled.Select(h => (float)Math.Round(h.transform.position.y, 2)).OrderBy(y => y));
+        Assert.Equal(new[] { 4, 3, 2, 1, 2 }, Waves(helis, 4).Take(5));
+        Assert.Empty(Host.Exceptions);
+    }
+}

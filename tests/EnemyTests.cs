@@ -275,4 +275,128 @@ public class EnemyTests : GameTest
         Assert.Equal(new[] { 4, 3, 2, 1, 2 }, Waves(helis, 4).Take(5));
         Assert.Empty(Host.Exceptions);
     }
+
+    // The hero flies as a player holds up: held while below the middle of the screen.
+    static void Fly(float seconds)
+    {
+        for (float end = Time.time + seconds - 1e-4f; Time.time < end;)
+        {
+            if (mh.transform.position.y < 0) Host.Key(KeyCode.W);
+            Host.RunFrame(0.1f);
+        }
+    }
+
+    // The hero's weapon, launched, reaches the target: the contact comes from the 2D physics in the next frame.
+    static void Hit(Component target)
+    {
+        mh.weaponSet();
+        weapon.transform.position = target.transform.position;
+        Host.RunFrame(1f / 30);
+    }
+
+    static T First<T>(VisualPooler v, int pool = 0) where T : PoolableObject { return (T)v.PrefabPools[pool].Pooled.First(); }
+    static bool Done(int quest) { return QuestController.cur.quests[quest].completed; }
+    static float Lives { get { return StarScoreDisplay.Instance.value; } }
+
+    // J11: a weapon hit knocks a baron down; it drowns and the kill and the hit are credited to their quests.
+    [Fact]
+    public void AWeaponHitKillsABaronAndCreditsItsQuests()
+    {
+        Play(0, 2, () => Pool<BaronScript>(sp.World1[2], "Baron", Every(5, 5, new Vector3(11, 1), new Vector3(-3, 0))),
+            null, Q(QuestController.QuestType.WeaponHit, "Baron"), Q(QuestController.QuestType.BaronDestruction));
+        var baron = First<BaronScript>(sp.World1[2]);
+        Hit(baron);
+        Assert.Equal("Destroy", baron.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Destroy") ? "Destroy" : "");
+        Assert.True(Done(0));
+        Assert.False(Done(1));
+        Fly(2.5f);
+        Assert.True(Done(1));
+        Assert.DoesNotContain(baron, sp.World1[2].PrefabPools[0].Pooled);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J11: a delta that touches the hero costs a life, turns "PlayerReacted" and the parachutes start coming.
+    [Fact]
+    public void ADeltaTouchingTheHeroCostsALife()
+    {
+        Play(0, 3, () => Pool<DeltaScript>(sp.World1[3], "Delta", Every(5, 5, new Vector3(11, 1), new Vector3(-3, 0)), 2, false, typeof(BoxCollider2D), typeof(Rigidbody2D)),
+            null, Q(QuestController.QuestType.FinishedUnharmed));
+        var delta = First<DeltaScript>(sp.World1[3]);
+        Assert.Equal(3f, Lives);
+        delta.transform.position = mh.transform.position + Vector3.right * 0.8f;
+        Fly(0.2f);
+        Assert.Equal(2f, Lives);
+        Assert.Equal("PlayerReacted", delta.tag);
+        Assert.False((sp.RegularPooler.PrefabPools[1].Spawner as IntervalSpawner).Interval.Frozen);
+        Assert.True(QuestController.damageTaken);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J11: a seagull that grabs the hero drags him down for five seconds and is counted.
+    [Fact]
+    public void ASeagullDragsTheHeroDownUntilItLetsGo()
+    {
+        Play(0, 4, () => Pool<SeagullScript>(sp.World1[4], "Seagull", Every(9, 9, new Vector3(11, 3), new Vector3(-3, 0)), 1, true),
+            null, Q(QuestController.QuestType.SeagullsCollected), Q(QuestController.QuestType.TotalSeagullsCollected));
+        var gull = First<SeagullScript>(sp.World1[4]);
+        gull.transform.position = mh.transform.position;
+        Host.RunFrame(0.1f);
+        Assert.Equal(1, mh.SeagullCount);
+        Assert.Equal(mh.transform, gull.transform.parent);
+        Assert.True(Done(0) && Done(1));
+        float y = mh.transform.position.y;
+        Host.Run(1, 0.1f);
+        Assert.InRange(y - mh.transform.position.y, 2.3f, 2.6f);
+        Fly(4.1f);
+        Assert.Equal(0, mh.SeagullCount);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J11: a weapon hit on an upside-down climber drops its rock, which falls onto the hero and costs a life.
+    [Fact]
+    public void AClimbersRockFallsOntoTheHero()
+    {
+        Play(0, 5, () =>
+        {
+            Climber(sp.World1[5], Every(20, 20, new Vector3(11, -2.5f), new Vector3(-2.5f, 0)), true);
+            C<FallingRock>("Rock", null, typeof(BoxCollider2D)).tag = "Rock";
+        });
+        var climber = First<climberScript>(sp.World1[5]);
+        while (climber.transform.position.x > mh.transform.position.x) Fly(0.1f);
+        Hit(climber);
+        Assert.True(FallingRock.Instance.gameObject.activeSelf);
+        Fly(2);
+        Assert.False(FallingRock.Instance.gameObject.activeSelf);
+        Assert.Equal(2f, Lives);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J11: in survival the hero knocks a delta, which turns "PlayerReacted" and strikes a pterix; that one turns
+    // "PlayerReacted" too and, falling, downs a bird: both links of the chain pay their bonus.
+    [Fact]
+    public void AComboChainsThroughPlayerReactedUnits()
+    {
+        GameState.challenge = true;
+        Play(0, 0, () =>
+        {
+            Func<float, IntervalSpawner> far = y => Every(20, 20, new Vector3(11, y), new Vector3(-3, 0));
+            Pool<DeltaScript>(sp.ChallengeMode, "Delta", far(-2), 1, false, typeof(BoxCollider2D), typeof(Rigidbody2D));
+            Pool<PterixScript>(sp.ChallengeMode, "Pterix", far(3), 1, false, typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rigidbody2D));
+            Pool<BirdScript>(sp.ChallengeMode, "Bird", far(5), 1, true);
+        }, () => C<ChallengeScore>("ChallengeScore", null, typeof(Text)));
+        var delta = First<DeltaScript>(sp.ChallengeMode);
+        var pterix = First<PterixScript>(sp.ChallengeMode, 1);
+        var bird = First<BirdScript>(sp.ChallengeMode, 2);
+        delta.transform.position = mh.transform.position + Vector3.right * 0.8f;
+        Host.RunFrame(0.1f);
+        Assert.Equal("PlayerReacted", delta.tag);
+        pterix.transform.position = delta.transform.position + Vector3.right * 0.8f;
+        Host.RunFrame(0.1f);
+        Assert.Equal("PlayerReacted", pterix.tag);
+        bird.transform.position = pterix.transform.position + Vector3.down * 0.8f;
+        Host.RunFrame(0.1f);
+        Assert.False(bird.GetComponent<Collider2D>().enabled);
+        Assert.Equal(20, ChallengeScore.GetScore() - ChallengeScore.GetTimeScore());
+        Assert.Empty(Host.Exceptions);
+    }
 }

@@ -44,7 +44,7 @@ public class EnemyTests : GameTest
         T unit = prefab.GetComponent<T>();
         if (unit is IntervalSpawnerObject) ((IntervalSpawnerObject)(object)unit).spawner = (IntervalSpawner)s;
         if (unit is PatternSpawnerObject) ((PatternSpawnerObject)(object)unit).spawner = (PatternSpawner)s;
-        v.PrefabPools.Add(new PrefabPool { prefab = prefab, Name = v.name + tag, PoolSize = size, Spawner = s });
+        v.PrefabPools.Add(new PrefabPool { prefab = prefab, Name = v.name + tag + v.PrefabPools.Count, PoolSize = size, Spawner = s });
         return unit;
     }
 
@@ -287,12 +287,19 @@ public class EnemyTests : GameTest
     }
 
     // The hero's weapon, launched, reaches the target: the contact comes from the 2D physics in the next frame.
-    static void Hit(Component target)
+    static void Hit(Component target, int times = 1)
     {
-        mh.weaponSet();
-        weapon.transform.position = target.transform.position;
-        Host.RunFrame(1f / 30);
+        for (int i = 0; i < times; i++)
+        {
+            mh.weaponSet();
+            weapon.transform.position = target.transform.position;
+            Host.RunFrame(1f / 30);
+            Host.RunFrame(1f / 30);
+        }
     }
+    static void Tap() { Host.Touch(new Vector2(600, 600), TouchPhase.Ended); Host.Run(0.1f); }
+    static bool Plays(Component c, string clip) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(clip); }
+    static void FlyUntil(Func<bool> done, float limit = 30) { for (float end = Time.time + limit; !done() && Time.time < end;) Fly(0.1f); }
 
     static T First<T>(VisualPooler v, int pool = 0) where T : PoolableObject { return (T)v.PrefabPools[pool].Pooled.First(); }
     static bool Done(int quest) { return QuestController.cur.quests[quest].completed; }
@@ -397,6 +404,74 @@ public class EnemyTests : GameTest
         Host.RunFrame(0.1f);
         Assert.False(bird.GetComponent<Collider2D>().enabled);
         Assert.Equal(20, ChallengeScore.GetScore() - ChallengeScore.GetTimeScore());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: Boss1 pulls a helper in on its clip's Spawn event, takes the weapon's hits, falls into the sea and the
+    // victory screen holds the game until a tap, which closes its quests.
+    [Fact]
+    public void Boss1SpawnsHelpersOnItsClipFallsAndShowsTheVictoryScreen()
+    {
+        Play(0, 9, () =>
+        {
+            VisualPooler v = sp.World1[9];
+            var boss = Pool<Boss1Script>(v, "Boss1", Pattern(1, new Vector3(6, 1), Vector3.zero, 1000, Vector3.zero), 1);
+            boss.LayerObjects = Many(3, boss.gameObject).Select(g => { g.AddComponent<Animator>(); return g; }).ToArray();
+            boss.laser = C<Animator>("Laser", boss.gameObject);
+            boss.LayerObjects[2].AddComponent<AnimSyncScript>().boss = boss;
+            boss.MaxHealth = 4; boss.startPos = new Vector3(6, 1); boss.interval = 2; boss.SpawnInterval = 2;
+            boss.speedMin = boss.speedMax = new Vector3(0.1f, 0.1f); boss.DeathAcc = new Vector3(0, -8);
+            Pool<BaronScript>(v, "Baron", Every(9, 9, new Vector3(11, 0), new Vector3(-3, 0)));
+            Pool<BaronScript>(v, "Baron", Every(9, 9, new Vector3(11, 0), new Vector3(-3, 0)));
+        }, null, Q(QuestController.QuestType.BossFinalHit, "Boss1"), Q(QuestController.QuestType.BossTimer, "60"));
+        var b1 = First<Boss1Script>(sp.World1[9]);
+        FlyUntil(() => Plays(b1.LayerObjects[2].transform, "pull3"));
+        b1.LayerObjects[2].SendMessage("Spawn");
+        Assert.Single(sp.World1[9].PrefabPools[2].Pooled);
+        Hit(b1, 2);
+        FlyUntil(() => BossVictoryScreen.BossFinishSequence);
+        Assert.True(PauseScript.paused);
+        Assert.False(Done(0));
+        Tap();
+        Assert.True(Done(0) && Done(1));
+        Assert.True(mh.Intro);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // The level's boss in pool 1 of its pooler, spawned once by its pattern; pool 0 holds the unit it drops.
+    static T Boss<T>(int world, int level, bool trigger, Action<T> wire = null, Action scene0 = null, Action scene2 = null) where T : PoolableObject
+    {
+        string tag = typeof(T).Name.Replace("Script", "");
+        Play(world, level, () =>
+        {
+            VisualPooler v = (world == 0 ? sp.World1 : world == 1 ? sp.World2 : new[] { sp.SecretLevel })[world == 2 ? 0 : level];
+            Pool<BaronScript>(v, "Baron", Every(60, 60, new Vector3(11, -3), new Vector3(-3, 0)), 1);
+            T boss = Pool<T>(v, tag, Pattern(1, new Vector3(7, 1), Vector3.zero, 1000, new Vector3(-1, 0)), 1, trigger);
+            if (wire != null) wire(boss);
+            if (scene0 != null) scene0();
+        }, scene2, Q(QuestController.QuestType.BossFinalHit, tag));
+        return First<T>(LevelPooler, 1);
+    }
+
+    // J12: BigSeagull, Pterotron and DipeBoss take the weapon's hits, leave as their code says and close the
+    // level's final-hit quest.
+    [Theory]
+    [InlineData("BigSeagull", 5)]
+    [InlineData("Pterotron", 7)]
+    [InlineData("DipeBoss", 10)]
+    public void ABossTakesItsHitsAndClosesTheFinalHitQuest(string name, int hits)
+    {
+        PoolableObject boss = name == "BigSeagull" ? Boss<BigSeagullScript>(0, 6, false, b => C<ParticleSystem>("Feathers", b.gameObject))
+            : name == "Pterotron" ? Boss<PterotronScript>(0, 7, true, b => b.laser = C<Animator>("Laser", b.gameObject))
+            : (PoolableObject)Boss<DipeBossScript>(1, 4, true);
+        Fly(0.5f);
+        Assert.True(BossHealthBar.Instance.Active);
+        Hit(boss, hits - 1);
+        Assert.False(Done(0));
+        Hit(boss);
+        FlyUntil(() => Done(0), 10);
+        Assert.True(Done(0));
+        Assert.False(BossHealthBar.Instance.gameObject.activeSelf);
         Assert.Empty(Host.Exceptions);
     }
 }

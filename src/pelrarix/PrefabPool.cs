@@ -46,9 +46,11 @@ namespace pelrarix
         private PoolableObject Create()
         {
             PoolableObject obj = Object.Instantiate(prefab).GetComponent<PoolableObject>();
-            obj.gameObject.SetActive(false);
             obj.pool = this;
+            // Still active here: BigSeagullScript and SabreSeagull find their particles in OnCreate
+            // with GetComponentInChildren, which skips inactive objects.
             obj.OnCreate();
+            obj.gameObject.SetActive(false);
             objects.Add(obj);
             return obj;
         }

@@ -277,11 +277,11 @@ public class EnemyTests : GameTest
     }
 
     // The hero flies as a player holds up: held while below the middle of the screen.
-    static void Fly(float seconds)
+    static void Fly(float seconds, Func<float> height = null)
     {
         for (float end = Time.time + seconds - 1e-4f; Time.time < end;)
         {
-            if (mh.transform.position.y < 0) Host.Key(KeyCode.W);
+            if (mh.transform.position.y < (height == null ? 0 : height())) Host.Key(KeyCode.W);
             Host.RunFrame(0.1f);
         }
     }
@@ -439,17 +439,17 @@ public class EnemyTests : GameTest
     }
 
     // The level's boss in pool 1 of its pooler, spawned once by its pattern; pool 0 holds the unit it drops.
-    static T Boss<T>(int world, int level, bool trigger, Action<T> wire = null, Action scene0 = null, Action scene2 = null) where T : PoolableObject
+    static T Boss<T>(int world, int level, bool trigger, Action<T> wire = null, Action scene0 = null, Action scene2 = null, Spawner s = null, Quest quest = null) where T : PoolableObject
     {
         string tag = typeof(T).Name.Replace("Script", "");
         Play(world, level, () =>
         {
-            VisualPooler v = (world == 0 ? sp.World1 : world == 1 ? sp.World2 : new[] { sp.SecretLevel })[world == 2 ? 0 : level];
+            VisualPooler v = world == 2 ? sp.SecretLevel : (world == 0 ? sp.World1 : sp.World2)[level];
             Pool<BaronScript>(v, "Baron", Every(60, 60, new Vector3(11, -3), new Vector3(-3, 0)), 1);
-            T boss = Pool<T>(v, tag, Pattern(1, new Vector3(7, 1), Vector3.zero, 1000, new Vector3(-1, 0)), 1, trigger);
+            T boss = Pool<T>(v, tag, s ?? Pattern(1, new Vector3(7, 1), Vector3.zero, 1000, new Vector3(-1, 0)), 1, trigger);
             if (wire != null) wire(boss);
             if (scene0 != null) scene0();
-        }, scene2, Q(QuestController.QuestType.BossFinalHit, tag));
+        }, scene2, quest ?? Q(QuestController.QuestType.BossFinalHit, tag));
         return First<T>(LevelPooler, 1);
     }
 
@@ -472,6 +472,116 @@ public class EnemyTests : GameTest
         FlyUntil(() => Done(0), 10);
         Assert.True(Done(0));
         Assert.False(BossHealthBar.Instance.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: Flash Gordon takes the weapon's hits, closes its quest at death, drifts off and clears the level.
+    [Fact]
+    public void FlashGordonDiesDriftsOffAndClearsTheLevel()
+    {
+        var gordon = Boss<FlashGordonScript>(1, 2, false, b => b.holdTimeout = 1, () =>
+        {
+            var lc = C<LevelClearedScript>("LevelCleared", null, typeof(Animator));
+            lc.elements = lc.textLocals = new GameObject[0];
+            lc.controls = new BaseControl[0];
+            lc.LevelClearedRestart = lc.ShareResult = C<PushControl>("Restart", lc.gameObject, typeof(BoxCollider));
+            lc.unlockInfo = O("Unlock", lc.gameObject);
+            var money = C<MoneyInfo>("Money", null);
+            money.text = money.altText = money.words = C<Text>("Coins", money.gameObject);
+            money.texts = new[] { "", "" };
+        }, null, null, Q(QuestController.QuestType.BossFinalHit, "Gordon"));
+        FlyUntil(() => gordon.GetComponent<Collider2D>().enabled);
+        Hit(gordon, 8);
+        Assert.True(Done(0));
+        FlyUntil(() => LevelClearedScript.Instance.gameObject.activeSelf);
+        Assert.False(sp.World2[2].PrefabPools[1].Inited);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: SabreSeagull holds its spawner while alive, dies on five hits, is counted and frees the spawner.
+    [Fact]
+    public void SabreSeagullFreezesItsSpawnerUntilItDies()
+    {
+        var sabre = Boss<SabreSeagull>(0, 8, true, b => C<ParticleSystem>("Feathers", b.gameObject), null, null,
+            Every(30, 30, new Vector3(7, 1), new Vector3(-1, 0)), Q(QuestController.QuestType.EnemyKill, "SabreSeagull"));
+        Assert.True(sabre.spawner.Interval.Frozen);
+        Hit(sabre, 5);
+        Assert.True(Done(0) && QuestController.sabreSeagullKilled);
+        Fly(1.1f);
+        Assert.False(sabre.spawner.Interval.Frozen);
+        Assert.DoesNotContain(sabre, sp.World1[8].PrefabPools[1].Pooled);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: the secret boss turns to its flying phase at half health, dies on the next thirteen hits, saves the
+    // secret as completed, and its victory screen leads back to the menu.
+    [Fact]
+    public void TheSecretBossSavesItsCompletionAndReturnsToTheMenu()
+    {
+        var boss = Boss<SecretBoss>(2, 0, true, b =>
+        {
+            b.body = O("Body", b.gameObject).transform;
+            b.laserAnim = C<Animator>("Laser", b.gameObject);
+            b.phase2 = O("Phase2", b.gameObject);
+            b.effect = O("Effect", b.gameObject);
+            b.handAnims = new[] { C<Animator>("Hand0", b.gameObject, typeof(SpriteRenderer)), C<Animator>("Hand1", b.gameObject, typeof(SpriteRenderer)) };
+            b.handObjs = b.handAnims.Select(h => h.transform).ToArray();
+            b.handRends = b.handAnims.Select(h => h.GetComponent<SpriteRenderer>()).ToArray();
+            b.eye = C<SecretBossEye>("Eye", b.gameObject);
+            b.eye.boss = b;
+        }, () => Pool<StopHandScript>(sp.SecretLevel, "StopHand", Every(60, 60, Vector3.zero, new Vector3(-2, 0)), 1, true));
+        Fly(0.5f);
+        Hit(boss, 13);
+        Assert.True(boss.phase2.activeSelf);
+        Assert.True(StopHandScript.source.Interval.Frozen);
+        Hit(boss, 13);
+        FlyUntil(() => BossVictoryScreen.BossFinishSequence, 5);
+        Tap();
+        BossVictoryScreen.Instance.SendMessage("Hide");
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        GameState.SecretCompleted = false;
+        GameState.load();
+        Assert.True(GameState.SecretCompleted);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner,
+    // the hero flies into each, which hurts the boss; more hits kill it and its victory screen closes its quest.
+    [Fact]
+    public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen()
+    {
+        var boss = Boss<BigBoss>(1, 9, true, b =>
+        {
+            b.stage = C<Animator>("Stage", b.gameObject); b.dino = C<Animator>("Dino", b.gameObject);
+            b.laser = C<Animator>("Laser", b.gameObject); b.effect = C<Animator>("Effect", b.gameObject);
+            b.fireEffects = new GameObject[0];
+        }, () =>
+        {
+            VisualPooler v = sp.World2[9];
+            Pool<BigBossStone>(v, "Stone", Every(60, 60, new Vector3(11, -3), new Vector3(-2, 0)), 1, false, typeof(BoxCollider2D), typeof(CircleCollider2D));
+            Pool<NoteScript>(v, "Note", Pattern(0, Vector3.zero, Vector3.zero, 1, Vector3.zero), 3, true).pressed = O("Pressed", null);
+            Pool<Projectile>(v, "Projectile", Pattern(0, Vector3.zero, Vector3.zero, 1, Vector3.zero), 2, true).sprites = new Sprite[1];
+        }, () =>
+        {
+            C<NoteSpawner>("GuitarHero", null, typeof(GuitarHeroEvent)).interval = 2.5f;
+            var pr = C<Projectors>("Projectors", null);
+            pr.top = C<Animator>("Top", pr.gameObject); pr.bot = C<Animator>("Bot", pr.gameObject);
+            C<BotBorderScript>("BotBorder", null);
+        }, null, Q(QuestController.QuestType.BossFinalHit, "BigBoss"));
+        Hit(boss, 8);
+        Assert.True(BigBossStone.source.Interval.Frozen);
+        FlyUntil(() => GuitarHeroEvent.Instance.gameObject.activeSelf, 60);
+        Func<float> nextNote = () =>
+        {
+            var n = NoteScript.source.Pooled.Where(p => p.transform.position.x > mh.transform.position.x - 0.5f).OrderBy(p => p.transform.position.x).FirstOrDefault();
+            return n ? n.transform.position.y : 0;
+        };
+        for (float end = Time.time + 40; GuitarHeroEvent.Instance.gameObject.activeSelf && Time.time < end;) Fly(0.1f, nextNote);
+        Assert.Equal(7, NoteSpawner.passed);
+        Hit(boss, 6);
+        FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);
+        Tap();
+        Assert.True(Done(0));
         Assert.Empty(Host.Exceptions);
     }
 }

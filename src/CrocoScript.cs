@@ -133,7 +133,7 @@ public class CrocoScript : UnitBaseScript {
     void OnTriggerEnter2D(Collider2D other) {
         if(reacted) {
             if(other.gameObject.tag == "Seagull" || other.gameObject.tag == "Bird") {
-                other.SendMessage(gameObject.tag == "PlayerReacted" ? "DownCombo" : "Down");
+                other.SendMessage(gameObject.tag == "PlayerReacted" && other.gameObject.tag == "Bird" ? "DownCombo" : "Down");
                 QuestController.FlyingCrocoHit();
                 SpecialEffects.Instance.createEffect(1, transform.position);
                 anim.Play("idle");

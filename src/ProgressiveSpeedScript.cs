@@ -103,8 +103,10 @@ public class ProgressiveSpeedScript : LoadableObject
     public override void OnLevelReset()
     {
         currentSpeed = 1;
-        // Throws if the level resets within 0.5 s of start, before SetTimer has created the timer.
-        timer.Destroy();
+        // A reset within 0.5 s of start comes before SetTimer: its call is dropped, and the first
+        // game has no timer yet.
+        CancelInvoke("SetTimer");
+        if (timer != null) timer.Destroy();
     }
     
     public override void OnLevelCleared()

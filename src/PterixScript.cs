@@ -137,7 +137,7 @@ public class PterixScript:pelrarix.UnitBaseScript
         }
         if (other.gameObject.tag == "Bird" || other.gameObject.tag == "Seagull")
         {
-            other.SendMessage(gameObject.tag == "PlayerReacted" ? "DownCombo" : "Down");
+            other.SendMessage(gameObject.tag == "PlayerReacted" && other.gameObject.tag == "Bird" ? "DownCombo" : "Down");
             QuestController.CrocodileHit(other.gameObject.tag);
         }
     }

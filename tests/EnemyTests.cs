@@ -326,12 +326,16 @@ public class EnemyTests : GameTest
     [Fact]
     public void ADeltaTouchingTheHeroCostsALife()
     {
-        Play(0, 3, () => Pool<DeltaScript>(sp.World1[3], "Delta", Every(5, 5, new Vector3(11, 1), new Vector3(-3, 0)), 2, false, typeof(BoxCollider2D), typeof(Rigidbody2D)),
+        Play(0, 3, () => Pool<DeltaScript>(sp.World1[3], "Delta", Every(0.5f, 0.5f, new Vector3(11, 1), new Vector3(-3, 0)), 2, false, typeof(BoxCollider2D), typeof(Rigidbody2D)),
             null, Q(QuestController.QuestType.FinishedUnharmed));
         var delta = First<DeltaScript>(sp.World1[3]);
         Assert.Equal(3f, Lives);
         delta.transform.position = mh.transform.position + Vector3.right * 0.8f;
         Fly(0.2f);
+        Assert.Equal(2f, Lives);
+        // A second touch within half a second of the first costs nothing.
+        First<DeltaScript>(sp.World1[3]).transform.position = mh.transform.position;
+        Host.RunFrame(0.1f);
         Assert.Equal(2f, Lives);
         Assert.Equal("PlayerReacted", delta.tag);
         Assert.False((sp.RegularPooler.PrefabPools[1].Spawner as IntervalSpawner).Interval.Frozen);
@@ -582,6 +586,43 @@ public class EnemyTests : GameTest
         FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);
         Tap();
         Assert.True(Done(0));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J10: a restart right after a start leaves one speed ramp, not the pending one of the start as well.
+    [Fact]
+    public void ARestartRightAfterAStartRampsTheSpeedOnlyOnce()
+    {
+        Play(0, 0, () => Pool<BaronScript>(sp.World1[0], "Baron", Every(1, 1, new Vector3(11, -1), new Vector3(-3, 0))));
+        for (int i = 0; i < 2; i++)
+        {
+            LoadableObjectManager.ResetLevel();
+            LoadableObjectManager.GameStart();
+            Host.Run(0.2f, 0.1f);
+        }
+        Host.Run(3.4f, 0.1f);
+        Assert.Equal(1.5f, ProgressiveSpeedScript.Instance.CurrentSpeed);
+        Assert.NotEmpty(Live("Baron"));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J11: a pterix the weapon turned "PlayerReacted" downs the seagull it falls on, as it downs a bird.
+    [Fact]
+    public void AFallingPterixDownsASeagull()
+    {
+        Play(0, 1, () =>
+        {
+            Pool<PterixScript>(sp.World1[1], "Pterix", Every(20, 20, new Vector3(11, 3), new Vector3(-3, 0)), 1, false, typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rigidbody2D));
+            Pool<SeagullScript>(sp.World1[1], "Seagull", Every(20, 20, new Vector3(11, -2), new Vector3(-3, 0)), 1, true);
+        }, null, Q(QuestController.QuestType.CrocoHit, "Seagull"));
+        var pterix = First<PterixScript>(sp.World1[1]);
+        var gull = First<SeagullScript>(sp.World1[1], 1);
+        Hit(pterix);
+        Assert.Equal("PlayerReacted", pterix.tag);
+        gull.transform.position = pterix.transform.position + Vector3.down * 0.8f;
+        Host.RunFrame(0.1f);
+        Assert.True(Done(0));
+        Assert.False(gull.GetComponent<Collider2D>().enabled);
         Assert.Empty(Host.Exceptions);
     }
 }

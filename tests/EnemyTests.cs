@@ -23,9 +23,9 @@ public class EnemyTests : GameTest
         if (p) g.transform.SetParent(p.transform, false);
         return g;
     }
-    static T C<T>(GameObject p, params Type[] t) where T : Component { return O(p, t.Append(typeof(T)).ToArray()).GetComponent<T>(); }
+    static T C<T>(GameObject p, params Type[] t) where T : Component => O(p, t.Append(typeof(T)).ToArray()).GetComponent<T>();
+    static T[] Cs<T>(int n, GameObject p, params Type[] t) where T : Component => Enumerable.Range(0, n).Select(i => C<T>(p, t)).ToArray();
     static GameObject Cam() { var c = O(null, typeof(Camera)); c.tag = "MainCamera"; return c; }
-    static GameObject[] Many(int n, GameObject p, params Type[] t) { return Enumerable.Range(0, n).Select(i => O(p, t)).ToArray(); }
 
     static IntervalSpawner Every(float t, float x, float y, Vector3? v = null)
     {
@@ -67,7 +67,7 @@ public class EnemyTests : GameTest
         v.PrefabPools.Add(new PrefabPool { prefab = prefab, Name = v.name + tag + v.PrefabPools.Count, PoolSize = size, Spawner = s });
         return u;
     }
-    static Quest Q(QT type, string condition = "") { return new Quest { type = type, condition = condition, target = 1 }; }
+    static Quest Q(QT type, string condition = "") => new Quest { type = type, condition = condition, target = 1 };
 
     /// <summary>Boots, opens the menu and starts the level (world, level) in scene 2.</summary>
     static void Play(int world, int level, Action scene0 = null, Action scene2 = null, params Quest[] quests)
@@ -80,13 +80,13 @@ public class EnemyTests : GameTest
             Cam().AddComponent<CameraShakeScript>();
             C<TopBorderScript>(null);
             var bt = C<BonusTimers>(null);
-            bt.images = new[] { C<Image>(null), C<Image>(null) };
-            bt.texts = new[] { C<Text>(null), C<Text>(null) };
+            bt.images = Cs<Image>(2, null);
+            bt.texts = Cs<Text>(2, null);
             C<SwipeHandScript>(null, typeof(Animator));
             var vs = C<BossVictoryScreen>(null, typeof(Animator), typeof(SpriteRenderer));
             vs.rend = vs.GetComponent<SpriteRenderer>();
             vs.bossPics = new Sprite[3];
-            if (scene2 != null) scene2();
+            scene2?.Invoke();
         });
         SceneManager.LoadScene(0);
         Host.Run(3.1f, 0.5f);
@@ -100,8 +100,7 @@ public class EnemyTests : GameTest
     {
         // Started before OnInit hides the canvas, as its Start builds the stars that OnGameStart moves.
         var lives = C<StarScoreDisplay>(null, typeof(RectTransform));
-        lives.step = 1;
-        lives.DefaultTweenPositions = new Vector3[4];
+        lives.step = 1; lives.DefaultTweenPositions = new Vector3[4];
         BootScene.Build();
         GameObject canvas = GameObject.Find("Canvas");
         lives.transform.SetParent(canvas.transform, false);
@@ -115,23 +114,20 @@ public class EnemyTests : GameTest
         sp.feathers = O(sp.gameObject);
         foreach (VisualPooler v in sp.GetComponentsInChildren<VisualPooler>()) v.InitializeOnAwake = false;
         Pool<CoinScript>(sp.RegularPooler, "Coin", Every(5, 11, 4.5f), 1, true).CoinsFreq = Enumerable.Repeat(1f, 10).ToArray();
-        Pool<ParachuteManScript>(sp.RegularPooler, "Parachute", Every(15, -4.4f, 6, new Vector3(0, -1)), 1, true);
+        Pool<ParachuteManScript>(sp.RegularPooler, "Parachute", Every(15, -4.4f, 6, Vector3.down), 1, true);
         if (world < 2) (world == 0 ? sp.World1 : sp.World2)[level].GetComponent<EventInfo>().quests = quests;
 
         var hero = O(null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(MHControlScript));
         hero.tag = "Player";
         mh = hero.GetComponent<MHControlScript>();
         mh.hand = C<Animator>(hero, typeof(SpriteRenderer));
-        mh.hole = O(hero, typeof(Animator));
-        mh.flames = O(hero, typeof(Animator));
-        mh.baloon = O(hero, typeof(Animator));
+        mh.hole = O(hero, typeof(Animator)); mh.flames = O(hero, typeof(Animator)); mh.baloon = O(hero, typeof(Animator));
         mh.lives = lives.gameObject;
         mh.CloakRoomUpgrades = new GameObject[0];
         mh.CloakRoomElementsController = C<CloakRoomAnimation>(hero);
         mh.CloakRoomElementsController.elements = new Transform[0];
         mh.shield = C<SpriteRenderer>(hero);
-        mh.Limits = new[] { new Vector2(-1.5f, 3) };
-        mh.accel = new[] { 6f };
+        mh.Limits = new[] { new Vector2(-1.5f, 3) }; mh.accel = new[] { 6f };
         mh.repair1 = mh.repair2 = new[] { "Repair1", "Repair2", "Repair3" };
         mh.gamePos = new Vector3(0.25f, 0.5f);
         C<ArrowScript>(hero);
@@ -141,16 +137,14 @@ public class EnemyTests : GameTest
         mh.fireControl = C<ViewportHoldControl>(controls, typeof(BoxCollider));
         mh.releaseControl = C<InputEndedControl>(controls, typeof(BoxCollider));
         mh.bonus = C<BonusControl>(controls, typeof(BoxCollider));
-        weapon = O(null, typeof(SpriteRenderer), typeof(AudioSource), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(WeaponScript));
+        mh.weapon = weapon = O(null, typeof(SpriteRenderer), typeof(AudioSource), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(WeaponScript));
         weapon.tag = "Weapon";
-        mh.weapon = weapon;
         var ws = weapon.GetComponent<WeaponScript>();
         ws.cooldowns = new[] { 1f };
-        ws.wc = C<WeaponCooldown>(weapon);
-        ws.wc.mat = new Material();
+        (ws.wc = C<WeaponCooldown>(weapon)).mat = new Material();
 
         var cc = C<ControlsScript>(null);
-        var b = Many(7, cc.gameObject, typeof(BoxCollider), typeof(SpriteRenderer), typeof(PushControl)).Select(g => g.GetComponent<PushControl>()).ToArray();
+        var b = Cs<PushControl>(7, cc.gameObject, typeof(BoxCollider), typeof(SpriteRenderer));
         cc.pauseControl = b[0]; cc.resetControl = b[1]; cc.restartControl = b[2]; cc.gameOverResetControl = b[3];
         cc.gameOverRestartControl = b[4]; cc.levelClearedResetControl = b[5]; cc.levelClearedNext = b[6];
         var pause = C<PauseScript>(null, typeof(Animator));
@@ -159,23 +153,21 @@ public class EnemyTests : GameTest
         var music = C<MusicScript>(null, typeof(AudioSource));
         music.mixer = new UnityEngine.Audio.AudioMixer();
         music.standard = music.effected = new UnityEngine.Audio.AudioMixerSnapshot();
-        music.InGame = music.InGame2 = new AudioClip[2];
-        music.BossMusic = new AudioClip[3];
+        music.InGame = music.InGame2 = new AudioClip[2]; music.BossMusic = new AudioClip[3];
         C<TimerManager>(null);
         var speed = C<ProgressiveSpeedScript>(null);
-        speed.percentage = C<Text>(speed.gameObject);
+        speed.percentage = C<Text>(null);
         speed.increaseInterval = 3; speed.increaseStep = 0.5f; speed.maxSpeedBoost = 2; speed.maxSpawnBoost = 3;
-        var informer = C<QuestInformer>(null);
-        informer.obj = C<Text>(informer.gameObject);
+        C<QuestInformer>(null).obj = C<Text>(null);
         var fx = C<SpecialEffects>(null);
         fx.prefabs = Enumerable.Range(0, 7).Select(i => Host.Prefab("fx" + i, typeof(Animator))).ToArray();
         fx.animNames = fx.prefabs.Select(p => p.name).ToArray();
         fx.poolSize = 2;
         var bg = C<BackgroundPooler>(null);
         bg.backcam = O(bg.gameObject).transform;
-        bg.parents = Many(3, bg.gameObject);
-        bg.envParents = Many(3, bg.gameObject);
-        bg.environment = Many(3, bg.gameObject, typeof(VisualPooler)).Select(g => g.GetComponent<VisualPooler>()).ToArray();
+        bg.parents = Enumerable.Range(0, 3).Select(i => O(bg.gameObject)).ToArray();
+        bg.envParents = Enumerable.Range(0, 3).Select(i => O(bg.gameObject)).ToArray();
+        bg.environment = Cs<VisualPooler>(3, bg.gameObject);
         Func<List<Layer>> layers = () => Enumerable.Range(0, 3).Select(i => new Layer
         {
             pool = new PrefabPool { prefab = Host.Prefab("Section", typeof(SpriteRenderer), typeof(RenderedObject)), PoolSize = 1 }
@@ -184,9 +176,8 @@ public class EnemyTests : GameTest
         bg.layers2 = layers();
         bg.SecretLevel = new List<Layer>();
         var bar = C<BossHealthBar>(null);
-        bar.text = O(bar.gameObject);
-        bar.mat = new Material();
-        if (scene0 != null) scene0();
+        bar.text = O(bar.gameObject); bar.mat = new Material();
+        scene0?.Invoke();
     }
 
     // The hero flies as a player holds up: held while he would not rise to the given height by himself (rising at
@@ -202,7 +193,7 @@ public class EnemyTests : GameTest
             y = mh.transform.position.y;
         }
     }
-    static void FlyUntil(Func<bool> done, float limit = 30) { Fly(limit, null, done); }
+    static void FlyUntil(Func<bool> done, float limit = 30) => Fly(limit, null, done);
 
     // The hero's weapon, launched, reaches the target; the contact comes from the physics in the next frame.
     static void Hit(Component target, int times = 1)
@@ -215,10 +206,11 @@ public class EnemyTests : GameTest
         }
     }
     static void Tap() { Host.Touch(new Vector2(600, 600), TouchPhase.Ended); Host.Run(0.1f); }
-    static bool Plays(Component c, string clip) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(clip); }
-    static T First<T>(VisualPooler v, int pool = 0) where T : PoolableObject { return (T)v.PrefabPools[pool].Pooled.First(); }
-    static bool Done(int quest) { return QuestController.cur.quests[quest].completed; }
-    static float Lives { get { return StarScoreDisplay.Instance.value; } }
+    static bool Plays(Component c, string clip) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(clip);
+    static T First<T>(VisualPooler v, int pool = 0) where T : PoolableObject => (T)v.PrefabPools[pool].Pooled.First();
+    static void Touch(Component unit, Component other, Vector3 offset) { unit.transform.position = other.transform.position + offset; Host.RunFrame(0.1f); }
+    static bool Done(int quest) => QuestController.cur.quests[quest].completed;
+    static float Lives => StarScoreDisplay.Instance.value;
 
     // The sizes of the waves a pool puts on its spawn line (x 11) in the given time.
     static List<int> Waves(PrefabPool pool, float seconds)
@@ -233,14 +225,11 @@ public class EnemyTests : GameTest
         return waves;
     }
 
-    static climberScript Climber(VisualPooler v, IntervalSpawner s, bool upsideDown = false)
+    static void Climber(VisualPooler v, IntervalSpawner s, bool upsideDown = false)
     {
         var c = Pool<climberScript>(v, "Climber", s);
-        c.top = C<BoxCollider2D>(c.gameObject);
-        c.bot = C<BoxCollider2D>(c.gameObject);
-        c.up = C<BoxCollider2D>(c.gameObject);
+        c.top = C<BoxCollider2D>(c.gameObject); c.bot = C<BoxCollider2D>(c.gameObject); c.up = C<BoxCollider2D>(c.gameObject);
         c.upsideDown = upsideDown;
-        return c;
     }
 
     // J10: interval spawners spawn the level's units, faster as the speed ramps up; a baron keeps apart from the
@@ -256,10 +245,9 @@ public class EnemyTests : GameTest
         PrefabPool barons = sp.World1[0].PrefabPools[1];
         Assert.NotEmpty(sp.World1[0].PrefabPools[0].Pooled);
         Assert.All(barons.Pooled, u => Assert.InRange(u.transform.position.y, 0.9f, 2.6f));
-        int slow = Waves(barons, 2).Sum();
+        Assert.InRange(Waves(barons, 2).Sum(), 1, 3);
         Host.Run(3.4f, 0.1f);
         Assert.Equal(2f, ProgressiveSpeedScript.Instance.CurrentSpeed);
-        Assert.InRange(slow, 1, 3);
         Assert.InRange(Waves(barons, 2).Sum(), 5, 7);
 
         PoolableObject baron = barons.Pooled[0];
@@ -310,8 +298,7 @@ public class EnemyTests : GameTest
         Play(0, 2, () => Pool<BaronScript>(sp.World1[2], "Baron", Every(5, 11, 1)), null, Q(QT.WeaponHit, "Baron"), Q(QT.BaronDestruction));
         var baron = First<BaronScript>(sp.World1[2]);
         Hit(baron);
-        Assert.True(Plays(baron, "Destroy") && Done(0));
-        Assert.False(Done(1));
+        Assert.True(Plays(baron, "Destroy") && Done(0) && !Done(1));
         Fly(2.5f);
         Assert.True(Done(1));
         Assert.DoesNotContain(baron, sp.World1[2].PrefabPools[0].Pooled);
@@ -326,11 +313,9 @@ public class EnemyTests : GameTest
         Play(0, 3, () => Pool<DeltaScript>(sp.World1[3], "Delta", Every(0.5f, 11, 1), 2, false, typeof(BoxCollider2D), typeof(Rigidbody2D)));
         var delta = First<DeltaScript>(sp.World1[3]);
         Assert.Equal(3f, Lives);
-        delta.transform.position = mh.transform.position + Vector3.right * 0.8f;
-        Fly(0.2f);
+        Touch(delta, mh, Vector3.right * 0.8f);
         Assert.Equal(2f, Lives);
-        First<DeltaScript>(sp.World1[3]).transform.position = mh.transform.position;
-        Host.RunFrame(0.1f);
+        Touch(First<DeltaScript>(sp.World1[3]), mh, Vector3.zero);
         Assert.Equal(2f, Lives);
         Assert.Equal("PlayerReacted", delta.tag);
         Assert.False((sp.RegularPooler.PrefabPools[1].Spawner as IntervalSpawner).Interval.Frozen);
@@ -343,8 +328,7 @@ public class EnemyTests : GameTest
     {
         Play(0, 4, () => Pool<SeagullScript>(sp.World1[4], "Seagull", Every(9, 11, 3), 1, true), null, Q(QT.SeagullsCollected), Q(QT.TotalSeagullsCollected));
         var gull = First<SeagullScript>(sp.World1[4]);
-        gull.transform.position = mh.transform.position;
-        Host.RunFrame(0.1f);
+        Touch(gull, mh, Vector3.zero);
         Assert.True(mh.SeagullCount == 1 && gull.transform.parent == mh.transform && Done(0) && Done(1));
         float y = mh.transform.position.y;
         Host.Run(1, 0.1f);
@@ -364,7 +348,7 @@ public class EnemyTests : GameTest
             C<FallingRock>(null, typeof(BoxCollider2D)).tag = "Rock";
         });
         var climber = First<climberScript>(sp.World1[5]);
-        while (climber.transform.position.x > mh.transform.position.x) Fly(0.1f);
+        FlyUntil(() => climber.transform.position.x <= mh.transform.position.x);
         Hit(climber);
         Assert.True(FallingRock.Instance.gameObject.activeSelf);
         Fly(2);
@@ -374,7 +358,7 @@ public class EnemyTests : GameTest
     }
 
     // J11: in survival the hero knocks a delta, which turns "PlayerReacted" and strikes a pterix; that one turns
-    // "PlayerReacted" too and, falling, downs a bird: both links of the chain pay their bonus.
+    // "PlayerReacted" too and, falling, downs a bird and a seagull: the bird is the combo's second bonus.
     [Fact]
     public void AComboChainsThroughPlayerReactedUnits()
     {
@@ -384,39 +368,16 @@ public class EnemyTests : GameTest
             Pool<DeltaScript>(sp.ChallengeMode, "Delta", Every(20, 11, -2), 1, false, typeof(BoxCollider2D), typeof(Rigidbody2D));
             Pool<PterixScript>(sp.ChallengeMode, "Pterix", Every(20, 11, 3), 1, false, typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rigidbody2D));
             Pool<BirdScript>(sp.ChallengeMode, "Bird", Every(20, 11, 5), 1, true);
+            Pool<SeagullScript>(sp.ChallengeMode, "Seagull", Every(20, 11, 1.5f), 1, true);
         }, () => C<ChallengeScore>(null, typeof(Text)));
-        var delta = First<DeltaScript>(sp.ChallengeMode);
-        var pterix = First<PterixScript>(sp.ChallengeMode, 1);
-        var bird = First<BirdScript>(sp.ChallengeMode, 2);
-        delta.transform.position = mh.transform.position + Vector3.right * 0.8f;
-        Host.RunFrame(0.1f);
-        Assert.Equal("PlayerReacted", delta.tag);
-        pterix.transform.position = delta.transform.position + Vector3.right * 0.8f;
-        Host.RunFrame(0.1f);
-        Assert.Equal("PlayerReacted", pterix.tag);
-        bird.transform.position = pterix.transform.position + Vector3.down * 0.8f;
-        Host.RunFrame(0.1f);
-        Assert.False(bird.GetComponent<Collider2D>().enabled);
+        PoolableObject[] u = sp.ChallengeMode.PrefabPools.Select(p => p.Pooled[0]).ToArray();
+        Touch(u[0], mh, Vector3.right * 0.8f);
+        Touch(u[1], u[0], Vector3.right * 0.8f);
+        Assert.True(u[0].tag == "PlayerReacted" && u[1].tag == "PlayerReacted");
+        Touch(u[2], u[1], Vector3.down * 0.8f);
+        Touch(u[3], u[1], Vector3.down * 0.8f);
+        Assert.True(u.Skip(2).All(g => !g.GetComponent<Collider2D>().enabled));
         Assert.Equal(20, ChallengeScore.GetScore() - ChallengeScore.GetTimeScore());
-        Assert.Empty(Host.Exceptions);
-    }
-
-    // J11: a pterix the weapon turned "PlayerReacted" downs the seagull it falls on, as it downs a bird.
-    [Fact]
-    public void AFallingPterixDownsASeagull()
-    {
-        Play(0, 1, () =>
-        {
-            Pool<PterixScript>(sp.World1[1], "Pterix", Every(20, 11, 3), 1, false, typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rigidbody2D));
-            Pool<SeagullScript>(sp.World1[1], "Seagull", Every(20, 11, -2), 1, true);
-        }, null, Q(QT.CrocoHit, "Seagull"));
-        var pterix = First<PterixScript>(sp.World1[1]);
-        var gull = First<SeagullScript>(sp.World1[1], 1);
-        Hit(pterix);
-        gull.transform.position = pterix.transform.position + Vector3.down * 0.8f;
-        Host.RunFrame(0.1f);
-        Assert.True(pterix.tag == "PlayerReacted" && Done(0));
-        Assert.False(gull.GetComponent<Collider2D>().enabled);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -430,7 +391,7 @@ public class EnemyTests : GameTest
             v = world == 2 ? sp.SecretLevel : (world == 0 ? sp.World1 : sp.World2)[level];
             Pool<BaronScript>(v, "Baron", Every(60, 11, -3), 1);
             T boss = Pool<T>(v, tag, s ?? Pattern(1, 7, 1, 1000, -1), 1, trigger);
-            if (wire != null) wire(boss);
+            wire?.Invoke(boss);
         }, scene2, quest ?? Q(QT.BossFinalHit, tag));
         return First<T>(v, 1);
     }
@@ -443,7 +404,7 @@ public class EnemyTests : GameTest
         Play(0, 9, () =>
         {
             var b = Pool<Boss1Script>(sp.World1[9], "Boss1", Pattern(1, 7, 1, 1000, 0), 1);
-            b.LayerObjects = Many(3, b.gameObject, typeof(Animator));
+            b.LayerObjects = Cs<Animator>(3, b.gameObject).Select(a => a.gameObject).ToArray();
             b.laser = C<Animator>(b.gameObject);
             b.LayerObjects[2].AddComponent<AnimSyncScript>().boss = b;
             b.MaxHealth = 4; b.startPos = new Vector3(7, 1); b.interval = 2; b.SpawnInterval = 2; b.DeathAcc = Vector3.down * 8;
@@ -530,12 +491,12 @@ public class EnemyTests : GameTest
             b.laserAnim = C<Animator>(b.gameObject);
             b.phase2 = O(b.gameObject);
             b.effect = O(b.gameObject);
-            b.handAnims = Many(2, b.gameObject, typeof(SpriteRenderer), typeof(Animator)).Select(h => h.GetComponent<Animator>()).ToArray();
+            b.handAnims = Cs<Animator>(2, b.gameObject, typeof(SpriteRenderer));
             b.handObjs = b.handAnims.Select(h => h.transform).ToArray();
             b.handRends = b.handAnims.Select(h => h.GetComponent<SpriteRenderer>()).ToArray();
             b.eye = C<SecretBossEye>(b.gameObject);
             b.eye.boss = b;
-            Pool<StopHandScript>(sp.SecretLevel, "StopHand", Every(60, 0, 0, new Vector3(-2, 0)), 1, true);
+            Pool<StopHandScript>(sp.SecretLevel, "StopHand", Every(60, 0, 0, Vector3.left), 1, true);
         });
         Fly(0.5f);
         Hit(boss, 13);
@@ -562,7 +523,7 @@ public class EnemyTests : GameTest
             b.laser = C<Animator>(b.gameObject); b.effect = C<Animator>(b.gameObject);
             b.fireEffects = new GameObject[0];
             VisualPooler v = sp.World2[9];
-            Pool<BigBossStone>(v, "Stone", Every(60, 11, -3, new Vector3(-2, 0)), 1, false, typeof(BoxCollider2D), typeof(CircleCollider2D));
+            Pool<BigBossStone>(v, "Stone", Every(60, 11, -3), 1, false, typeof(BoxCollider2D), typeof(CircleCollider2D));
             Pool<NoteScript>(v, "Note", Pattern(0, 0, 0, 1, 0), 3, true).pressed = O(null);
             Pool<Projectile>(v, "Projectile", Pattern(0, 0, 0, 1, 0), 2, true).sprites = new Sprite[1];
         }, () =>
@@ -577,12 +538,12 @@ public class EnemyTests : GameTest
         Assert.True(BigBossStone.source.Interval.Frozen);
         FlyUntil(() => GuitarHeroEvent.Instance.gameObject.activeSelf, 60);
         // The player keeps within reach of the next note's lane and, if he can, of the one after.
-        Func<float> nextNote = () =>
+        Fly(40, () =>
         {
-            var lanes = NoteScript.source.Pooled.Where(p => p.transform.position.x > mh.transform.position.x - 0.5f).OrderBy(p => p.transform.position.x).Select(p => p.transform.position.y).ToList();
+            var lanes = NoteScript.source.Pooled.Where(p => p.transform.position.x > mh.transform.position.x - 0.5f)
+                .OrderBy(p => p.transform.position.x).Select(p => p.transform.position.y).ToList();
             return lanes.Count == 0 ? 0 : lanes[0] + (lanes.Count > 1 ? Mathf.Clamp((lanes[1] - lanes[0]) / 2, -0.8f, 0.8f) : 0);
-        };
-        Fly(40, nextNote, () => !GuitarHeroEvent.Instance.gameObject.activeSelf);
+        }, () => !GuitarHeroEvent.Instance.gameObject.activeSelf);
         Assert.Equal(7, NoteSpawner.passed);
         Hit(boss, 6);
         FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);

@@ -233,7 +233,8 @@ public class EnemyTests : GameTest
     }
 
     // J10: interval spawners spawn the level's units, faster as the speed ramps up; a baron keeps apart from the
-    // climber; a reset despawns them and the next start spawns again.
+    // climber; a reset despawns them and the next start spawns again, and a restart right after it leaves one
+    // speed ramp, not also the one the start had pending.
     [Fact]
     public void LevelPoolsSpawnOnTheirIntervalsFasterAsTheSpeedRampsAndAgainAfterAReset()
     {
@@ -255,9 +256,15 @@ public class EnemyTests : GameTest
         Host.RunFrame(0.1f);
         Assert.False(baron);
         Assert.Empty(barons.Pooled);
-        LoadableObjectManager.GameStart();
-        Host.Run(1.1f, 0.1f);
+        for (int i = 0; i < 2; i++)
+        {
+            LoadableObjectManager.GameStart();
+            Host.Run(0.2f, 0.1f);
+            if (i == 0) LoadableObjectManager.ResetLevel();
+        }
+        Host.Run(3.5f, 0.1f);
         Assert.NotEmpty(barons.Pooled);
+        Assert.Equal(1.5f, ProgressiveSpeedScript.Instance.CurrentSpeed);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -271,23 +278,6 @@ public class EnemyTests : GameTest
         PrefabPool helis = sp.World1[1].PrefabPools[0];
         Assert.Equal(new[] { -1f, 0f, 1f }, helis.Pooled.Select(h => (float)Math.Round(h.transform.position.y, 2)).OrderBy(y => y));
         Assert.Equal(new[] { 4, 3, 2, 1, 2 }, Waves(helis, 4).Take(5));
-        Assert.Empty(Host.Exceptions);
-    }
-
-    // J10: a restart right after a start leaves one speed ramp, not also the one the start had pending.
-    [Fact]
-    public void ARestartRightAfterAStartRampsTheSpeedOnlyOnce()
-    {
-        Play(0, 0, () => Pool<BaronScript>(sp.World1[0], "Baron", Every(1, 11, -1)));
-        for (int i = 0; i < 2; i++)
-        {
-            LoadableObjectManager.ResetLevel();
-            LoadableObjectManager.GameStart();
-            Host.Run(0.2f, 0.1f);
-        }
-        Host.Run(3.4f, 0.1f);
-        Assert.Equal(1.5f, ProgressiveSpeedScript.Instance.CurrentSpeed);
-        Assert.NotEmpty(sp.World1[0].PrefabPools[0].Pooled);
         Assert.Empty(Host.Exceptions);
     }
 

@@ -412,8 +412,8 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: BigSeagull, Pterotron and DipeBoss take the weapon's hits, leave as their code says and close the final
-    // hit quest.
+    // J12: BigSeagull, Pterotron and DipeBoss take the weapon's hits, end as their code says (hidden, or gone back
+    // to the pool) and close the final-hit quest.
     [Theory]
     [InlineData("BigSeagull", 5)]
     [InlineData("Pterotron", 7)]
@@ -430,6 +430,7 @@ public class EnemyTests : GameTest
         Hit(boss);
         FlyUntil(() => Done(0), 10);
         Assert.True(Done(0) && !BossHealthBar.Instance.gameObject.activeSelf);
+        Assert.False(boss.gameObject.activeSelf && boss.GetComponent<SpriteRenderer>().enabled);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -503,7 +504,8 @@ public class EnemyTests : GameTest
     }
 
     // J12: BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner, the
-    // hero flies into each, which hurts the boss; more hits kill it and its victory screen closes its quest.
+    // hero flies into each, which hurts the boss; its projectors fire (J11: a projectile costs a life); more hits
+    // kill it and its victory screen closes its quest.
     [Fact]
     public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen()
     {
@@ -535,6 +537,12 @@ public class EnemyTests : GameTest
             return lanes.Count == 0 ? 0 : lanes[0] + (lanes.Count > 1 ? Mathf.Clamp((lanes[1] - lanes[0]) / 2, -0.8f, 0.8f) : 0);
         }, () => !GuitarHeroEvent.Instance.gameObject.activeSelf);
         Assert.Equal(7, NoteSpawner.passed);
+        // A projector's projectile flies in and, meeting the hero, costs a life.
+        FlyUntil(() => Projectile.source.Pooled.Length > 0, 10);
+        float lives = Lives;
+        Touch(Projectile.source.Pooled[0], mh, Vector3.zero);
+        Assert.Equal(lives - 1, Lives);
+        Assert.Empty(Projectile.source.Pooled);
         Hit(boss, 6);
         FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);
         Tap();

@@ -105,7 +105,6 @@ public class EnemyTests : GameTest
         GameObject canvas = GameObject.Find("Canvas");
         lives.transform.SetParent(canvas.transform, false);
         var cs = canvas.GetComponent<CanvasScript>();
-        cs.questInfo = C<Text>(canvas);
         cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
         foreach (BonusElement e in cs.bint.elements) e.numbers.images = new Image[0];
         C<ScoreScript>(canvas, typeof(RectTransform)).CoinRep = C<Image>(canvas);
@@ -158,7 +157,6 @@ public class EnemyTests : GameTest
         var speed = C<ProgressiveSpeedScript>(null);
         speed.percentage = C<Text>(null);
         speed.increaseInterval = 3; speed.increaseStep = 0.5f; speed.maxSpeedBoost = 2; speed.maxSpawnBoost = 3;
-        C<QuestInformer>(null).obj = C<Text>(null);
         var fx = C<SpecialEffects>(null);
         fx.prefabs = Enumerable.Range(0, 7).Select(i => Host.Prefab("fx" + i, typeof(Animator))).ToArray();
         fx.animNames = fx.prefabs.Select(p => p.name).ToArray();

@@ -80,7 +80,6 @@ namespace DG.Tweening
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T SetAs<T>(this T t, TweenParams tweenParams) where T : Tween { return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
     }
 
     public static class TweenExtensions

@@ -4,12 +4,9 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public Material material;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
         public Font font;
@@ -17,13 +14,10 @@ namespace UnityEngine.UI
         public FontStyle fontStyle;
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
-
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
     public class Selectable : Behaviour { public bool interactable = true; }
 
@@ -35,6 +29,5 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         public float value;
-        public float size;
     }
 }

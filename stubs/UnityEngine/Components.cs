@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         float? aspectField;
         public float aspect { get { return aspectField ?? (float)Screen.width / Screen.height; } set { aspectField = value; } }
 
@@ -54,9 +53,7 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public bool isVisible { get { return enabled; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -76,28 +73,18 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
-
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { color = source.color; foreach (var p in source.floats) floats[p.Key] = p.Value; }
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) { float v; floats.TryGetValue(property, out v); return v; }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 
@@ -124,17 +111,11 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
         public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer) { state = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
         public void Stop() { }
         public void Rebind() { parameters.Clear(); state = ""; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(state); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
     }
 
     public struct AnimatorStateInfo
@@ -149,36 +130,27 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1f, pitch = 1f;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
+        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public class ParticleSystem : Component
     {
         public float startRotation;
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
+        public int emitted { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Emit(int count) { particleCount += count; }
+        public void Emit(int count) { emitted += count; }
     }
 
     public class Rigidbody2D : Component
     {
         public bool isKinematic;
-        public Vector2 velocity;
-        public float gravityScale = 1f;
         public bool sleeping { get; private set; }
         public void Sleep() { sleeping = true; }
         public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
     }
 
     public class Collider2D : Behaviour
@@ -188,14 +160,12 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
     }
 
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
+    public class BoxCollider2D : Collider2D { public Vector2 size = new Vector2(1, 1); }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-    public class PolygonCollider2D : Collider2D { }
 
     public struct ContactPoint2D
     {
         public Vector2 point;
-        public Vector2 normal;
         public Collider2D collider;
         public Collider2D otherCollider;
     }
@@ -203,10 +173,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public Collider2D collider;
         public Collider2D otherCollider;
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public ContactPoint2D[] contacts;
     }
 
@@ -219,7 +187,6 @@ namespace UnityEngine
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); }
             else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
-        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) { return ignored.Contains((a, b)); }
     }
 
     public class Collider : Component
@@ -234,8 +201,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
     }
 
-    public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-    public class MeshCollider : Collider { }
 
     public struct RaycastHit
     {
@@ -264,12 +229,6 @@ namespace UnityEngine
                         centre = c.transform.TransformPoint(b.center);
                         half = Vector3.Scale(b.size, c.transform.lossyScale) / 2;
                     }
-                    else if (c is SphereCollider)
-                    {
-                        var s = (SphereCollider)c;
-                        centre = c.transform.TransformPoint(s.center);
-                        half = c.transform.lossyScale * s.radius;
-                    }
                     Vector3 at = ray.origin + ray.direction * (centre.z - ray.origin.z);
                     if (Mathf.Abs(at.x - centre.x) > Mathf.Abs(half.x) || Mathf.Abs(at.y - centre.y) > Mathf.Abs(half.y)) continue;
                     float distance = centre.z - ray.origin.z;
@@ -288,9 +247,5 @@ namespace UnityEngine
     {
         public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
-
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
 }

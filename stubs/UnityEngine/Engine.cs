@@ -323,7 +323,7 @@ namespace UnityEngine
         static bool Overlap(Collider2D a, Collider2D b, out Vector2 point)
         {
             Vector2 ca = Centre(a), cb = Centre(b), ha = Half(a), hb = Half(b);
-            point = (ca + cb) / 2;
+            point = new Vector2((ca.x + cb.x) / 2, (ca.y + cb.y) / 2);
             bool ra = a is CircleCollider2D, rb = b is CircleCollider2D;
             if (ra && rb) return (ca - cb).magnitude <= ha.x + hb.x;
             if (ra || rb)

@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o) { Engine.Destroy(o, 0); }
         public static void Destroy(Object o, float delay) { Engine.Destroy(o, delay); }
-        public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
 
         public static void DontDestroyOnLoad(Object o)
         {
@@ -42,17 +41,11 @@ namespace UnityEngine
         {
             return (T)Engine.Clone(original, position, rotation);
         }
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Clone(original, position, rotation);
-        }
     }
 
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-        public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
     }
 
     public sealed class GameObject : Object
@@ -121,7 +114,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -138,7 +130,6 @@ namespace UnityEngine
 
         public void SendMessage(string method) { Engine.Send(this, method, null, true); }
         public void SendMessage(string method, object value) { Engine.Send(this, method, new[] { value }, true); }
-        public void SendMessage(string method, SendMessageOptions options) { Engine.Send(this, method, null, options == SendMessageOptions.RequireReceiver); }
 
         public static GameObject Find(string name)
         {
@@ -148,14 +139,7 @@ namespace UnityEngine
         {
             return Engine.Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -181,7 +165,6 @@ namespace UnityEngine
             return default(T);
         }
         public void SendMessage(string method) { owner.SendMessage(method); }
-        public void SendMessage(string method, object value) { owner.SendMessage(method, value); }
     }
 
     public class Behaviour : Component
@@ -210,11 +193,6 @@ namespace UnityEngine
             MethodInfo m = Engine.Find(GetType(), methodName);
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Engine.Find(GetType(), methodName);
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, new[] { value }), methodName);
-        }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
@@ -223,12 +201,9 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -248,11 +223,8 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentField; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+        public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -289,10 +261,6 @@ namespace UnityEngine
             set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -301,19 +269,12 @@ namespace UnityEngine
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
 
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
-        public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : rotation * t; }
+        public void Translate(Vector3 t) { position += rotation * t; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void SetAsLastSibling() { if (parentField != null) { parentField.children.Remove(this); parentField.children.Add(this); } }
     }
-
-    public enum Space { World, Self }
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin, anchorMax, sizeDelta, pivot = new Vector2(0.5f, 0.5f), anchoredPosition;
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        public Vector2 anchorMin, anchorMax, sizeDelta;
     }
 }

@@ -13,9 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float timeScale = 1f;
-        public static float fixedDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -29,7 +26,7 @@ namespace UnityEngine
         public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None, Escape, Return, KeypadEnter, Space, W, A, S, D, E }
+    public enum KeyCode { None, Escape, Return, KeypadEnter, Space, W, E }
 
     /// <summary>Input for the coming frame, as Host set it; cleared after each frame.</summary>
     public static class Input
@@ -41,7 +38,6 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static int touchCount { get { return touchList.Length; } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
         public static Vector3 mousePosition { get { return mouse; } }
         public static bool GetMouseButton(int b) { return buttons.Contains(b); }
         public static bool GetMouseButtonDown(int b) { return buttonsDown.Contains(b); }
@@ -50,7 +46,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
         public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
         public static bool GetKeyDown(string name) { return keysDown.Any(k => k.ToString().Equals(name, StringComparison.OrdinalIgnoreCase)); }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0; } }
 
         internal static void Clear()
         {
@@ -67,11 +62,9 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1280;
         public static int height { get; internal set; } = 720;
         public static int sleepTimeout;
-        public static float dpi = 160f;
     }
 
     public enum SystemLanguage { English, Russian, Other }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
@@ -91,35 +84,20 @@ namespace UnityEngine
             get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English; }
         }
         public static int targetFrameRate = -1;
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool quitRequested { get; private set; }
         public static void Quit() { quitRequested = true; }
         public static void CaptureScreenshot(string filename) { }
-        public static void OpenURL(string url) { }
     }
 
     public static class Debug
     {
         public static bool quiet = Environment.GetEnvironmentVariable("GAME_QUIET") == "1";
         public static void Log(object message) { if (!quiet) Console.WriteLine(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
-        public static void LogException(Exception e) { Console.Error.WriteLine(e); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 
     // IMGUI: a button is pressed, and a text field is typed in, when Host says so for this frame.
     public enum EventType { MouseDown, MouseUp, KeyDown, KeyUp, Repaint, Layout, keyDown = KeyDown }
@@ -139,7 +117,7 @@ namespace UnityEngine
         }
     }
 
-    public class GUIStyleState { public Color textColor; public Texture2D background; }
+    public class GUIStyleState { public Color textColor; }
 
     public class GUIStyle
     {
@@ -150,16 +128,14 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState(), focused = new GUIStyleState();
     }
 
-    public class GUISkin { public GUIStyle textField = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(); }
+    public class GUISkin { public GUIStyle textField = new GUIStyle(); }
 
     public static class GUI
     {
         public static GUISkin skin = new GUISkin();
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, string text) { }
         public static bool Button(Rect position, string text) { return Host.pressedButton == text; }
-        public static bool Button(Rect position, Texture image) { return image != null && Host.pressedButton == image.name; }
         public static string TextField(Rect position, string text, int maxLength)
         {
             string typed = Host.typedText ?? text;

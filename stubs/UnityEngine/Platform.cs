@@ -91,8 +91,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool quiet = Environment.GetEnvironmentVariable("GAME_QUIET") == "1";
-        public static void Log(object message) { if (!quiet) Console.WriteLine(message); }
+        public static void Log(object message) { Console.WriteLine(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

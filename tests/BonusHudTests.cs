@@ -4,12 +4,13 @@ using System.Linq;
 using LevelLoader;
 using pelrarix;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J13 bonus powers, J27 backgrounds and day/night, J28 HUD. Each test builds the persistent objects the game
-// keeps from its boot scene, wired as the scene wires them, then plays world 1, level 1 as the level preview
-// starts it: LoadLevel(2) reaches SpawnerScript.OnLevelLoad, which sends GameStart.
+// J13 bonus powers, J27 backgrounds and day/night, J28 HUD. Each test boots through the example's boot scene, adding
+// the persistent objects these jobs reach, opens the menu, then plays world 1, level 1 as the level preview starts
+// it: LoadLevel(2) reaches SpawnerScript.OnLevelLoad, which sends GameStart.
 public class BonusHudTests : GameTest
 {
     const float F = 1f / 30;
@@ -50,11 +51,12 @@ public class BonusHudTests : GameTest
         return box.gameObject;
     }
 
-    void BootObjects()
+    // What the boot scene holds besides the example's objects (BootScene.Build), added once it has loaded: managers,
+    // controls, the HUD in the canvas's slots, the hero, the powers' hands, the level's units, backgrounds, day and
+    // night, the boss bar and the money display.
+    void Persistent()
     {
-        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        Make("Loader", typeof(LoadableObjectManager));
-        var m = Make("Managers", typeof(TimerManager), typeof(ProgressiveSpeedScript), AU, typeof(MusicScript), typeof(SpecialEffects), typeof(GoogleAnalyticsV3), typeof(AnalyticsManager));
+        var m = Make("Managers", typeof(TimerManager), typeof(ProgressiveSpeedScript), AU, typeof(MusicScript), typeof(SpecialEffects));
         var speed = On<ProgressiveSpeedScript>(m);
         speed.increaseInterval = 100; speed.maxSpeedBoost = speed.maxSpawnBoost = 2;
         var music = On<MusicScript>(m);
@@ -62,35 +64,26 @@ public class BonusHudTests : GameTest
         music.standard = music.effected = new UnityEngine.Audio.AudioMixerSnapshot();
         var fx = On<SpecialEffects>(m);
         fx.prefabs = Enumerable.Range(0, 6).Select(i => Host.Prefab("Effect", AN)).ToArray(); fx.animNames = new string[6]; fx.poolSize = 2;
-        On<AnalyticsManager>(m).googleAnalytics = On<GoogleAnalyticsV3>(m);
         // Controls: the bonus pad in front; climbing on the left half, fire on the right half.
         pad = Control(m, V(-1, -3, -1), V(1.5f, 1.5f, 1), typeof(BonusControl));
         var up = Control(m, V(-4.45f, 0), V(8.9f, 10, 1), typeof(HoldControl), typeof(InputEndedControl));
         var fire = Control(m, V(0, 0), V(8.9f, 10, 1), typeof(ViewportHoldControl), typeof(InputEndedControl));
         On<ViewportHoldControl>(fire).ViewportCoords = V(0.75f, 0.5f);
 
-        var canvas = Make("Canvas", typeof(Canvas), typeof(CanvasScript));
-        ((RectTransform)canvas.transform).sizeDelta = new Vector2(1280, 720);
-        var cs = On<CanvasScript>(canvas);
-        cs.hideable = Enumerable.Range(0, 7).Select(i => Child(canvas, "", typeof(RectTransform))).ToArray();
+        // The boot canvas: lives, score, weapon cooldown and bonus timers in its slots; its bonus interface.
+        var cs = CanvasScript.Instance;
+        ((RectTransform)cs.transform).sizeDelta = new Vector2(1280, 720);
+        GameObject[] slot = cs.hideable;
         cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
-        cs.questInfo = C<Text>(canvas);
-        var lives = cs.hideable[0].AddComponent<StarScoreDisplay>();
+        foreach (BonusElement e in cs.bint.elements) e.numbers.images = new Image[0];
+        slot[0].AddComponent<RectTransform>(); slot[1].AddComponent<RectTransform>();
+        var lives = slot[0].AddComponent<StarScoreDisplay>();
         lives.step = 1; lives.empty = Art(1); lives.half = Art(1); lives.full = Art(1); lives.DefaultTweenPositions = new Vector3[4];
-        var score = cs.hideable[1].AddComponent<ScoreScript>();
+        var score = slot[1].AddComponent<ScoreScript>();
         score.imagePrefab = Host.Prefab("Digit", typeof(Image)); score.numbers = Enumerable.Range(0, 10).Select(i => Art(1)).ToArray();
-        score.size = 4; score.CoinRep = C<Image>(canvas);
-        cs.bint = C<BonusInterface>(canvas);
-        cs.bint.elements = Enumerable.Range(0, 4).Select(i =>
-        {
-            Image icon = C<Image>(cs.bint.gameObject);
-            var numbers = C<BonusNumbers>(icon.gameObject);
-            numbers.images = new Image[0];
-            return new BonusElement { obj = icon.gameObject, image = icon, text = C<Text>(icon.gameObject), numbers = numbers,
-                cooldown = C<Image>(icon.gameObject), cooldowns = new float[] { 10, 8, 6, 4 }, mat = new Material() };
-        }).ToArray();
-        var timers = C<BonusTimers>(canvas);
-        timers.images = new[] { C<Image>(canvas), C<Image>(canvas) }; timers.texts = new[] { C<Text>(canvas), C<Text>(canvas) };
+        score.size = 4; score.CoinRep = C<Image>(cs.gameObject);
+        var timers = C<BonusTimers>(slot[6]);
+        timers.images = new[] { C<Image>(slot[6]), C<Image>(slot[6]) }; timers.texts = new[] { C<Text>(slot[6]), C<Text>(slot[6]) };
         var info = C<BonusInfo>(null);
         info.circles = Enumerable.Range(0, 4).Select(i => Child(info.gameObject, "Circle")).ToArray();
 
@@ -109,7 +102,7 @@ public class BonusHudTests : GameTest
         var ws = C<WeaponScript>(null, "Weapon", SR, RB, BC, AU);
         player.weapon = ws.gameObject; ws.tag = "Weapon";
         ws.cooldowns = new float[] { 2, 2, 2, 2 }; ws.looks = new[] { Art(1) }; ws.maxCharge = V(10, 5);
-        ws.wc = C<WeaponCooldown>(body); ws.wc.mat = new Material(); ws.wc.limits = new Vector2(-1, 1);
+        ws.wc = slot[5].AddComponent<WeaponCooldown>(); ws.wc.mat = new Material(); ws.wc.limits = new Vector2(-1, 1);
 
         // The powers' hands.
         C<ShieldHandScript>(null, "", SR, AN).movingTime = 0.5f;
@@ -122,24 +115,18 @@ public class BonusHudTests : GameTest
         var grabs = Pooler(null, "Grab", Pool(grabHand.gameObject, 4)).gameObject.AddComponent<GrabHandsController>();
         grabs.pos1 = V(-7, -4); grabs.pos2 = V(7, 4); grabs.distLimit = 1;
 
-        // The spawner: the level's pooler and info; a coin lies below the hero; meteors; parachutes far off.
-        var spawner = C<SpawnerScript>(null);
+        // The boot spawner: world 1, level 1 counts sunsets; a coin lies below the hero; meteors; parachutes far off.
+        var spawner = SpawnerScript.Instance;
         spawner.feathers = Child(spawner.gameObject, "");
-        VisualPooler level = Pooler(spawner.gameObject, "w1-l1");
-        var levelInfo = level.gameObject.AddComponent<EventInfo>();
-        levelInfo.world = levelInfo.level = 1; levelInfo.LevelNames = new[] { "", "" }; levelInfo.quests = new[] { sunset };
-        spawner.World1 = new[] { level }; spawner.World2 = spawner.World3 = new VisualPooler[0];
-        spawner.ChallengeMode = Pooler(spawner.gameObject, "challenge"); spawner.SecretLevel = Pooler(spawner.gameObject, "secret");
+        spawner.World1[0].GetComponent<EventInfo>().quests = new[] { sunset };
         var coin = Unit<CoinScript>("Coin", 1, V(-5.333f, -2), V(-5.333f, -2), Vector3.zero, SR, CC, AN, AU);
         On<CircleCollider2D>(coin.gameObject).isTrigger = true; coin.CoinsFreq = new float[] { 0.2f };
         var meteor = Unit<MeteorScript>("Meteor", 0.2f, V(3, 6), V(7, 6), V(2, -8), SR, CC, RB, AN);
         var chute = Unit<ParachuteManScript>("Parachute", 1, V(30, 0), V(30, 0), Vector3.zero, CC, AN, AU);
-        spawner.RegularPooler = Pooler(spawner.gameObject, "regular", Pool(coin, 1), Pool(meteor, 3), Pool(chute, 1));
+        spawner.RegularPooler.PrefabPools.AddRange(new[] { Pool(coin, 1), Pool(meteor, 3), Pool(chute, 1) });
         var controls = C<ControlsScript>(null);
         foreach (var f in typeof(ControlsScript).GetFields().Where(f => f.FieldType == typeof(BaseControl)))
             f.SetValue(controls, On<InputEndedControl>(Control(controls.gameObject, V(100, 0), Vector3.one, typeof(InputEndedControl), SR)));
-        var quests = C<QuestInformer>(null);
-        quests.images = new GameObject[0]; quests.obj = C<Text>(quests.gameObject);
 
         // Backgrounds: three layers (the sky first) and the environment pools; day and night.
         var back = C<BackgroundPooler>(null);
@@ -180,12 +167,19 @@ public class BonusHudTests : GameTest
         Make("TopBorder", typeof(TopBorderScript));
     }
 
+    // Boots through the example's boot scene, with the persistent objects added as it loads, until the menu is open.
+    void BootToMenu()
+    {
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.buildIndex == 0) Host.Build(Persistent); };
+        Boot(() => new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" });
+    }
+
+    // Then the level preview's start: world 1, level 1 in scene 2.
     void StartLevel(int grade = 1)
     {
+        BootToMenu();
         BonusInterface.Grade = grade;
-        Host.Build(BootObjects);
         Host.RegisterScene(2, GameScene);
-        Host.RunFrame(F);
         CustomLoadingManager.world = CustomLoadingManager.level = 0;
         LoadableObjectManager.LoadLevel(2);
         Host.Run(1.2f, F);
@@ -252,10 +246,10 @@ public class BonusHudTests : GameTest
     {
         StartLevel();
         Swipe(3);
-        Host.Run(6);
+        Host.Run(20);
         Swipe(3);
         Assert.False(player.Invincible);
-        Host.Run(4);
+        Host.Run(10);
         Swipe(3);
         Assert.True(player.Invincible);
     }
@@ -437,8 +431,7 @@ public class BonusHudTests : GameTest
     [Fact]
     public void J28_TheMoneyDisplayShowsTheCoins()
     {
-        Host.Build(BootObjects);
-        Host.RunFrame(F);
+        BootToMenu();
         var money = MoneyInfo.Instance;
         Assert.False(money.gameObject.activeSelf);
         GameState.coins = 7;

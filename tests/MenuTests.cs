@@ -227,7 +227,7 @@ public class MenuTests : GameTest
         Host.Run(1.5f, 1f / 60);
         Assert.True(Shown("exit") && !Shown("main") && !Shown("control 17"));
         Press("control 19");
-        Assert.True(Shown("main") && Shown("control 17"));
+        Assert.True(Shown("main") && Shown("control 17") && !Application.quitRequested);
         Press("control 17");
         Press("control 18");
         Assert.True(Application.quitRequested);

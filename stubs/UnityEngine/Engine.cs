@@ -363,6 +363,7 @@ namespace UnityEngine
             activeScene = 0;
             Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
             Screen.width = 1280; Screen.height = 720;
+            Application.quitRequested = false;
             Input.Clear();
             SceneManagement.SceneManager.ClearHandlers();
             foreach (Action hook in clearHooks) hook();

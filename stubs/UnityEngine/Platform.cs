@@ -84,7 +84,7 @@ namespace UnityEngine
             get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English; }
         }
         public static int targetFrameRate = -1;
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static void Quit() { quitRequested = true; }
         public static void CaptureScreenshot(string filename) { }
     }

@@ -209,7 +209,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.stopped || c.owner.destroyed) { c.done = true; coroutines.Remove(c); continue; }
-                if (c.resumedFrame == Time.frameCount) continue;
+                if (!endOfFrame && c.resumedFrame == Time.frameCount) continue;
                 object w = c.wait;
                 bool ready = endOfFrame ? w is WaitForEndOfFrame
                     : w is Deadline ? Time.time >= ((Deadline)w).time - 1e-5f

@@ -88,6 +88,7 @@ public class BaronScript : UnitBaseScript
 	public override void OnSpawn() {
 		base.OnSpawn();
 		source.Play();
+		gameObject.tag = "Baron";
 		transform.rotation  = Quaternion.identity;
 		hp = 2;
 		HitByWeapon = false;

@@ -91,7 +91,7 @@ public class FlashGordonScript : PatternUnitScript {
     private void OnTriggerEnter2D(Collider2D collider)
     {
         // Once the hold time has passed, a held unit within 0.5 on x starts the attack animation.
-        if (timeout.TimePassed >= holdTimeout && attached != null)
+        if (attached != null && timeout.TimePassed >= holdTimeout)
         {
             if (Mathf.Abs(attached.transform.position.x - transform.position.x) < 0.5f)
                 PreThrow();

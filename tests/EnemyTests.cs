@@ -293,6 +293,22 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // J11: a baron knocked down and spawned again by its pool is a baron again, so the next hit is credited too.
+    [Fact]
+    public void ARespawnedBaronIsCreditedAgain()
+    {
+        Quest hits = Q(QT.WeaponHit, "Baron");
+        hits.target = 2;
+        Play(0, 2, () => Pool<BaronScript>(sp.World1[2], "Baron", Every(5, 11, 1), 1), null, hits);
+        PrefabPool barons = sp.World1[2].PrefabPools[0];
+        Hit(barons.Pooled.First());
+        FlyUntil(() => barons.Pooled.Count() == 0);
+        FlyUntil(() => barons.Pooled.Count() == 1);
+        Hit(barons.Pooled.First());
+        Assert.True(Done(0));
+        Assert.Empty(Host.Exceptions);
+    }
+
     // J11: a delta touching the hero costs a life (one for touches within half a second), turns "PlayerReacted"
     // and starts the parachutes.
     [Fact]
@@ -452,6 +468,17 @@ public class EnemyTests : GameTest
         Assert.True(Done(0));
         FlyUntil(() => LevelClearedScript.Instance.gameObject.activeSelf);
         Assert.False(sp.World2[2].PrefabPools[1].Inited);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: Flash Gordon as a trigger takes the weapon's hits before his first grab.
+    [Fact]
+    public void FlashGordonTakesTriggerHitsBeforeHisFirstGrab()
+    {
+        var gordon = Boss<FlashGordonScript>(1, 2, true, quest: Q(QT.BossFinalHit, "Gordon"));
+        FlyUntil(() => gordon.GetComponent<Collider2D>().enabled);
+        Hit(gordon, 8);
+        Assert.True(gordon.Attached == null && Done(0));
         Assert.Empty(Host.Exceptions);
     }
 

@@ -55,7 +55,16 @@ public class QuestInformer : LoadableObject {
 	}
 
 	public void SetText() {
-		obj.text = string.Empty;
+		// The first pass (id 0) names the level; pass n shows quest n - 1, the main quest in italics.
+		if(id == 0) {
+			SetInfoStyleAsMain(false);
+			obj.color = SpriteManagement.VisibleBlack;
+			obj.text = cur.FormLevel();
+		}
+		else {
+			SetInfoStyleAsMain(cur.quests[id - 1].main);
+			obj.text = cur.quests[id - 1].FormMessage();
+		}
 	}
 	public void Broadcast(EventInfo info) {
 		obj.fontSize = ScreenInfo.fontSize;

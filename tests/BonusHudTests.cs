@@ -17,7 +17,7 @@ public class BonusHudTests : GameTest
     static readonly Type SR = typeof(SpriteRenderer), AN = typeof(Animator), AU = typeof(AudioSource), CC = typeof(CircleCollider2D), RB = typeof(Rigidbody2D), BC = typeof(BoxCollider2D);
     MHControlScript player;
     GameObject pad;
-    Quest sunset = new Quest { type = QuestController.QuestType.SunriseSunsetWatched, target = 9 };
+    Quest sunset = new Quest { type = QuestController.QuestType.SunriseSunsetWatched, target = 9, messages = new[] { "", "Sunsets" } };
 
     static Vector3 V(float x, float y, float z = 0) { return new Vector3(x, y, z); }
     static Sprite Art(float w) { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, w * 100, 100), Vector2.zero); }

@@ -67,7 +67,7 @@ public class EnemyTests : GameTest
         v.PrefabPools.Add(new PrefabPool { prefab = prefab, Name = v.name + tag + v.PrefabPools.Count, PoolSize = size, Spawner = s });
         return u;
     }
-    static Quest Q(QT type, string condition = "") => new Quest { type = type, condition = condition, target = 1 };
+    static Quest Q(QT type, string condition = "") => new Quest { type = type, condition = condition, target = 1, messages = new[] { condition, condition } };
 
     /// <summary>Boots, opens the menu and starts the level (world, level) in scene 2.</summary>
     static void Play(int world, int level, Action scene0 = null, Action scene2 = null, params Quest[] quests)
@@ -114,7 +114,7 @@ public class EnemyTests : GameTest
         foreach (VisualPooler v in sp.GetComponentsInChildren<VisualPooler>()) v.InitializeOnAwake = false;
         Pool<CoinScript>(sp.RegularPooler, "Coin", Every(5, 11, 4.5f), 1, true).CoinsFreq = Enumerable.Repeat(1f, 10).ToArray();
         Pool<ParachuteManScript>(sp.RegularPooler, "Parachute", Every(15, -4.4f, 6, Vector3.down), 1, true);
-        if (world < 2) (world == 0 ? sp.World1 : sp.World2)[level].GetComponent<EventInfo>().quests = quests;
+        if (world < 2) (world == 0 ? sp.World1 : sp.World2)[level].GetComponent<EventInfo>().quests = quests.Length > 0 ? quests : new[] { Q(QT.FrogHit) }; // a level holds a quest
 
         var hero = O(null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(MHControlScript));
         hero.tag = "Player";

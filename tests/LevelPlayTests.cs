@@ -453,6 +453,28 @@ public class LevelPlayTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // J15, J28: the ticker names the level on its first pass, then shows a quest a pass with its progress, the main
+    // quest in italics and a completed one half-alpha.
+    [Fact]
+    public void TheQuestTickerNamesTheLevelThenShowsEachQuestWithItsProgress()
+    {
+        Play(new LevelSetup { baronAt = new Vector3(3, 1), baronSpeed = new Vector3(-5, 0) });
+        Text ticker = QuestInformer.Instance.obj;
+        Assert.Equal("Уровень 1-1\nLevel 1", ticker.text);
+        Fly(3.2f);
+        Assert.Equal("Fly " + (int)Quests[0].progress + "/60", ticker.text);
+        Assert.Equal(FontStyle.Italic, ticker.fontStyle);
+        string before = ticker.text;
+        Fly(1);
+        Assert.NotEqual(before, ticker.text);
+        Assert.Equal("Fly " + (int)Quests[0].progress + "/60", ticker.text);
+        Fly(3.5f);
+        Assert.Equal("Hit a baron 1/1", ticker.text);
+        Assert.Equal(FontStyle.Normal, ticker.fontStyle);
+        Assert.Equal(SpriteManagement.GetAlphaBlack(0.5f), ticker.color);
+        Assert.Empty(Host.Exceptions);
+    }
+
     [Theory]
     [InlineData(1, 0, 2, 20)] // the furthest level: progress advances and the first moustache pays
     [InlineData(3, 1, 3, 0)]  // a replay: nothing advances, and that moustache was paid before

@@ -308,4 +308,18 @@ public class SocialTests : GameTest
         Assert.False(File.Exists(Application.persistentDataPath + "/saveData.dat"));
         Assert.Empty(Host.Exceptions);
     }
+
+    // J35: the account debug screen lists the device's Google accounts as "count:name,name,".
+    [Theory]
+    [InlineData("2:first,second,", "com.google", "first", "com.facebook.auth.login", "other", "com.google", "second")]
+    [InlineData("0:")]
+    public void TheAccountScreenListsTheDevicesGoogleAccounts(string shown, params string[] accounts)
+    {
+        for (int i = 0; i < accounts.Length; i += 2) Host.Accounts.Add((accounts[i], accounts[i + 1]));
+        var screen = Make("Accounts", typeof(Text), typeof(AccountTest)).GetComponent<AccountTest>();
+        screen.text = screen.GetComponent<Text>();
+        Host.RunFrame(1f / 30);
+        Assert.Equal(shown, screen.text.text);
+        Assert.Empty(Host.Exceptions);
+    }
 }

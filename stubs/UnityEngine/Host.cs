@@ -16,6 +16,9 @@ namespace UnityEngine
         /// <summary>Achievements the sign-in service took (Social.ReportProgress while signed in), oldest first.</summary>
         public static readonly List<string> Achievements = new List<string>();
 
+        /// <summary>The device's accounts (type and name), which the Android JNI stand-in lists.</summary>
+        public static readonly List<(string type, string name)> Accounts = new List<(string type, string name)>();
+
         /// <summary>Exceptions that messages threw; as in Unity they were logged and the frame went on.</summary>
         public static IReadOnlyList<Exception> Exceptions { get { return Engine.exceptions; } }
 
@@ -29,7 +32,7 @@ namespace UnityEngine
         }
 
         /// <summary>Clears the world between runs: all objects, time, input and registered scenes.</summary>
-        public static void Clear() { Engine.Clear(); SignInAnswer = true; Achievements.Clear(); }
+        public static void Clear() { Engine.Clear(); SignInAnswer = true; Achievements.Clear(); Accounts.Clear(); }
 
         /// <summary>Registers the builder of a scene's objects, run by SceneManager.LoadScene(index).</summary>
         public static void RegisterScene(int index, Action build) { Engine.scenes[index] = build; }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -164,15 +165,41 @@ namespace UnityEngine
         }
     }
 
-    // Android JNI: no device is here; as off Android in Unity, making a Java class throws.
+    // Android JNI: no device is here. A plain stand-in for one answers the calls that list its accounts (Host.Accounts,
+    // type and name): UnityPlayer.currentActivity, getApplication, AccountManager.get, getAccountsByType, the array's
+    // raw object and each account's name. Any other class or member throws, as off Android in Unity.
     public class AndroidJavaObject
     {
-        public AndroidJavaObject(string className, params object[] args) { throw new Exception("AndroidJavaObject is only supported on Android"); }
-        public T Call<T>(string method, params object[] args) { throw new Exception("AndroidJavaObject is only supported on Android"); }
-        public T CallStatic<T>(string method, params object[] args) { throw new Exception("AndroidJavaObject is only supported on Android"); }
-        public T Get<T>(string field) { throw new Exception("AndroidJavaObject is only supported on Android"); }
-        public T GetStatic<T>(string field) { throw new Exception("AndroidJavaObject is only supported on Android"); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
+        string className;
+        object value;
+
+        AndroidJavaObject() { }
+        static AndroidJavaObject Device(string className, object value = null) { return new AndroidJavaObject { className = className, value = value }; }
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            if (className != "com.unity3d.player.UnityPlayer" && className != "android.accounts.AccountManager") throw new Exception("AndroidJavaObject is only supported on Android");
+            this.className = className;
+        }
+        public T Call<T>(string method, params object[] args) { return (T)Answer(className + "." + method, args); }
+        public T CallStatic<T>(string method, params object[] args) { return (T)Answer(className + "::" + method, args); }
+        public T Get<T>(string field) { return (T)Answer(className + "." + field); }
+        public T GetStatic<T>(string field) { return (T)Answer(className + "::" + field); }
+        public IntPtr GetRawObject() { return value is AndroidJavaObject[] ? GCHandle.ToIntPtr(GCHandle.Alloc(value)) : IntPtr.Zero; }
+
+        object Answer(string member, params object[] args)
+        {
+            switch (member)
+            {
+                case "com.unity3d.player.UnityPlayer::currentActivity": return Device("android.app.Activity");
+                case "android.app.Activity.getApplication": return Device("android.app.Application");
+                case "android.accounts.AccountManager::get": return Device("android.accounts.AccountManager");
+                case "android.accounts.AccountManager.getAccountsByType":
+                    return Device("[Landroid.accounts.Account;", Host.Accounts.Where(a => a.type == (string)args[0])
+                        .Select(a => Device("android.accounts.Account", a.name)).ToArray());
+                case "android.accounts.Account.name": return value;
+            }
+            throw new Exception("AndroidJavaObject is only supported on Android");
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -182,7 +209,11 @@ namespace UnityEngine
 
     public static class AndroidJNIHelper
     {
-        public static T ConvertFromJNIArray<T>(IntPtr array) { throw new Exception("JNI is only supported on Android"); }
+        public static T ConvertFromJNIArray<T>(IntPtr array)
+        {
+            if (array == IntPtr.Zero) throw new Exception("JNI is only supported on Android");
+            return (T)GCHandle.FromIntPtr(array).Target;
+        }
     }
 }
 

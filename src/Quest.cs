@@ -75,6 +75,16 @@ public class Quest
         {
             progress = target;
             completed = true;
+
+            // A main quest reached by a set count ends the level as AddProgress does.
+            if (main == true)
+            {
+                MHControlScript.LevelClearedSequence = true;
+                new Timer(1f, false, delegate ()
+                {
+                    SpawnerScript.Instance.EndLevel();
+                });
+            }
         }
     }
     /// <summary>

@@ -342,6 +342,33 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // J15: a main seagull-count quest, reached as a seagull grabs the hero, clears the level a second later.
+    [Fact]
+    public void AMainSeagullQuestClearsTheLevel()
+    {
+        Quest gulls = Q(QT.SeagullsCollected);
+        gulls.main = true;
+        Play(0, 4, () => { Pool<SeagullScript>(sp.World1[4], "Seagull", Every(9, 11, 3), 1, true); Cleared(); }, null, gulls);
+        Touch(First<SeagullScript>(sp.World1[4]), mh, Vector3.zero);
+        Assert.True(Done(0) && MHControlScript.LevelClearedSequence);
+        Host.Run(1.1f, 0.1f);
+        Assert.True(LevelClearedScript.Instance.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // The level-cleared panel, with the money display it shows.
+    static void Cleared()
+    {
+        var lc = C<LevelClearedScript>(null, typeof(Animator));
+        lc.elements = lc.textLocals = new GameObject[0];
+        lc.controls = new BaseControl[0];
+        lc.LevelClearedRestart = lc.ShareResult = C<PushControl>(lc.gameObject, typeof(BoxCollider));
+        lc.unlockInfo = O(lc.gameObject);
+        var money = C<MoneyInfo>(null);
+        money.text = money.altText = money.words = C<Text>(money.gameObject);
+        money.texts = new[] { "", "" };
+    }
+
     // J11: a weapon hit on an upside-down climber drops its rock, which falls onto the hero and costs a life.
     [Fact]
     public void AClimbersRockFallsOntoTheHero()
@@ -452,17 +479,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void FlashGordonDiesDriftsOffAndClearsTheLevel()
     {
-        var gordon = Boss<FlashGordonScript>(1, 2, false, g =>
-        {
-            var lc = C<LevelClearedScript>(null, typeof(Animator));
-            lc.elements = lc.textLocals = new GameObject[0];
-            lc.controls = new BaseControl[0];
-            lc.LevelClearedRestart = lc.ShareResult = C<PushControl>(lc.gameObject, typeof(BoxCollider));
-            lc.unlockInfo = O(lc.gameObject);
-            var money = C<MoneyInfo>(null);
-            money.text = money.altText = money.words = C<Text>(money.gameObject);
-            money.texts = new[] { "", "" };
-        }, null, null, Q(QT.BossFinalHit, "Gordon"));
+        var gordon = Boss<FlashGordonScript>(1, 2, false, g => Cleared(), null, null, Q(QT.BossFinalHit, "Gordon"));
         FlyUntil(() => gordon.GetComponent<Collider2D>().enabled);
         Hit(gordon, 8);
         Assert.True(Done(0));

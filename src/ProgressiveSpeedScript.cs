@@ -103,8 +103,8 @@ public class ProgressiveSpeedScript : LoadableObject
     public override void OnLevelReset()
     {
         currentSpeed = 1;
-        // A reset within 0.5 s of start comes before SetTimer: its call is dropped, and the first
-        // game has no timer yet.
+        // An end within 0.5 s of start comes before SetTimer: its call is dropped, and the first
+        // game has no timer yet. Clear and game over do the same.
         CancelInvoke("SetTimer");
         if (timer != null) timer.Destroy();
     }
@@ -112,12 +112,14 @@ public class ProgressiveSpeedScript : LoadableObject
     public override void OnLevelCleared()
     {
         currentSpeed = 1;
-        timer.Destroy();
+        CancelInvoke("SetTimer");
+        if (timer != null) timer.Destroy();
     }
     
     public override void OnGameOver()
     {
         currentSpeed = 1;
-        timer.Destroy();
+        CancelInvoke("SetTimer");
+        if (timer != null) timer.Destroy();
     }
 }

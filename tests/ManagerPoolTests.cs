@@ -78,6 +78,13 @@ public class ManagerPoolTests : GameTest
             return s;
         });
 
+        // An end within half a second of the start comes before the ramp's timer, and leaves none to come.
+        LoadableObjectManager.GameStart();
+        Host.Run(0.2f, 0.1f);
+        Ends[end]();
+        Host.Run(2f, 0.1f);
+        Assert.Equal(1f, ramp.CurrentSpeed);
+
         LoadableObjectManager.GameStart();
         Host.Run(1.6f, 0.1f);
         Assert.Equal(1.25f, ramp.CurrentSpeed, 4);

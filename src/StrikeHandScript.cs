@@ -52,6 +52,8 @@ public class StrikeHandScript : LoadableObject {
         col.enabled = false;
         t = 0;
         phase = 1;
+        // A fade-out still running from the last strike is dropped, so it cannot end this one.
+        fadeOut.Kill();
         // Fades in over one second while the hand moves into place.
         rend.DOFade(1, 1);
         effect.transform.localScale = Vector3.zero;
@@ -61,6 +63,7 @@ public class StrikeHandScript : LoadableObject {
     static Vector3 offset = new Vector3(1, 2, 0);
     Animator anim;
     SpriteRenderer rend;
+    Tween fadeOut;
 
     public static void Spawn(Vector3 targetPosition) {
         Vector3 _targetPosition;
@@ -136,7 +139,7 @@ public class StrikeHandScript : LoadableObject {
 
                         // Deactivates only after the one-second fade ends; phase 0 stops any
                         // further Update work until then.
-                        rend.DOFade(0, 1).OnComplete(() => Active = false);
+                        fadeOut = rend.DOFade(0, 1).OnComplete(() => Active = false);
                     }
                     break;
             }

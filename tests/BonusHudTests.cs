@@ -254,6 +254,22 @@ public class BonusHudTests : GameTest
         Assert.True(player.Invincible);
     }
 
+    // A meteor cast right after a restart, while the last strike's hand still fades out, keeps its own hand.
+    [Fact]
+    public void J13_AStrikeRightAfterARestartKeepsItsHand()
+    {
+        StartLevel(grade: 4);
+        Swipe(0);
+        Host.Run(1.1f);
+        LoadableObjectManager.ResetLevel();
+        LoadableObjectManager.GameStart();
+        Host.Run(0.3f);
+        Swipe(0);
+        Host.Run(0.8f);
+        Assert.True(StrikeHandScript.Active && StrikeHandScript.Instance.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
     [Theory]
     [InlineData(3, 2)]
     [InlineData(2, 3)]

@@ -54,7 +54,7 @@ public class CameraShakeScript : MonoBehaviour
         float progress = 1f;
 
         // A reversal shake starts halfway through its first swing.
-        float time = reversal ? 0.5f : 0;
+        float time = reversal ? timing / 2 : 0;
         int count = 0;
 
         while (progress > 0)

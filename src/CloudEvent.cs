@@ -31,6 +31,7 @@ public class CloudEvent : MonoBehaviour {
         initMHpos = MHControlScript.Instance.transform.position;
         MHControlScript.Instance.Intro = true;
         handEnabled = false;
+        playedHandAnim = false;
         handAnim = hand.GetComponent<Animator>();
     }
 

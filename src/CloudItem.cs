@@ -17,7 +17,7 @@ public class CloudItem : EnvironmentItem
     public override void OnSpawn()
     {
         base.OnSpawn();
-        rend.sprite = sprites[Random.Range(0, sprites.Length-1)];
+        rend.sprite = sprites[Random.Range(0, sprites.Length)];
 
         // Lifts the cloud by the current vertical offset when it appears.
         this.transform.position += Vector3.up * BackgroundPooler.yOffset;

@@ -34,12 +34,12 @@ public class GrabHandsController : LoadableObject
             Vector3 pos;
 
             pos = new Vector3(Random.Range(pos1.x, pos2.x), Random.Range(pos1.y, pos2.y));
+            // No hand lands in the band |y| < 1.5, the first one included.
+            fail = Mathf.Abs(pos.y) < 1.5f;
 
             for (int j = 0; j < n; j++)
             {
-                // The |y| < 1.5 check runs only when at least one position is already accepted, so
-                // the first hand may land in that band.
-                if (Vector3.Distance(positions[j], pos) < distLimit || Mathf.Abs(pos.y) < 1.5f)
+                if (Vector3.Distance(positions[j], pos) < distLimit)
                 {
                     fail = true;
                 }

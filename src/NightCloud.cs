@@ -16,7 +16,7 @@ public class NightCloud : EnvironmentItem
     public override void OnSpawn()
     {
         base.OnSpawn();
-        rend.sprite = sprites[Random.Range(0,sprites.Length-1)];
+        rend.sprite = sprites[Random.Range(0,sprites.Length)];
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public class ShakingObject : MonoBehaviour
 		this.timeleft -= Time.deltaTime;
 		if (this.timeleft <= 0f)
 		{
-			if (this.async)
+			if (!this.async)
 			{
 				this.timeleft = this.interval;
 			}

@@ -39,9 +39,11 @@ public class SkyScript : RenderedObject
         else
         {
             Instance.gameObject.SetActive(true);
+            // A fade already running stops, and this one goes on from the colour it reached.
+            Instance.StopAllCoroutines();
+            if (Instance.t > 0 && Instance.toRed != red)
+                Instance.t = 1 - Instance.t;
             Instance.toRed = red;
-            // A fade already running shares t and toRed with this one, so the two advance together
-            // and end early.
             Instance.StartCoroutine(Instance.Fade());
         }
     }

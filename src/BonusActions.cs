@@ -53,10 +53,10 @@ public static class BonusActions
     public static void BonusSwipe()
     {
         int r = MHControlScript.Instance.bonus.Result;
-        // && binds tighter than ||, so this skips on no result, on the fist while already
-        // invincible, or on result 4 while the swipe hand is slowed.
-        if (r == 0 || r == 3 && MHControlScript.Instance.Invincible ||
-            r == 4 && SwipeHandScript.slowed)
+        // && binds tighter than ||, so this skips on no result, on the fist while the swipe hand
+        // is slowed, or on the shield (result 4) while already invincible.
+        if (r == 0 || r == 3 && SwipeHandScript.slowed ||
+            r == 4 && MHControlScript.Instance.Invincible)
             return;
         BonusInterface.Instance.Action(r - 1);
     }

@@ -270,17 +270,21 @@ public class BonusHudTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // Slow time and the shield run together; with cooldowns shorter than the effects, a power is
+    // refused while its own effect still runs.
     [Theory]
     [InlineData(3, 2)]
     [InlineData(2, 3)]
-    public void J13_SlowTimeAndTheShieldExcludeEachOther(int first, int second)
+    public void J13_APowerIsRefusedWhileItsOwnEffectRuns(int first, int second)
     {
         StartLevel(grade: 4);
+        foreach (var e in BonusInterface.Instance.elements) e.cooldowns = e.cooldowns.Select(c => 1f).ToArray();
         Swipe(first);
         Swipe(second);
-        Assert.True(BonusInterface.Instance.isReady(second));
-        Assert.Equal(first == 3, player.Invincible);
-        Assert.Equal(first == 2, SwipeHandScript.slowed);
+        Assert.True(player.Invincible && SwipeHandScript.slowed);
+        Host.Run(1.5f);
+        Swipe(first);
+        Assert.True(BonusInterface.Instance.isReady(first));
     }
 
     [Fact]

@@ -52,10 +52,10 @@ public class CanvasScript : LoadableObject {
 		c.worldCamera = Camera.main;
 	}
 	public void HideUnusedScore(bool challenge) {
-		for(int i = 0; i < StoryScore.Length; i++) {
-			StoryScore[i].SetActive(false);
-		}
 		if(challenge) {
+			for(int i = 0; i < StoryScore.Length; i++) {
+				StoryScore[i].SetActive(false);
+			}
 		}
 		else {
 			for(int i = 0; i < ChallengeScore.Length; i++) {

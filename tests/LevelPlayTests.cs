@@ -60,7 +60,8 @@ public static class GameScene
 
         // The boot canvas: lives, coins, weapon cooldown and bonus timers in its hideable slots.
         CanvasScript cs = CanvasScript.Instance;
-        cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
+        cs.buttons = cs.ChallengeScore = new GameObject[0];
+        cs.StoryScore = new[] { O("StoryScore", cs.gameObject) };
         foreach (BonusElement e in cs.bint.elements) Art(e.numbers).images = new Image[0];
         GameObject[] slot = cs.hideable;
         slot[0].AddComponent<RectTransform>();
@@ -337,6 +338,7 @@ public class LevelPlayTests : GameTest
         Assert.Same(spawner.World1[0].GetComponent<EventInfo>(), QuestController.cur);
         Assert.True(Hero.working);
         Assert.Equal(3f, StarScoreDisplay.Instance.value);
+        Assert.True(CanvasScript.Instance.StoryScore[0].activeSelf); // a story level shows its score
         Assert.Empty(Host.Exceptions);
     }
 

@@ -158,6 +158,7 @@ public class CloakRoomManager : MonoBehaviour
 			MessageBox.Play("CloakRoomPageExit");
 			MoneyInfo.SetActive(false, true);
 			// CountDown sets active again after 0.8 s.
+			active = false;
 			StartCoroutine("CountDown");
 		}
 	}
@@ -195,6 +196,7 @@ public class CloakRoomManager : MonoBehaviour
 		fade.SetActive(false);
 		MoneyInfo.SetActive(false, true);
 		MessageBox.Play("CloakRoomPageExit");
+		active = false;
 		StartCoroutine("CountDown");
 		GameState.save();
 	}
@@ -224,6 +226,10 @@ public class CloakRoomManager : MonoBehaviour
 
 	public void SwitchState()
 	{
+		if (currentId == -1)
+		{
+			return;
+		}
 		// Item 7 needs a premium purchase and item 8 the challenge record; otherwise the button
 		// does nothing.
 		if (currentId == 7 && !GameState.PremiumPurchase)

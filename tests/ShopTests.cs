@@ -239,6 +239,7 @@ public class ShopTests : GameTest
     public void ChoosingBuyingAndWearingASkinInTheCloakroomIsSaved()
     {
         BootToShops(500);
+        Tap(room.switchState.gameObject); // no item chosen yet: nothing happens
         Tap(room.Controls[0].gameObject);
         Assert.True(room.headers[0].activeSelf);
         Assert.Equal(new[] { 1, 0, 0 }, room.nums.Select(n => Array.IndexOf(room.Numbers, n.sprite))); // its price, 100

@@ -129,11 +129,14 @@ public class MessageBox : MonoBehaviour
     }
     public void Confirm()
     {
-        // The 0.2 s delay goes through Invoke by method name, so keep these names in step.
+        // The 0.2 s delay goes through Invoke by method name, so keep these names in step. A
+        // second press within it replaces the pending reaction, so the callback runs once.
+        CancelInvoke("ConfirmReaction");
         Invoke("ConfirmReaction", 0.2f);
     }
     public void Cancel()
     {
+        CancelInvoke("CancelReaction");
         Invoke("CancelReaction", 0.2f);
     }
     void ConfirmReaction()

@@ -288,7 +288,7 @@ public class MenuTests : GameTest
     [Fact]
     public void WorldTwoPastItsFirstLevelIsPaidForOnceWithTwoFreeDoubleGames()
     {
-        SaveBefore(coins: 250, progress: 13, world1: Gold, world2: new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
+        SaveBefore(coins: 450, progress: 13, world1: Gold, world2: new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
         OpenMap(8);
         Sprite[] moustaches = SpriteManager.Instance.MoustacheSprites;
         Assert.Equal(new[] { moustaches[3], moustaches[1], moustaches[0], null }, M.newChapters[1].lockIcons.Take(4).Select(r => r.sprite));
@@ -298,9 +298,10 @@ public class MenuTests : GameTest
         Assert.True(Shown("confirm") && !Shown("LvlPreview"));
         Assert.Equal(2, GameState.DoubleCoins);
         Assert.True(Saved().FreeSurvivalGiven);
+        MessageBox.Instance.confirmButton.onClick.Invoke(); // a double tap pays once
         Click(MessageBox.Instance.confirmButton);
-        Assert.True(GameState.coins == 50 && GameState.World2Unlocked);
-        Assert.True(Saved().coins == 50 && Saved().World2Unlocked);
+        Assert.True(GameState.coins == 250 && GameState.World2Unlocked);
+        Assert.True(Saved().coins == 250 && Saved().World2Unlocked);
 
         Press("map2 level 1");
         Assert.True(Shown("LvlPreview"));

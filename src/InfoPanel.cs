@@ -110,8 +110,10 @@ public class InfoPanel : LoadableObject
 			Clear();
 		}
 		else if(timeLeft >= maxTime && type == InfoType.Progress) {
-			// A progress bar that reaches its maximum is cleared one second later.
+			// A progress bar that reaches its maximum is cleared one second later, by one timer: the
+			// panel stops updating until shown again.
 			new Timer(1f, false, Clear);
+			active = false;
 		}
 	}
 }

@@ -177,6 +177,8 @@ public class TutorialTests : GameTest
         Assert.False(TutorialText.Instance.gameObject.activeSelf || TutorialTap.Instance.gameObject.activeSelf);
         RunUntil(() => Tutorial.MovingTutotialState == 5, 40, Fly(0.6f));
         Assert.EndsWith("5/5", InfoPanel.Instance.text.text);
+        Host.Run(0.5f); // the full bar is cleared once, a second after it filled
+        Assert.Single(TimerManager.timers, t => t.OnActivation.Method.Name == "Clear");
     }
 
     static void TapSea()

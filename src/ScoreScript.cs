@@ -55,8 +55,7 @@ public class ScoreScript : MonoBehaviour
             GameObject img = (GameObject)Instantiate(imagePrefab, Vector3.zero, Quaternion.identity);
             RectTransform rimage = img.GetComponent<RectTransform>();
             rimage.SetParent(GetComponent<RectTransform>(), false);
-            // Positions are local, but the parent's world x is added to them.
-            float x = rimage.parent.position.x - width / 2 + spriteWidth / 2 + offset * 2 + i * (spriteWidth + offset);
+            float x = -width / 2 + spriteWidth / 2 + offset * 2 + i * (spriteWidth + offset);
             rimage.localPosition = new Vector3(x, 0, 0);
             rimage.sizeDelta = new Vector2(spriteWidth, spriteHeight);
             images[i] = img.GetComponent<Image>();

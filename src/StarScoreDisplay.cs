@@ -158,7 +158,7 @@ public class StarScoreDisplay : LoadableObject {
 
             RectTransform temp = stars[i].obj.GetComponent<RectTransform>();
             temp.SetParent(gameObject.GetComponent<RectTransform>(), false);
-            startX = temp.parent.position.x - width / 2 + starWidth / 2 + offset * 2 + i * (starWidth + offset);
+            startX = -width / 2 + starWidth / 2 + offset * 2 + i * (starWidth + offset);
             temp.localPosition = new Vector3(startX, 0, 0);
             temp.sizeDelta = new Vector2(starWidth,starHeight);
 

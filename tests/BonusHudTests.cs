@@ -77,6 +77,7 @@ public class BonusHudTests : GameTest
         cs.buttons = cs.StoryScore = cs.ChallengeScore = new GameObject[0];
         foreach (BonusElement e in cs.bint.elements) e.numbers.images = new Image[0];
         slot[0].AddComponent<RectTransform>(); slot[1].AddComponent<RectTransform>();
+        slot[0].transform.localPosition = V(-500, 300); slot[1].transform.localPosition = V(500, 300);
         var lives = slot[0].AddComponent<StarScoreDisplay>();
         lives.step = 1; lives.empty = Art(1); lives.half = Art(1); lives.full = Art(1); lives.DefaultTweenPositions = new Vector3[4];
         var score = slot[1].AddComponent<ScoreScript>();
@@ -382,6 +383,9 @@ public class BonusHudTests : GameTest
         var score = ScoreScript.Instance;
         Func<string> digits = () => string.Concat(score.GetComponentsInChildren<Image>().Select(i => Array.IndexOf(score.numbers, i.sprite)));
         Assert.Equal("FFFE0000", Stars() + digits());
+        // Stars and digits are laid out from their own panel's edge, wherever the panel sits.
+        Assert.Equal(4.875f, StarScoreDisplay.Instance.GetComponentsInChildren<Image>()[0].transform.localPosition.x, 3);
+        Assert.Equal(-8.125f, score.GetComponentsInChildren<Image>()[0].transform.localPosition.x, 3);
         Hit();
         Assert.Equal("FFEE", Stars());
         Host.Run(2);

@@ -85,7 +85,7 @@ public class MenuScript : LoadableObject {
             transform.localScale = Vector3.one;
 
             setCur();
-            intro = true;
+            intro = unlocked > 0;
         }
 	}
 
@@ -247,7 +247,8 @@ public class MenuScript : LoadableObject {
 
     public void startShrink()
     {
-        // Fewer than two choices are topped up with the highest opened pages not already chosen.
+        // Fewer than two choices are topped up with the highest opened pages not already chosen,
+        // as far as there are opened pages.
         // Example: with opened = 5 and page 4 chosen, the free slot tries 4, finds it taken, and
         // takes 3.
         int found = 0;
@@ -259,7 +260,7 @@ public class MenuScript : LoadableObject {
                 found++;
             }
         }
-        if (found >= 2)
+        if (found >= 2 || found >= opened)
         {
             shrink = true;
             setMHvalues();
@@ -281,7 +282,7 @@ public class MenuScript : LoadableObject {
                     places[i].GetComponent<SpriteRenderer>().sprite = masks[target];
                     found++;
                     realSprite++;
-                    if (found == 2)
+                    if (found == 2 || found == opened)
                     {
                         shrink = true;
                         setMHvalues();

@@ -29,11 +29,13 @@ public class SoundControlScript : MonoBehaviour {
 
     void SetSoundState(int value)
     {
+        soundState = value;
         MusicScript.Instance.SetSoundVolume((float)soundState / maxState);
     }
 
     void SetMusicState(int value)
     {
+        musicState = value;
         MusicScript.Instance.SetMusicVolume((float)musicState / maxState);
     }
 

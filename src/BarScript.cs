@@ -14,13 +14,12 @@ public class BarScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Hitting maxvalue shows the cleared screen; nothing stops this from firing again on every
-    /// later add.
+    /// Reaching maxvalue shows the cleared screen, once: later adds past it do not call it again.
     /// </summary>
     public void add(float inc)
     {
         value += inc;
-        if (value >= maxvalue)
+        if (value >= maxvalue && value - inc < maxvalue)
         {
             LevelClearedScript.Instance.gameObject.SetActive(true);
             LevelClearedScript.Instance.call();

@@ -78,6 +78,7 @@ public class ComicsScript : MonoBehaviour
 	{
 		// Jumps to the final part so LoadIntro fades it and starts the intro.
 		state = 2;
+		setActivePage(state);
 		LoadIntro();
 		StopAllCoroutines();
 		skip.Active = false;

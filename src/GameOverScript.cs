@@ -125,7 +125,7 @@ public class GameOverScript : LoadableObject
             -0.01f);
         controls[1].transform.localPosition = new Vector3(
             xPositions[id].y,
-            controls[0].transform.localPosition.y,
+            controls[1].transform.localPosition.y,
             -0.01f);
     }
 

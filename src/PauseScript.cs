@@ -317,6 +317,7 @@ public class PauseScript : LoadableObject
     {
         if(paused)
         {
+            CancelInvoke("SetPausedFalse");
             PauseScript.paused = paused;
         }  
         else

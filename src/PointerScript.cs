@@ -31,6 +31,7 @@ public class PointerScript : MonoBehaviour
 
             yield return null;
         }
+        transform.position = target;
 
         yield return null;
     }
@@ -43,6 +44,7 @@ public class PointerScript : MonoBehaviour
         target = newPosition;
         target.x = x;
 
+        StopAllCoroutines();
         StartCoroutine(SwitchPosition());
     }
 

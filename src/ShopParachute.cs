@@ -44,9 +44,11 @@ public class ShopParachute : MonoBehaviour
         {
             transform.position += speed * Time.deltaTime;
 
-            if(transform.position.y < defPos.y - offset)
+            if(delay == 0f && transform.position.y < defPos.y - offset)
             {
-                // delay becomes positive only after the fade, so movement keeps going until then.
+                // delay becomes positive only after the fade, so movement keeps going until then;
+                // -1 marks the fade as started, so it starts once.
+                delay = -1f;
                 rend.DOFade(0f, 1f).OnComplete(() =>{delay = 2f;});
             }
         }

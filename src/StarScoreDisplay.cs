@@ -83,7 +83,7 @@ public class StarScoreDisplay : LoadableObject {
 
 
 
-        if (data % step == 0)
+        if (data % 1 == 0)
             stars[(int)data].state = State.Empty;
         else
             stars[(int)data].state = State.Half;

@@ -98,6 +98,7 @@ public class BigSeagullScript : PatternUnitScript {
 	}
 
 	public void TakeDamage(int damage) {
+		if (health == 0) return;
 		anim.Play("damaged");
 		ps.Play();
 		ps.Emit(particlesOnDamage);

@@ -142,7 +142,7 @@ public class DipeBossScript : PatternUnitScript
     public override void OnSpawnerUpdate() {
         base.OnSpawnerUpdate();
 
-		if(!entering)
+		if(!entering && health > 0)
 		{
 			timeout -= Time.deltaTime;
 			if(timeout <= 0f)

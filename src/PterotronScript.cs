@@ -42,6 +42,8 @@ public class PterotronScript:PatternUnitScript
         health = maxhealth;
         BossHealthBar.Instance.SetBossHealth(health, maxhealth, false);
         positionSet = false;
+        dying = false;
+        firing = false;
         modifier = 0;
         timeout = LaserTimeout.y;
     }

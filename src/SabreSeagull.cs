@@ -134,6 +134,10 @@ public class SabreSeagull : pelrarix.UnitBaseScript
 
     public void TakeDamage(int damage)
     {
+        if (health == 0)
+        {
+            return;
+        }
         anim.Play("react");
         ps.Play();
         ps.Emit(particlesOnDamage);

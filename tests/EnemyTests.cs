@@ -496,6 +496,51 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // J12: a hit on BigSeagull or SabreSeagull in the moment after its death is not credited again.
+    [Theory]
+    [InlineData("BigSeagull")]
+    [InlineData("SabreSeagull")]
+    public void AHitAfterABossDiedIsNotCreditedAgain(string name)
+    {
+        Quest q = name == "BigSeagull" ? Q(QT.BossFinalHit, name) : Q(QT.EnemyKill, name);
+        q.target = 2;
+        PoolableObject boss = name == "BigSeagull" ? Boss<BigSeagullScript>(0, 6, false, b => C<ParticleSystem>(b.gameObject), quest: q)
+            : (PoolableObject)Boss<SabreSeagull>(0, 8, true, b => C<ParticleSystem>(b.gameObject), null, Every(30, 7, 1, Vector3.left), q);
+        Fly(0.5f);
+        Hit(boss, 6);
+        Fly(2.5f);
+        Assert.Equal(1, QuestController.cur.quests[0].progress);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: DipeBoss killed shortly before its next attack drifts off without attacking.
+    [Fact]
+    public void ADyingDipeBossDoesNotAttack()
+    {
+        var dipe = Boss<DipeBossScript>(1, 4, true);
+        FlyUntil(() => Plays(dipe, "attack"));
+        Hit(dipe, 9);
+        Fly(6);
+        Hit(dipe);
+        FlyUntil(() => Plays(dipe, "attack") || !dipe.gameObject.activeSelf, 10);
+        Assert.False(Plays(dipe, "attack"));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: a Pterotron spawned again by its pattern after its fall fights again.
+    [Fact]
+    public void APterotronSpawnedAgainFightsAgain()
+    {
+        var p = Boss<PterotronScript>(0, 7, true, b => b.laser = C<Animator>(b.gameObject), null, Pattern(1, 7, 1, 20, -1));
+        Fly(0.5f);
+        Hit(p, 7);
+        FlyUntil(() => !p.gameObject.activeSelf, 10);
+        FlyUntil(() => p.gameObject.activeSelf);
+        Fly(2);
+        Assert.True(p.gameObject.activeSelf && p.transform.position.y > -2);
+        Assert.Empty(Host.Exceptions);
+    }
+
     // J12: the secret boss turns to its flying phase at half health, dies on thirteen more hits, saves the secret as
     // completed, and its victory screen leads back to the menu.
     [Fact]

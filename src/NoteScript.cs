@@ -83,13 +83,13 @@ public class NoteScript : PatternUnitScript {
                 NoteSpawner.missed++;
             } else {
                 NoteSpawner.passed++;
-                if(NoteSpawner.passed == BigBoss.NoteCount) {
-                    BigBoss.Instance.EndEvent(true);
-                    GuitarHeroEvent.Instance.SetActive(false);
-                } else if(NoteSpawner.passed + NoteSpawner.missed == BigBoss.NoteCount) {
-                    BigBoss.Instance.EndEvent(false);
-                    GuitarHeroEvent.Instance.SetActive(false);
-                }
+            }
+            if(NoteSpawner.passed == BigBoss.NoteCount) {
+                BigBoss.Instance.EndEvent(true);
+                GuitarHeroEvent.Instance.SetActive(false);
+            } else if(NoteSpawner.passed + NoteSpawner.missed == BigBoss.NoteCount) {
+                BigBoss.Instance.EndEvent(false);
+                GuitarHeroEvent.Instance.SetActive(false);
             }
             returnToPool();
         }

@@ -574,10 +574,12 @@ public class EnemyTests : GameTest
     }
 
     // J12: BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner, the
-    // hero flies into each, which hurts the boss; its projectors fire (J11: a projectile costs a life); more hits
-    // kill it and its victory screen closes its quest.
-    [Fact]
-    public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen()
+    // hero flies into each, which hurts the boss, or misses the last one, which still ends the event; its
+    // projectors fire (J11: a projectile costs a life); more hits kill it and its victory screen closes its quest.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen(bool missLast)
     {
         var boss = Boss<BigBoss>(1, 9, true, b =>
         {
@@ -604,16 +606,18 @@ public class EnemyTests : GameTest
         {
             var lanes = NoteScript.source.Pooled.Where(p => p.transform.position.x > mh.transform.position.x - 0.5f)
                 .OrderBy(p => p.transform.position.x).Select(p => p.transform.position.y).ToList();
+            if (missLast && NoteSpawner.count == 0 && lanes.Count == 1) return lanes[0] > 0 ? -1.7f : 1.7f;
             return lanes.Count == 0 ? 0 : lanes[0] + (lanes.Count > 1 ? Mathf.Clamp((lanes[1] - lanes[0]) / 2, -0.8f, 0.8f) : 0);
         }, () => !GuitarHeroEvent.Instance.gameObject.activeSelf);
-        Assert.Equal(7, NoteSpawner.passed);
+        Assert.Equal(missLast ? 6 : 7, NoteSpawner.passed);
+        Assert.False(GuitarHeroEvent.Instance.gameObject.activeSelf);
         // A projector's projectile flies in and, meeting the hero, costs a life.
         FlyUntil(() => Projectile.source.Pooled.Length > 0, 10);
         float lives = Lives;
         Touch(Projectile.source.Pooled[0], mh, Vector3.zero);
         Assert.Equal(lives - 1, Lives);
         Assert.Empty(Projectile.source.Pooled);
-        Hit(boss, 6);
+        Hit(boss, missLast ? 7 : 6);
         FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);
         Tap();
         Assert.True(Done(0));

@@ -58,7 +58,7 @@ public class SecretLevelHand : RenderedObject
 
     void Update()
     {
-        if (!isInstance)
+        if (!isInstance && Instance != null)
         {
             rend.sprite = Instance.sprite;
         }

@@ -66,6 +66,8 @@ public class Boss1Script : PatternUnitScript {
     }
 
     void OnCollisionEnter2D(Collision2D collision) {
+        if(dead)
+            return;
         if(collision.gameObject.tag == "Weapon" || collision.gameObject.tag == "BonusWeapon" || collision.gameObject.tag == "PlayerReacted") {
             LayersAnim("damaged");
             

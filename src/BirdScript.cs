@@ -71,7 +71,7 @@ public class BirdScript : UnitBaseScript {
 				if (GameState.challenge) {
 					BonusGain.Spawn(transform.position);
 				}
-				MHControlScript.Instance.takeDamage(0.5f * (transform.position + col.gameObject.transform.position), false);
+				MHControlScript.Instance.takeDamage(0.5f * (transform.position + collider.gameObject.transform.position), false);
 				col.enabled = false;
 				speed = AfterSpeed;
 			}
@@ -81,7 +81,7 @@ public class BirdScript : UnitBaseScript {
 			col.enabled = false;
 			anim.Play("react");
 			speed = AfterSpeed;
-			WeaponScript.Instance.collide(0.5f * (transform.position + col.gameObject.transform.position));
+			WeaponScript.Instance.collide(0.5f * (transform.position + collider.gameObject.transform.position));
 		}
 	}
 

@@ -61,7 +61,7 @@ public class IntroSeagullScript : PatternUnitScript
 			{
 				BonusGain.Spawn(base.transform.position);
 			}
-			MHControlScript.Instance.takeDamage(0.5f * (base.transform.position + this.col.gameObject.transform.position), false);
+			MHControlScript.Instance.takeDamage(0.5f * (base.transform.position + collider.gameObject.transform.position), false);
 			this.col.enabled = false;
 			this.speed = new Vector3(-2f, -4f, 0f);
 			base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
@@ -72,7 +72,7 @@ public class IntroSeagullScript : PatternUnitScript
 			this.col.enabled = false;
 			this.speed = new Vector3(-2f, -4f, 0f);
 			base.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
-			WeaponScript.Instance.collide(0.5f * (base.transform.position + this.col.gameObject.transform.position));
+			WeaponScript.Instance.collide(0.5f * (base.transform.position + collider.gameObject.transform.position));
 		}
 	}
 

@@ -76,7 +76,7 @@ public class PatternBirdScript : PatternUnitScript
 			{
 				BonusGain.Spawn(base.transform.position);
 			}
-			MHControlScript.Instance.takeDamage(0.5f * (base.transform.position + this.col.gameObject.transform.position), false);
+			MHControlScript.Instance.takeDamage(0.5f * (base.transform.position + collider.gameObject.transform.position), false);
 			this.col.enabled = false;
 			this.speed = PatternBirdScript.AfterSpeed;
 			return;
@@ -86,7 +86,7 @@ public class PatternBirdScript : PatternUnitScript
 			this.col.enabled = false;
 			this.anim.Play("react");
 			this.speed = PatternBirdScript.AfterSpeed;
-			WeaponScript.Instance.collide(0.5f * (base.transform.position + this.col.gameObject.transform.position));
+			WeaponScript.Instance.collide(0.5f * (base.transform.position + collider.gameObject.transform.position));
 		}
 	}
 

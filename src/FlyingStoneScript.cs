@@ -110,7 +110,7 @@ public class FlyingStoneScript : UnitBaseScript
         {
             other.SendMessage("Reflect");
             // Reflection reverses velocity and adds 2.5 leftward.
-            speed = -speed - Vector3.left * 2.5f;
+            speed = -speed + Vector3.left * 2.5f;
         }
     }
 

@@ -66,6 +66,7 @@ public class IntroBaron : UnitBaseScript {
         base.OnSpawn();
         reacted = false;
         down = false;
+        stopped = false;
         // In practice state 3 the enemy arrives shielded and only the shield breaks on hit.
         if (Tutorial.TargetPracticeState == 3)
         {

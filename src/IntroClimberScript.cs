@@ -138,6 +138,7 @@ public class IntroClimberScript : PatternUnitScript {
         reacted = false;
         gameObject.tag = "Climber";
         count++;
+        makeDamage = false;
         if (damagePlayer == true)
         {
             makeDamage = true;

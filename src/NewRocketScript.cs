@@ -110,7 +110,7 @@ public class NewRocketScript : UnitBaseScript
 			this.speed += new Vector3(-0.07f, -0.01f, 0f);
 			// Angle of the velocity from the +x axis in degrees, used to point the sprite along
 			// its path.
-			this.rotation = 57.29578f * Mathf.Acos(this.speed.x / Mathf.Sqrt(this.speed.x * this.speed.x + this.speed.y * this.speed.y));
+			this.rotation = 57.29578f * Mathf.Acos(this.speed.x / Mathf.Sqrt(this.speed.x * this.speed.x + this.speed.y * this.speed.y)) * Mathf.Sign(this.speed.y);
 			base.transform.rotation = Quaternion.Euler(0f, 0f, this.defaultRotation + this.rotation);
 		}
 		else

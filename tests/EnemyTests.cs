@@ -513,6 +513,51 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // J12: a hit on BigSeagull or SabreSeagull in the moment after its death is not credited again.
+    [Theory]
+    [InlineData("BigSeagull")]
+    [InlineData("SabreSeagull")]
+    public void AHitAfterABossDiedIsNotCreditedAgain(string name)
+    {
+        Quest q = name == "BigSeagull" ? Q(QT.BossFinalHit, name) : Q(QT.EnemyKill, name);
+        q.target = 2;
+        PoolableObject boss = name == "BigSeagull" ? Boss<BigSeagullScript>(0, 6, false, b => C<ParticleSystem>(b.gameObject), quest: q)
+            : (PoolableObject)Boss<SabreSeagull>(0, 8, true, b => C<ParticleSystem>(b.gameObject), null, Every(30, 7, 1, Vector3.left), q);
+        Fly(0.5f);
+        Hit(boss, 6);
+        Fly(2.5f);
+        Assert.Equal(1, QuestController.cur.quests[0].progress);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: DipeBoss killed shortly before its next attack drifts off without attacking.
+    [Fact]
+    public void ADyingDipeBossDoesNotAttack()
+    {
+        var dipe = Boss<DipeBossScript>(1, 4, true);
+        FlyUntil(() => Plays(dipe, "attack"));
+        Hit(dipe, 9);
+        Fly(6);
+        Hit(dipe);
+        FlyUntil(() => Plays(dipe, "attack") || !dipe.gameObject.activeSelf, 10);
+        Assert.False(Plays(dipe, "attack"));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // J12: a Pterotron spawned again by its pattern after its fall fights again.
+    [Fact]
+    public void APterotronSpawnedAgainFightsAgain()
+    {
+        var p = Boss<PterotronScript>(0, 7, true, b => b.laser = C<Animator>(b.gameObject), null, Pattern(1, 7, 1, 20, -1));
+        Fly(0.5f);
+        Hit(p, 7);
+        FlyUntil(() => !p.gameObject.activeSelf, 10);
+        FlyUntil(() => p.gameObject.activeSelf);
+        Fly(2);
+        Assert.True(p.gameObject.activeSelf && p.transform.position.y > -2);
+        Assert.Empty(Host.Exceptions);
+    }
+
     // J12: the secret boss turns to its flying phase at half health, dies on thirteen more hits, saves the secret as
     // completed, and its victory screen leads back to the menu.
     [Fact]
@@ -546,10 +591,12 @@ public class EnemyTests : GameTest
     }
 
     // J12: BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner, the
-    // hero flies into each, which hurts the boss; its projectors fire (J11: a projectile costs a life); more hits
-    // kill it and its victory screen closes its quest.
-    [Fact]
-    public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen()
+    // hero flies into each, which hurts the boss, or misses the last one, which still ends the event; its
+    // projectors fire (J11: a projectile costs a life); more hits kill it and its victory screen closes its quest.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BigBossTakesHitsAndTheRhythmNotesAndShowsTheVictoryScreen(bool missLast)
     {
         var boss = Boss<BigBoss>(1, 9, true, b =>
         {
@@ -576,16 +623,18 @@ public class EnemyTests : GameTest
         {
             var lanes = NoteScript.source.Pooled.Where(p => p.transform.position.x > mh.transform.position.x - 0.5f)
                 .OrderBy(p => p.transform.position.x).Select(p => p.transform.position.y).ToList();
+            if (missLast && NoteSpawner.count == 0 && lanes.Count == 1) return lanes[0] > 0 ? -1.7f : 1.7f;
             return lanes.Count == 0 ? 0 : lanes[0] + (lanes.Count > 1 ? Mathf.Clamp((lanes[1] - lanes[0]) / 2, -0.8f, 0.8f) : 0);
         }, () => !GuitarHeroEvent.Instance.gameObject.activeSelf);
-        Assert.Equal(7, NoteSpawner.passed);
+        Assert.Equal(missLast ? 6 : 7, NoteSpawner.passed);
+        Assert.False(GuitarHeroEvent.Instance.gameObject.activeSelf);
         // A projector's projectile flies in and, meeting the hero, costs a life.
         FlyUntil(() => Projectile.source.Pooled.Length > 0, 10);
         float lives = Lives;
         Touch(Projectile.source.Pooled[0], mh, Vector3.zero);
         Assert.Equal(lives - 1, Lives);
         Assert.Empty(Projectile.source.Pooled);
-        Hit(boss, 6);
+        Hit(boss, missLast ? 7 : 6);
         FlyUntil(() => BossVictoryScreen.BossFinishSequence, 10);
         Tap();
         Assert.True(Done(0));

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ScreenInfo : MonoBehaviour {
     /// <summary>
-    /// 9:16 portrait, height over width.
+    /// 16:9 landscape, height over width.
     /// </summary>
     public static float defAspect = 0.5625f;
 
@@ -24,7 +24,7 @@ public class ScreenInfo : MonoBehaviour {
     {
 
         aspect = (float)Screen.height / (float)Screen.width;
-        // Below 1 on screens taller than 9:16, e.g. 0.5625/(2340/1080) ≈ 0.26.
+        // 1 on 16:9 landscape, above 1 on wider screens, e.g. 0.5625/(1080/2340) ≈ 1.22.
         relation = defAspect / aspect;
         fontSize = Screen.width / 37;
     }

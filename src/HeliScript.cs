@@ -2,10 +2,8 @@ using System;
 using pelrarix;
 using UnityEngine;
 
-// Token: 0x02000025 RID: 37
 public class HeliScript : UnitBaseScript
 {
-	// Token: 0x0600014B RID: 331 RVA: 0x000093F7 File Offset: 0x000075F7
 	public override void OnSpawn()
 	{
 		// Tag is reset on every spawn because pooled objects keep state from their previous life.
@@ -21,7 +19,6 @@ public class HeliScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x0600014C RID: 332 RVA: 0x0000942C File Offset: 0x0000762C
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
 		if (SpawnerScript.reactAll.Contains(collision.gameObject.tag))
@@ -60,7 +57,6 @@ public class HeliScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x0600014D RID: 333 RVA: 0x00009590 File Offset: 0x00007790
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -73,6 +69,5 @@ public class HeliScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x0400014F RID: 335
 	private bool reacted;
 }

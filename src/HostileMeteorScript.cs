@@ -1,10 +1,8 @@
 using pelrarix;
 using UnityEngine;
 
-// Token: 0x02000041 RID: 65
 public class HostileMeteorScript : UnitBaseScript
 {
-	// Token: 0x0600022E RID: 558 RVA: 0x0000F918 File Offset: 0x0000DB18
 	public static void Spawn()
 	{
 		// Arms a burst: the next maxCount spawns come from the shared spawner, then it freezes
@@ -13,7 +11,6 @@ public class HostileMeteorScript : UnitBaseScript
 		HostileMeteorScript.source.Interval.Frozen = false;
 	}
 
-	// Token: 0x0600022F RID: 559 RVA: 0x0000F934 File Offset: 0x0000DB34
 	public override void OnCreate()
 	{
 		base.OnCreate();
@@ -27,7 +24,6 @@ public class HostileMeteorScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x06000230 RID: 560 RVA: 0x0000F96B File Offset: 0x0000DB6B
 	public override void OnSpawn()
 	{
 		base.OnSpawn();
@@ -41,7 +37,6 @@ public class HostileMeteorScript : UnitBaseScript
 		base.transform.rotation = HostileMeteorScript.rotation;
 	}
 
-	// Token: 0x06000231 RID: 561 RVA: 0x0000F9A3 File Offset: 0x0000DBA3
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -51,7 +46,6 @@ public class HostileMeteorScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x06000232 RID: 562 RVA: 0x0000F9C4 File Offset: 0x0000DBC4
 	private void OnTriggerEnter2D(Collider2D other)
 	{
 		// A trigger contact with the weapon or the player consumes the meteor either way.
@@ -68,15 +62,11 @@ public class HostileMeteorScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x04000204 RID: 516
 	public static IntervalSpawner source;
 
-	// Token: 0x04000205 RID: 517
 	private static Quaternion rotation = Quaternion.Euler(0f, 0f, -45f);
 
-	// Token: 0x04000206 RID: 518
 	private static int maxCount = 5;
 
-	// Token: 0x04000207 RID: 519
 	private static int count = 5;
 }

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x020000B4 RID: 180
 public class IntroBaronScript : PatternUnitScript
 {
-	// Token: 0x0600050F RID: 1295 RVA: 0x000308C0 File Offset: 0x0002EAC0
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
 		if (collision.gameObject.tag == "Player" || collision.gameObject.tag == "Weapon")
@@ -68,7 +66,6 @@ public class IntroBaronScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x06000510 RID: 1296 RVA: 0x00030ACC File Offset: 0x0002ECCC
 	public void GordonGrab()
 	{
 		// Restores full hp and upright pose when grabbed.
@@ -76,7 +73,6 @@ public class IntroBaronScript : PatternUnitScript
 		base.transform.rotation = Quaternion.identity;
 	}
 
-	// Token: 0x06000511 RID: 1297 RVA: 0x00030AE8 File Offset: 0x0002ECE8
 	private void Death(bool inWater)
 	{
 		this.col.enabled = false;
@@ -98,14 +94,12 @@ public class IntroBaronScript : PatternUnitScript
 		this.source.Stop();
 	}
 
-	// Token: 0x06000512 RID: 1298 RVA: 0x00030B74 File Offset: 0x0002ED74
 	public override void OnCreate()
 	{
 		base.OnCreate();
 		this.source = base.GetComponent<AudioSource>();
 	}
 
-	// Token: 0x06000513 RID: 1299 RVA: 0x00030B88 File Offset: 0x0002ED88
 	public override void OnDespawn()
 	{
 		if (this.t != null)
@@ -114,7 +108,6 @@ public class IntroBaronScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x06000514 RID: 1300 RVA: 0x00030BA8 File Offset: 0x0002EDA8
 	public override void OnSpawn()
 	{
 		base.OnSpawn();
@@ -126,7 +119,6 @@ public class IntroBaronScript : PatternUnitScript
 		this.col.enabled = true;
 	}
 
-	// Token: 0x06000515 RID: 1301 RVA: 0x00030BE0 File Offset: 0x0002EDE0
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -151,18 +143,13 @@ public class IntroBaronScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x04000404 RID: 1028
 	private int hp = 2;
 
-	// Token: 0x04000405 RID: 1029
 	private AudioSource source;
 
-	// Token: 0x04000406 RID: 1030
 	private static float acc = -3f;
 
-	// Token: 0x04000407 RID: 1031
 	private Timer t;
 
-	// Token: 0x04000408 RID: 1032
 	private bool HitByWeapon;
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x020000B7 RID: 183
 public class IntroPilotScript : PatternUnitScript
 {
-	// Token: 0x06000521 RID: 1313 RVA: 0x0003105C File Offset: 0x0002F25C
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
 		if (collision.gameObject.tag == "Player" || collision.gameObject.tag == "Weapon")
@@ -25,7 +23,6 @@ public class IntroPilotScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x06000522 RID: 1314 RVA: 0x00031128 File Offset: 0x0002F328
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x020000B8 RID: 184
 public class IntroSeagullScript : PatternUnitScript
 {
-	// Token: 0x06000524 RID: 1316 RVA: 0x000031B4 File Offset: 0x000013B4
 	public override void OnDespawn()
 	{
 		base.OnDespawn();
@@ -19,7 +17,6 @@ public class IntroSeagullScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x06000525 RID: 1317 RVA: 0x0003121C File Offset: 0x0002F41C
 	public void Down()
 	{
 		// Knocked down: no more contacts, falls to the lower left turned 90 degrees.
@@ -29,7 +26,6 @@ public class IntroSeagullScript : PatternUnitScript
 		SpecialEffects.Instance.createEffect(1, base.transform.position, default(Vector3), 0f);
 	}
 
-	// Token: 0x06000526 RID: 1318 RVA: 0x000031C8 File Offset: 0x00001BC8
 	private void OnTriggerEnter2D(Collider2D collider)
 	{
 		if (collider.gameObject.tag == "Player")
@@ -76,13 +72,11 @@ public class IntroSeagullScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x06000527 RID: 1319 RVA: 0x000034D4 File Offset: 0x000016D4
 	private void Awake()
 	{
 		this.rend = base.GetComponent<SpriteRenderer>();
 	}
 
-	// Token: 0x06000528 RID: 1320 RVA: 0x00031468 File Offset: 0x0002F668
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -118,12 +112,9 @@ public class IntroSeagullScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x04000409 RID: 1033
 	private SpriteRenderer rend;
 
-	// Token: 0x0400040A RID: 1034
 	private float timeout = 5f;
 
-	// Token: 0x0400040B RID: 1035
 	private float timer = -1f;
 }

@@ -2,10 +2,8 @@ using System;
 using pelrarix;
 using UnityEngine;
 
-// Token: 0x02000111 RID: 273
 public class NewRocketScript : UnitBaseScript
 {
-	// Token: 0x06000693 RID: 1683 RVA: 0x000388A3 File Offset: 0x00036AA3
 	public override void OnCreate()
 	{
 		base.gameObject.transform.parent = SpawnerScript.Instance.gameObject.transform;
@@ -14,7 +12,6 @@ public class NewRocketScript : UnitBaseScript
 		this.speed = this.spawner.Speed.get();
 	}
 
-	// Token: 0x06000694 RID: 1684 RVA: 0x000388E0 File Offset: 0x00036AE0
 	public override void OnSpawn()
 	{
 		base.OnSpawn();
@@ -34,7 +31,6 @@ public class NewRocketScript : UnitBaseScript
 		base.gameObject.tag = "Rocket";
 	}
 
-	// Token: 0x06000695 RID: 1685 RVA: 0x00038988 File Offset: 0x00036B88
 	private void React(string tag, Vector3 point)
 	{
 		// Only player, weapon and bonus weapon contacts deflect the rocket; any other tag is
@@ -61,7 +57,6 @@ public class NewRocketScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x06000696 RID: 1686 RVA: 0x00038A40 File Offset: 0x00036C40
 	private void OnTriggerEnter2D(Collider2D other)
 	{
 		if (other.tag == "Weapon")
@@ -70,20 +65,17 @@ public class NewRocketScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x06000697 RID: 1687 RVA: 0x00038A70 File Offset: 0x00036C70
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
 		string tag = collision.gameObject.tag;
 		this.React(tag, collision.contacts[0].point);
 	}
 
-	// Token: 0x06000698 RID: 1688 RVA: 0x000036F2 File Offset: 0x000018F2
 	public override void OnDespawn()
 	{
 		RocketTargetScript.Instance.hide();
 	}
 
-	// Token: 0x06000699 RID: 1689 RVA: 0x00038A9C File Offset: 0x00036C9C
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -136,24 +128,17 @@ public class NewRocketScript : UnitBaseScript
 		}
 	}
 
-	// Token: 0x040004D1 RID: 1233
 	private float defaultRotation = -90f;
 
-	// Token: 0x040004D2 RID: 1234
 	private float timer;
 
-	// Token: 0x040004D3 RID: 1235
 	private bool isOn;
 
-	// Token: 0x040004D4 RID: 1236
 	private bool flying;
 
-	// Token: 0x040004D5 RID: 1237
 	private float rotation;
 
-	// Token: 0x040004D6 RID: 1238
 	private float ySpeedStart;
 
-	// Token: 0x040004D7 RID: 1239
 	private Timer t;
 }

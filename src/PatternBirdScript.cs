@@ -1,16 +1,13 @@
 using UnityEngine;
 
-// Token: 0x020000D0 RID: 208
 public class PatternBirdScript : PatternUnitScript
 {
-	// Token: 0x060005B3 RID: 1459 RVA: 0x00035082 File Offset: 0x00033282
 	public override void OnSpawn()
 	{
 		base.OnSpawn();
 		this.anim.Play("idle");
 	}
 
-	// Token: 0x060005B4 RID: 1460 RVA: 0x000034B1 File Offset: 0x000016B1
 	public override void OnDespawn()
 	{
 		base.OnDespawn();
@@ -26,7 +23,6 @@ public class PatternBirdScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x060005B5 RID: 1461 RVA: 0x000034F1 File Offset: 0x000016F1
 	public void Down()
 	{
 		this.col.enabled = false;
@@ -34,7 +30,6 @@ public class PatternBirdScript : PatternUnitScript
 		SpecialEffects.Instance.createEffect(1, base.transform.position, default(Vector3), 0f);
 	}
 
-	// Token: 0x060005B6 RID: 1462 RVA: 0x0003536C File Offset: 0x0003356C
 	public void DownCombo()
 	{
 		// In challenge mode a combo kill also drops a bonus.
@@ -45,7 +40,6 @@ public class PatternBirdScript : PatternUnitScript
 		this.Down();
 	}
 
-	// Token: 0x060005B7 RID: 1463 RVA: 0x00035358 File Offset: 0x00033558
 	private void OnTriggerEnter2D(Collider2D collider)
 	{
 		if (collider.gameObject.tag == "Player")
@@ -90,13 +84,11 @@ public class PatternBirdScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x060005B8 RID: 1464 RVA: 0x000034D4 File Offset: 0x000016D4
 	private void Awake()
 	{
 		this.rend = base.GetComponent<SpriteRenderer>();
 	}
 
-	// Token: 0x060005B9 RID: 1465 RVA: 0x000355B4 File Offset: 0x000337B4
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -130,15 +122,11 @@ public class PatternBirdScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x04000491 RID: 1169
 	private SpriteRenderer rend;
 
-	// Token: 0x04000492 RID: 1170
 	private static Vector3 AfterSpeed = new Vector3(2f, -4f, 0f);
 
-	// Token: 0x04000493 RID: 1171
 	private float timeout = 5f;
 
-	// Token: 0x04000494 RID: 1172
 	private float timer = -1f;
 }

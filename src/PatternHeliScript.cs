@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x020000D7 RID: 215
 public class PatternHeliScript : PatternUnitScript
 {
-	// Token: 0x060005E1 RID: 1505 RVA: 0x00036255 File Offset: 0x00034455
 	public override void OnSpawn()
 	{
 		base.OnSpawn();
@@ -13,7 +11,6 @@ public class PatternHeliScript : PatternUnitScript
 		this.col.enabled = true;
 	}
 
-	// Token: 0x060005E2 RID: 1506 RVA: 0x00036288 File Offset: 0x00034488
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
 		// The crash reaction happens once per life; later contacts still apply damage or effects.
@@ -47,7 +44,6 @@ public class PatternHeliScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x060005E3 RID: 1507 RVA: 0x000363E2 File Offset: 0x000345E2
 	public override void OnSpawnerUpdate()
 	{
 		base.OnSpawnerUpdate();
@@ -59,6 +55,5 @@ public class PatternHeliScript : PatternUnitScript
 		}
 	}
 
-	// Token: 0x04000497 RID: 1175
 	private bool reacted;
 }

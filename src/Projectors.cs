@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Token: 0x020000EA RID: 234
 public class Projectors : LoadableObject
 {
 	public static Vector3 GetProjectileSpawnPosition()
@@ -12,7 +11,6 @@ public class Projectors : LoadableObject
 		return (dir == 0) ? Projectors.topPos : Projectors.botPos;
 	}
 
-	// Token: 0x0600063E RID: 1598 RVA: 0x00036327 File Offset: 0x00034527
 	protected override void Awake()
 	{
 		Projectors.Instance = this;
@@ -21,7 +19,6 @@ public class Projectors : LoadableObject
 		base.gameObject.SetActive(false);
 	}
 
-	// Token: 0x0600063F RID: 1599 RVA: 0x0003739C File Offset: 0x0003559C
 	public Vector3 Fire(int dir)
 	{
 		switch (dir)
@@ -37,7 +34,6 @@ public class Projectors : LoadableObject
 		}
 	}
 
-	// Token: 0x06000640 RID: 1600 RVA: 0x000373FC File Offset: 0x000355FC
 	public void Init()
 	{
 		Vector3 vector = Camera.main.ViewportToWorldPoint(Projectors.ViewportTop);
@@ -57,53 +53,45 @@ public class Projectors : LoadableObject
 		this.SetTimer();
 	}
 
-	// Token: 0x06000641 RID: 1601 RVA: 0x0003753A File Offset: 0x0003573A
 	private void SetTimer()
 	{
 		this.timer = UnityEngine.Random.Range(Projectors.interval.x, Projectors.interval.y);
 	}
 
-	// Token: 0x06000642 RID: 1602 RVA: 0x00037566 File Offset: 0x00035766
 	public void Despawn()
 	{
 		this.hide = true;
 	}
 
-	// Token: 0x06000643 RID: 1603 RVA: 0x00037570 File Offset: 0x00035770
 	public void Hide()
 	{
 		base.gameObject.SetActive(false);
 		this.t = -1f;
 	}
 
-	// Token: 0x06000644 RID: 1604 RVA: 0x00037589 File Offset: 0x00035789
 	public override void OnGameStart()
 	{
 		BotBorderScript.Instance.SetPosition(true);
 		this.Hide();
 	}
 
-	// Token: 0x06000645 RID: 1605 RVA: 0x00037589 File Offset: 0x00035789
 	public override void OnLevelCleared()
 	{
 		BotBorderScript.Instance.SetPosition(true);
 		this.Hide();
 	}
 
-	// Token: 0x06000646 RID: 1606 RVA: 0x00037589 File Offset: 0x00035789
 	public override void OnLevelReset()
 	{
 		BotBorderScript.Instance.SetPosition(true);
 		this.Hide();
 	}
 
-	// Token: 0x06000647 RID: 1607 RVA: 0x0003759F File Offset: 0x0003579F
 	private void Attack()
 	{
 		Projectile.Spawn();
 	}
 
-	// Token: 0x06000648 RID: 1608 RVA: 0x000375A8 File Offset: 0x000357A8
 	public void OnUpdate()
 	{
 		// t runs 0 to 1 while sliding in and back toward 0 when hiding; -1 means hidden and idle.
@@ -131,39 +119,27 @@ public class Projectors : LoadableObject
 		}
 	}
 
-	// Token: 0x04000532 RID: 1330
 	public static Projectors Instance;
 
-	// Token: 0x04000533 RID: 1331
 	public Animator top;
 
-	// Token: 0x04000534 RID: 1332
 	public Animator bot;
 
-	// Token: 0x04000535 RID: 1333
 	private float timer;
 
-	// Token: 0x04000536 RID: 1334
 	private static Vector3 ViewportTop = new Vector3(0.75f, 0.9f, 0f);
 
-	// Token: 0x04000537 RID: 1335
 	private static Vector3 ViewportBot = new Vector3(0.4f, 0.05f, 0f);
 
-	// Token: 0x04000538 RID: 1336
 	private static Vector3 offset = new Vector3(0f, 2f, 0f);
 
-	// Token: 0x04000539 RID: 1337
 	private static Vector3 topPos;
 
-	// Token: 0x0400053A RID: 1338
 	private static Vector3 botPos;
 
-	// Token: 0x0400053B RID: 1339
 	private static Vector2 interval = new Vector2(4f, 6.5f);
 
-	// Token: 0x0400053C RID: 1340
 	private float t = -1f;
 
-	// Token: 0x0400053D RID: 1341
 	private bool hide = true;
 }

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J13 bonus powers, J27 backgrounds and day/night, J28 HUD. Each test boots through the example's boot scene, adding
+// Bonus powers, backgrounds and day/night, and the HUD. Each test boots through the example's boot scene, adding
 // the persistent objects these jobs reach, opens the menu, then plays world 1, level 1 as the level preview starts
 // it: LoadLevel(2) reaches SpawnerScript.OnLevelLoad, which sends GameStart.
 public class BonusHudTests : GameTest
@@ -222,7 +222,7 @@ public class BonusHudTests : GameTest
     [InlineData(1)]
     [InlineData(2)]
     [InlineData(3)]
-    public void J13_ASwipeFromTheBonusPadFiresThePowerOfItsCircle(int circle)
+    public void ASwipeFromTheBonusPadFiresThePowerOfItsCircle(int circle)
     {
         StartLevel(grade: 4);
         Swipe(circle);
@@ -243,7 +243,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J13_APowerWaitsForItsCooldown()
+    public void APowerWaitsForItsCooldown()
     {
         StartLevel();
         Swipe(3);
@@ -257,7 +257,7 @@ public class BonusHudTests : GameTest
 
     // A meteor cast right after a restart, while the last strike's hand still fades out, keeps its own hand.
     [Fact]
-    public void J13_AStrikeRightAfterARestartKeepsItsHand()
+    public void AStrikeRightAfterARestartKeepsItsHand()
     {
         StartLevel(grade: 4);
         Swipe(0);
@@ -276,7 +276,7 @@ public class BonusHudTests : GameTest
     [Theory]
     [InlineData(3, 2)]
     [InlineData(2, 3)]
-    public void J13_APowerIsRefusedWhileItsOwnEffectRuns(int first, int second)
+    public void APowerIsRefusedWhileItsOwnEffectRuns(int first, int second)
     {
         StartLevel(grade: 4);
         foreach (var e in BonusInterface.Instance.elements) e.cooldowns = e.cooldowns.Select(c => 1f).ToArray();
@@ -289,7 +289,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J13_EachPowerUnlocksAfterItsLevel()
+    public void EachPowerUnlocksAfterItsLevel()
     {
         StartLevel();
         // Grade 1 shows the shield's icon alone.
@@ -312,7 +312,7 @@ public class BonusHudTests : GameTest
     [Theory]
     [InlineData(2)]
     [InlineData(3)]
-    public void J13_TheLevelsEndPutsTheHandsAwayAndEndsSlowTime(int circle)
+    public void TheLevelsEndPutsTheHandsAwayAndEndsSlowTime(int circle)
     {
         StartLevel(grade: 4);
         Swipe(circle);
@@ -324,7 +324,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J13_TheBonusFingerNeitherFiresNorReleasesTheWeapon()
+    public void TheBonusFingerNeitherFiresNorReleasesTheWeapon()
     {
         StartLevel();
         Host.Touches(Held(TouchPhase.Began)); Host.RunFrame(F);
@@ -347,7 +347,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J27_TheBackgroundScrollsAndDayTurnsToNightAndBack()
+    public void TheBackgroundScrollsAndDayTurnsToNightAndBack()
     {
         StartLevel();
         Layer front = BackgroundPooler.Instance.layers[2];
@@ -376,7 +376,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J27_TheCameraShakesSettlesAndShakesAgainAfterAReset()
+    public void TheCameraShakesSettlesAndShakesAgainAfterAReset()
     {
         StartLevel();
         Transform cam = Camera.main.transform;
@@ -397,7 +397,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J28_TheHudFollowsLivesScoreBonusTimersAndTheWeaponCooldown()
+    public void TheHudFollowsLivesScoreBonusTimersAndTheWeaponCooldown()
     {
         StartLevel();
         var score = ScoreScript.Instance;
@@ -427,7 +427,7 @@ public class BonusHudTests : GameTest
     [Theory]
     [InlineData(1, "FFFH", "FFHE")]
     [InlineData(3, "FFFF", "FFFE")]
-    public void J28_LivesShowTheGarageGradeInHalfStars(int grade, string start, string hit)
+    public void LivesShowTheGarageGradeInHalfStars(int grade, string start, string hit)
     {
         StarScoreDisplay.Grade = grade;
         StartLevel();
@@ -437,7 +437,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J28_TheBossBarFillsToTheBossHealth()
+    public void TheBossBarFillsToTheBossHealth()
     {
         StartLevel();
         var bar = BossHealthBar.Instance;
@@ -453,7 +453,7 @@ public class BonusHudTests : GameTest
     }
 
     [Fact]
-    public void J28_TheMoneyDisplayShowsTheCoins()
+    public void TheMoneyDisplayShowsTheCoins()
     {
         BootToMenu();
         var money = MoneyInfo.Instance;

@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Boot (J1), save and load (J31), language (J30), music and sound (J29) and analytics (J32).
+// Boot, save and load, language, music and sound, and analytics.
 public class BootSaveTests : GameTest
 {
     static string SaveFile { get { return Application.persistentDataPath + "/saveData.dat"; } }
@@ -111,7 +111,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J1_FirstLaunchCreatesTheSaveAndTheMenuOpensThreeSecondsLater()
+    public void FirstLaunchCreatesTheSaveAndTheMenuOpensThreeSecondsLater()
     {
         Host.RegisterScene(0, BootScene.Build);
         SceneManager.LoadScene(0);
@@ -130,7 +130,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J1_ALaterLaunchReadsTheSave()
+    public void ALaterLaunchReadsTheSave()
     {
         MenuBoot();
         GameState.AddCoins(120);
@@ -146,7 +146,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J31_WhatSaveWritesComesBackThroughLoadInTheLiveObjects()
+    public void WhatSaveWritesComesBackThroughLoadInTheLiveObjects()
     {
         MenuBoot();
         Relaunch(MenuBoot);  // a save that was read once holds the extra-data dictionary
@@ -185,7 +185,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J31_ASaveOfAnotherVersionIsDeletedAndTheGameStartsOver()
+    public void ASaveOfAnotherVersionIsDeletedAndTheGameStartsOver()
     {
         Write(new GameState.SaveData { version = "beta", coins = 999, progress = 12, World2Unlocked = true });
 
@@ -204,7 +204,7 @@ public class BootSaveTests : GameTest
     // The binder takes the game's types and plain System ones; anything else in the file is refused,
     // and the file is let go, so the next save replaces it.
     [Fact]
-    public void J31_AFileNamingATypeOutsideTheBindersListIsRefused()
+    public void AFileNamingATypeOutsideTheBindersListIsRefused()
     {
         foreach (object graph in new object[] { new Forged { version = "final", coins = 999 }, new System.Collections.ArrayList { 999 } })
         {
@@ -223,7 +223,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J30_TheLanguageIdFollowsTheSystemLanguage()
+    public void TheLanguageIdFollowsTheSystemLanguage()
     {
         Assert.Equal(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? 0 : 1, GameState.LanguageId);
         // GameState's static constructor runs once a process; a fresh load of the game's assembly
@@ -246,7 +246,7 @@ public class BootSaveTests : GameTest
     [Theory]
     [InlineData(0, "монеты", "Уровень 3", "ru")]
     [InlineData(1, "coins", "Level 3", "en")]
-    public void J30_TextsPickTheLanguagesEntry(int language, string coins, string level, string sprite)
+    public void TextsPickTheLanguagesEntry(int language, string coins, string level, string sprite)
     {
         GameState.LanguageId = language;
         var sprites = new[] { new Sprite { name = "ru" }, new Sprite { name = "en" } };
@@ -269,7 +269,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J29_ThePauseTogglesSetTheVolumesAndTheNextSaveKeepsThem()
+    public void ThePauseTogglesSetTheVolumesAndTheNextSaveKeepsThem()
     {
         MusicBoot();
         Assert.Equal(0f, Mixer("MusicVolume"));
@@ -301,7 +301,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J29_VolumesMapToTheMixerAndThePauseMutesSoundsUntilResume()
+    public void VolumesMapToTheMixerAndThePauseMutesSoundsUntilResume()
     {
         MusicScript m = Build(() => Make("Music", typeof(AudioSource), typeof(MusicScript)).GetComponent<MusicScript>());
         m.mixer = new AudioMixer();
@@ -330,7 +330,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J29_TheTogglesRestoreTheVolumeTheyMutedOrFullVolume()
+    public void TheTogglesRestoreTheVolumeTheyMutedOrFullVolume()
     {
         MusicBoot();
         MusicScript.Instance.SetMusicVolume(0.6f);
@@ -351,7 +351,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J29_GameMusicRotatesEvery90SecondsAndBossLevelsPlayTheBossTrack()
+    public void GameMusicRotatesEvery90SecondsAndBossLevelsPlayTheBossTrack()
     {
         MusicBoot();
         MusicScript m = MusicScript.Instance;
@@ -402,7 +402,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J32_BootAndAShopVisitReachBothAnalyticsServices()
+    public void BootAndAShopVisitReachBothAnalyticsServices()
     {
         GameObject lavka = null;
         Boot(() => { Menu(); lavka = LavkaPage(); });
@@ -418,7 +418,7 @@ public class BootSaveTests : GameTest
     }
 
     [Fact]
-    public void J32_EventIdsAsTheManagersCommentsGiveThem()
+    public void EventIdsAsTheManagersCommentsGiveThem()
     {
         Boot();
         AnalyticsManager a = AnalyticsManager.Instance;

@@ -8,9 +8,9 @@ using UnityEngine.UI;
 using Xunit;
 using QT = QuestController.QuestType;
 
-// J10-J12 in scene 2: the boot scene holds the example's objects and the persistent ones these jobs reach, the menu
-// opens after 3 s, then the level loads as StartGameFinal loads it. Units come from PrefabPools of the level's
-// VisualPooler; their contacts come from the 2D physics.
+// Enemy spawning, enemies and bosses in scene 2: the boot scene holds the example's objects and the persistent
+// ones these jobs reach, the menu opens after 3 s, then the level loads as StartGameFinal loads it. Units come
+// from PrefabPools of the level's VisualPooler; their contacts come from the 2D physics.
 public class EnemyTests : GameTest
 {
     static SpawnerScript sp;
@@ -230,7 +230,7 @@ public class EnemyTests : GameTest
         c.upsideDown = upsideDown;
     }
 
-    // J10: interval spawners spawn the level's units, faster as the speed ramps up; a baron keeps apart from the
+    // Interval spawners spawn the level's units, faster as the speed ramps up; a baron keeps apart from the
     // climber; a reset despawns them and the next start spawns again, and a restart right after it leaves one
     // speed ramp, not also the one the start had pending.
     [Fact]
@@ -266,7 +266,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J10: a pattern spawns rows of its quantity centred on its position; its modifier changes the next wave,
+    // A pattern spawns rows of its quantity centred on its position; its modifier changes the next wave,
     // mirrored back at its limits.
     [Fact]
     public void PatternWavesComeInCentredRowsThatChangeEachWave()
@@ -279,7 +279,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J11: a weapon hit knocks a baron down; it drowns, and the hit and the kill are credited to their quests.
+    // A weapon hit knocks a baron down; it drowns, and the hit and the kill are credited to their quests.
     [Fact]
     public void AWeaponHitKillsABaronAndCreditsItsQuests()
     {
@@ -293,7 +293,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J11: a baron knocked down and spawned again by its pool is a baron again, so the next hit is credited too.
+    // A baron knocked down and spawned again by its pool is a baron again, so the next hit is credited too.
     [Fact]
     public void ARespawnedBaronIsCreditedAgain()
     {
@@ -309,7 +309,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J11: a delta touching the hero costs a life (one for touches within half a second), turns "PlayerReacted"
+    // A delta touching the hero costs a life (one for touches within half a second), turns "PlayerReacted"
     // and starts the parachutes.
     [Fact]
     public void ADeltaTouchingTheHeroCostsALife()
@@ -326,7 +326,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J11: a seagull that grabs the hero drags him down for five seconds and is counted.
+    // A seagull that grabs the hero drags him down for five seconds and is counted.
     [Fact]
     public void ASeagullDragsTheHeroDownUntilItLetsGo()
     {
@@ -342,7 +342,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J15: a main seagull-count quest, reached as a seagull grabs the hero, clears the level a second later.
+    // A main seagull-count quest, reached as a seagull grabs the hero, clears the level a second later.
     [Fact]
     public void AMainSeagullQuestClearsTheLevel()
     {
@@ -369,7 +369,7 @@ public class EnemyTests : GameTest
         money.texts = new[] { "", "" };
     }
 
-    // J11: a weapon hit on an upside-down climber drops its rock, which falls onto the hero and costs a life.
+    // A weapon hit on an upside-down climber drops its rock, which falls onto the hero and costs a life.
     [Fact]
     public void AClimbersRockFallsOntoTheHero()
     {
@@ -388,7 +388,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J11: in survival the hero knocks a delta, which turns "PlayerReacted" and strikes a pterix; that one turns
+    // In survival the hero knocks a delta, which turns "PlayerReacted" and strikes a pterix; that one turns
     // "PlayerReacted" too and, falling, downs a bird and a seagull: the bird is the combo's second bonus.
     [Fact]
     public void AComboChainsThroughPlayerReactedUnits()
@@ -427,7 +427,7 @@ public class EnemyTests : GameTest
         return First<T>(v, 1);
     }
 
-    // J12: Boss1 pulls a helper in on its clip's Spawn event, takes the weapon's hits, falls into the sea, and the
+    // Boss1 pulls a helper in on its clip's Spawn event, takes the weapon's hits, falls into the sea, and the
     // victory screen holds the game until a tap, which closes its quests.
     [Fact]
     public void Boss1SpawnsHelpersOnItsClipFallsAndShowsTheVictoryScreen()
@@ -453,7 +453,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: BigSeagull, Pterotron and DipeBoss take the weapon's hits, end as their code says (hidden, or gone back
+    // BigSeagull, Pterotron and DipeBoss take the weapon's hits, end as their code says (hidden, or gone back
     // to the pool) and close the final-hit quest.
     [Theory]
     [InlineData("BigSeagull", 5)]
@@ -475,7 +475,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: Flash Gordon takes the weapon's hits, closes its quest at death, drifts off and clears the level.
+    // Flash Gordon takes the weapon's hits, closes its quest at death, drifts off and clears the level.
     [Fact]
     public void FlashGordonDiesDriftsOffAndClearsTheLevel()
     {
@@ -488,7 +488,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: Flash Gordon as a trigger takes the weapon's hits before his first grab.
+    // Flash Gordon as a trigger takes the weapon's hits before his first grab.
     [Fact]
     public void FlashGordonTakesTriggerHitsBeforeHisFirstGrab()
     {
@@ -499,7 +499,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: SabreSeagull holds its spawner while alive, dies on five hits, is counted and frees the spawner.
+    // SabreSeagull holds its spawner while alive, dies on five hits, is counted and frees the spawner.
     [Fact]
     public void SabreSeagullFreezesItsSpawnerUntilItDies()
     {
@@ -513,7 +513,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: a hit on BigSeagull or SabreSeagull in the moment after its death is not credited again.
+    // A hit on BigSeagull or SabreSeagull in the moment after its death is not credited again.
     [Theory]
     [InlineData("BigSeagull")]
     [InlineData("SabreSeagull")]
@@ -530,7 +530,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: DipeBoss killed shortly before its next attack drifts off without attacking.
+    // DipeBoss killed shortly before its next attack drifts off without attacking.
     [Fact]
     public void ADyingDipeBossDoesNotAttack()
     {
@@ -544,7 +544,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: a Pterotron spawned again by its pattern after its fall fights again.
+    // A Pterotron spawned again by its pattern after its fall fights again.
     [Fact]
     public void APterotronSpawnedAgainFightsAgain()
     {
@@ -558,7 +558,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: the secret boss turns to its flying phase at half health, dies on thirteen more hits, saves the secret as
+    // The secret boss turns to its flying phase at half health, dies on thirteen more hits, saves the secret as
     // completed, and its victory screen leads back to the menu.
     [Fact]
     public void TheSecretBossSavesItsCompletionAndReturnsToTheMenu()
@@ -590,9 +590,9 @@ public class EnemyTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J12: BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner, the
+    // BigBoss turns to its second phase at half health; its rhythm event spawns notes through NoteSpawner, the
     // hero flies into each, which hurts the boss, or misses the last one, which still ends the event; its
-    // projectors fire (J11: a projectile costs a life); more hits kill it and its victory screen closes its quest.
+    // projectors fire (a projectile costs a life); more hits kill it and its victory screen closes its quest.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

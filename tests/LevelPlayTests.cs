@@ -256,7 +256,7 @@ public static class GameScene
     }
 }
 
-// J6-J9, J14-J18, J34: playing a world-1 level in scene 2, started as the level preview starts it.
+// Playing a world-1 level in scene 2, started as the level preview starts it.
 public class LevelPlayTests : GameTest
 {
     static MHControlScript Hero { get { return MHControlScript.Instance; } }
@@ -455,7 +455,7 @@ public class LevelPlayTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J15, J28: the ticker names the level on its first pass, then shows a quest a pass with its progress, the main
+    // The ticker names the level on its first pass, then shows a quest a pass with its progress, the main
     // quest in italics and a completed one half-alpha.
     [Fact]
     public void TheQuestTickerNamesTheLevelThenShowsEachQuestWithItsProgress()

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs J2-J5, J23, J24: the main menu (scene 1) from boot, through its pages, chapters, maps and previews.
+// The main menu (scene 1) from boot, through its pages, chapters, maps and previews.
 public class MenuTests : GameTest
 {
     // The page each of NewMenuScript's 35 controls sits on (25 and 26 are the maps' shop buttons).
@@ -180,7 +180,7 @@ public class MenuTests : GameTest
             return (GameState.SaveData)new BinaryFormatter().Deserialize(f);
     }
 
-    // J2: each page through GoToMenu and back.
+    // Each page through GoToMenu and back.
     [Theory]
     [InlineData("control 10", "shop", "control 11")]
     [InlineData("control 1", "ChallengePreview", "control 22")]
@@ -234,7 +234,7 @@ public class MenuTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J3: chapters open as the progress says; play points at the current one, a second tap opens it.
+    // Chapters open as the progress says; play points at the current one, a second tap opens it.
     [Fact]
     public void PlayPointsAtTheCurrentChapterAndASecondTapOpensItsMap()
     {
@@ -284,7 +284,7 @@ public class MenuTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J4: the map shows each level's moustaches; world 2 past its first level costs 200 coins.
+    // The map shows each level's moustaches; world 2 past its first level costs 200 coins.
     [Fact]
     public void WorldTwoPastItsFirstLevelIsPaidForOnceWithTwoFreeDoubleGames()
     {
@@ -339,7 +339,7 @@ public class MenuTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J5: the preview types the level's quests; start loads the game at that level.
+    // The preview types the level's quests; start loads the game at that level.
     [Fact]
     public void PreviewShowsTheLevelsQuestsAndStartLoadsTheGameAtThatLevel()
     {
@@ -366,7 +366,7 @@ public class MenuTests : GameTest
         Assert.True(CustomLoadingManager.world == 0 && CustomLoadingManager.level == 2);
     }
 
-    // J23: the preview's level unlock (control 34) through the billing stand-in.
+    // The preview's level unlock (control 34) through the billing stand-in.
     static void OpenPreview(int level)
     {
         SaveBefore(coins: 10, progress: 3, world1: new[] { 3, 2, 0, 0, 0, 0, 0, 0, 0, 0 });
@@ -404,7 +404,7 @@ public class MenuTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J24: all gold opens the secret chapter; its entrance, or the map's glide back from a game, loads it.
+    // All gold opens the secret chapter; its entrance, or the map's glide back from a game, loads it.
     [Theory]
     [InlineData(3, true)]
     [InlineData(2, false)]

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J19 garage, J20 Lavka and J21 cloakroom: the menu's shops, run by taps on their controls.
+// Garage, Lavka and cloakroom: the menu's shops, run by taps on their controls.
 public class ShopTests : GameTest
 {
     static ShopManager garage, lavka;
@@ -129,7 +129,7 @@ public class ShopTests : GameTest
         return new[] { MHControlScript.Brutan, WeaponScript.Grade, StarScoreDisplay.Grade, ParachuteManScript.Grade };
     }
 
-    // ---- J19 garage ----
+    // ---- Garage ----
 
     [Fact]
     public void BuyingAClimbSpeedUpgradeInTheGarageRaisesItsGradeAndSpendsItsPriceSaved()
@@ -197,7 +197,7 @@ public class ShopTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J20 Lavka ----
+    // ---- Lavka ----
 
     [Fact]
     public void BuyingInTheLavkaRaisesTheUnlockedPowersGradeSaved()
@@ -233,7 +233,7 @@ public class ShopTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // ---- J21 cloakroom ----
+    // ---- Cloakroom ----
 
     [Fact]
     public void ChoosingBuyingAndWearingASkinInTheCloakroomIsSaved()

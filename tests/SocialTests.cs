@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TutorialTests;
 
-// J33 Play Games, Facebook and sharing; J35 debug tools. Also the boot scene's play objects and the menu
+// Play Games, Facebook and sharing; the debug tools. Also the boot scene's play objects and the menu
 // (scene 1) with what NewMenuScript's Awake and the jobs reach, which TutorialTests uses too.
 public class SocialTests : GameTest
 {
@@ -309,7 +309,7 @@ public class SocialTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    // J35: the account debug screen lists the device's Google accounts as "count:name,name,".
+    // The account debug screen lists the device's Google accounts as "count:name,name,".
     [Theory]
     [InlineData("2:first,second,", "com.google", "first", "com.facebook.auth.login", "other", "com.google", "second")]
     [InlineData("0:")]

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J22 survival: the menu's survival button, the run in scene 2, its score, the cleared screen and the record.
+// Survival: the menu's survival button, the run in scene 2, its score, the cleared screen and the record.
 public class SurvivalTests : GameTest
 {
     // ---- scenes ----

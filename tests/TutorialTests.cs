@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SocialTests;
 
-// J25 tutorial (scene 4) and J26 intro cut-scene and comics (scenes 4 and 3).
+// Tutorial (scene 4) and intro cut-scene and comics (scenes 4 and 3).
 public class TutorialTests : GameTest
 {
     static readonly string[] Hints = { "Hold to fly up", "Dodge the climbers", "Catch the parachute", "Hit the baron", "Swipe right: shield" };

@@ -69,7 +69,7 @@ public class BaronScript : UnitBaseScript
 		col.enabled = false;
 		transform.rotation = Quaternion.identity;
 		// Only kills that involved the player's weapon count toward the level 2 quest.
-		if (HitByWeapon && LoadableObjectManager.loadedLevel == 2) {
+		if (HitByWeapon && LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
 			QuestController.BaronDestroyed();
 		}
 		if (inWater) {

@@ -100,7 +100,7 @@ public class BonusInterface : LoadableObject
     {
         // Level 4 shows only the first unlocked power, and world 2 shows none. Otherwise the count
         // follows Grade.
-        int n = LoadableObjectManager.loadedLevel == 4 ? 1 :
+        int n = LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial ? 1 :
             CustomLoadingManager.world == 2 ? 0 :
                 Grade;
         
@@ -136,7 +136,7 @@ public class BonusInterface : LoadableObject
     public void OnStart(bool forced = false)
     {
         // Only level 2, or a forced call, resets the elements and clears every cooldown.
-        if (LoadableObjectManager.loadedLevel == 2 || forced)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game || forced)
         {
             Active = true;
             for (int o = 0; o < elements.Length; o++)
@@ -171,7 +171,7 @@ public class BonusInterface : LoadableObject
         // On level 4 the shield is used once, as a tutorial step that bypasses the usual guards.
         // Every other use on level 4 is ignored. After the tutorial step, execution falls through
         // to the normal path, where the cooldown that was just set stops a second trigger.
-        if (id == 3 && LoadableObjectManager.loadedLevel == 4 &&
+        if (id == 3 && LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial &&
             Tutorial.state == Tutorial.TutorialState.Shield)
         {
             Tutorial.state = Tutorial.TutorialState.None;
@@ -180,7 +180,7 @@ public class BonusInterface : LoadableObject
             timers[id] = elements[id].cooldowns[elements[id].Grade];
             LoadableObjectManager.Pause(false);
         }
-        else if (LoadableObjectManager.loadedLevel == 4)
+        else if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial)
         {
             return;
         }

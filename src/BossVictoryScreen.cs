@@ -35,7 +35,7 @@ public class BossVictoryScreen : MonoBehaviour {
 		// World 2 goes back to level 1 instead of staying in the current level.
 		if(world == 2) {
 			LoadableObjectManager.ResetLevel();
-			LoadableObjectManager.LoadLevel(1);
+			LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
 		}
 	}
 	IEnumerator checkForInput() {

@@ -72,7 +72,7 @@ public class CanvasScript : LoadableObject {
 		}
 		SetButtonsActive(false);
 		// The bonus panel is kept hidden on level 4.
-		hideable[bonusID].SetActive(LoadableObjectManager.loadedLevel != 4);
+		hideable[bonusID].SetActive(LoadableObjectManager.loadedLevel != (int)LoadableObjectManager.SceneType.Tutorial);
 		HideUnusedScore(GameState.challenge);
 	}
 
@@ -115,10 +115,10 @@ public class CanvasScript : LoadableObject {
 		// Called directly so the canvas camera is refreshed on every level load, not just on
 		// enable.
 		OnEnable();
-		if(level == 2) {
+		if(level == (int)LoadableObjectManager.SceneType.Game) {
 			gameObject.SetActive(true);
 		}
-		else if (level == 4) {
+		else if (level == (int)LoadableObjectManager.SceneType.Tutorial) {
 			gameObject.SetActive(true);
 			Hide();
 		}
@@ -140,7 +140,7 @@ public class CanvasScript : LoadableObject {
 		Hide();
 		MHControlScript.Instance.gameObject.SetActive(false);
 		MenuScript.Instance.gameObject.SetActive(false);
-		LoadableObjectManager.LoadLevel(1);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
 	}
 
 }

@@ -54,6 +54,6 @@ public class ChallengeClearedScript : MonoBehaviour
         ControlsScript.Instance.hide();
         LoadableObjectManager.ResetLevel();
         gameObject.SetActive(false);
-        LoadableObjectManager.LoadLevel(1);
+        LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
     }
 }

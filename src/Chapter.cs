@@ -253,7 +253,7 @@ public class Chapter
 		MoneyInfo.Instance.Active = false;
 		// The selected part index is passed as the level; -1 if nothing is selected.
 		CustomLoadingManager.level = selection;
-		LoadableObjectManager.LoadLevel(2);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Game);
 	}
 
 	public void Init()

@@ -113,7 +113,7 @@ public class ComicsScript : MonoBehaviour
 	private void IntroStart()
 	{
 		transition.Play("TopPageSwitch");
-		LoadableObjectManager.LoadLevel(4);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Tutorial);
 	}
 
 	private void setAlpha(SpriteRenderer sr, float alpha)

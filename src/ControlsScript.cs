@@ -192,7 +192,7 @@ public class ControlsScript : LoadableObject {
         gameOverResets();
         GameOverScript.Instance.call();
         GameOverScript.Instance.gameObject.SetActive(false);
-        LoadableObjectManager.LoadLevel(1);
+        LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
     }
     private void GameOverRestart()
     {
@@ -227,7 +227,7 @@ public class ControlsScript : LoadableObject {
         switch (level)
         {
             // Level 1 is the one GameOverToMenu loads, and the controls stay hidden there.
-            case 1:
+            case (int)LoadableObjectManager.SceneType.MainMenu:
                 {
                     gameObject.SetActive(false);
 					return;

@@ -18,6 +18,6 @@ public class CustomLoadingManager : LoadableObjectManager
 
     private void loadMainMenu()
     {
-        LoadableObjectManager.LoadLevel(1);
+        LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
     }
 }

@@ -56,7 +56,7 @@ public class FadeScript :LoadableObject{
 
 	public override void OnLevelLoad (int level)
 	{
-		if ((level == 2)||(level == 4))
+		if ((level == (int)LoadableObjectManager.SceneType.Game)||(level == (int)LoadableObjectManager.SceneType.Tutorial))
 			gameObject.SetActive (true);
 		else
 			gameObject.SetActive (false);

@@ -45,7 +45,7 @@ public class GrabHandScript : pelrarix.PoolableObject
         {
             shake = true;
 
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
             QuestController.BonusWeaponHit(tag, true);
             QuestController.BonusUsage("Fist");

@@ -78,7 +78,7 @@ public class IntroBaronScript : PatternUnitScript
 		this.col.enabled = false;
 		base.transform.rotation = Quaternion.identity;
 		// Quest credit is given only if a weapon hit this unit and the loaded level is 2.
-		if (this.HitByWeapon && LoadableObjectManager.loadedLevel == 2)
+		if (this.HitByWeapon && LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
 		{
 			QuestController.BaronDestroyed();
 		}

@@ -105,7 +105,7 @@ public class IntroLevel : MonoBehaviour
         WeaponScript.Instance.setWorking(false);
         BackgroundPooler.Instance.Active = false;
         MHControlScript.Instance.Intro = false;
-        LoadableObjectManager.LoadLevel(3);
+        LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Comics);
     }
     void Update()
     {
@@ -162,7 +162,7 @@ public class IntroLevel : MonoBehaviour
                         first = true;
                         ControlsScript.Instance.setPauseVisible(true);
                         ControlsScript.Instance.pauseControl.Active = true;
-                        LoadableObjectManager.LoadLevel(1);
+                        LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
                     }
                 }
                 break;

@@ -55,7 +55,7 @@ public class IntroVideo : PersistentObject
 
     void OnLevelWasLoaded(int level)
     {
-        if (level == 1)
+        if (level == (int)LoadableObjectManager.SceneType.MainMenu)
         {
             rescale = true;
             scale();

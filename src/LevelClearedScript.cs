@@ -275,7 +275,7 @@ public class LevelClearedScript : LoadableObject {
         {
             GoingToMenu = false;
             gameObject.SetActive(false);
-            LoadableObjectManager.LoadLevel(1);
+            LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
         }
     }
 

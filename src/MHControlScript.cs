@@ -116,12 +116,12 @@ public class MHControlScript : LoadableObject
 	}
 
 	public override void OnLevelLoad(int level) {
-        if (level == 2)
+        if (level == (int)LoadableObjectManager.SceneType.Game)
         {
             gameObject.SetActive(true);
             SetSpeed();
         }
-        else if (level == 4)
+        else if (level == (int)LoadableObjectManager.SceneType.Tutorial)
         {
             gameObject.SetActive(true);
             weapon.SetActive(true);
@@ -249,7 +249,7 @@ public class MHControlScript : LoadableObject
         invTimer = new Timer(time, false, ShieldEnd);
         BonusTimers.SetCd(0, time);
         shield.gameObject.transform.DOScale(1, 1);
-        if (LoadableObjectManager.loadedLevel == 4 && Tutorial.SpawnBarons)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial && Tutorial.SpawnBarons)
         {
             Tutorial.Instance.EndShieldTutorial();
         }
@@ -529,14 +529,14 @@ public class MHControlScript : LoadableObject
                 curspeed = -speedlimits.y + 0.1f;
                 CameraShakeScript.CameraShake(Vector3.up * 0.2f, 0.2f, false);
 				ceilingHit(0.3f);
-				if (LoadableObjectManager.loadedLevel == 4 && Tutorial.state == Tutorial.TutorialState.Movement)
+				if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial && Tutorial.state == Tutorial.TutorialState.Movement)
 				{
 					Tutorial.Instance.OnTutorialEnd();
 				}
             }
             else
             {
-                if (SceneManager.GetActiveScene().buildIndex == 2)
+                if (SceneManager.GetActiveScene().buildIndex == (int)LoadableObjectManager.SceneType.Game)
                 {
                     // With god mode on, or in world 2, water only bounces the player back up
                     // instead of killing.
@@ -561,7 +561,7 @@ public class MHControlScript : LoadableObject
                         curspeed = speedlimits.y;
                     }
                 }
-                else if (SceneManager.GetActiveScene().buildIndex == 4)
+                else if (SceneManager.GetActiveScene().buildIndex == (int)LoadableObjectManager.SceneType.Tutorial)
                 {
                     SpecialEffects.Instance.createEffect(0, transform.position + new Vector3(0, -0.5f, 0));
                     curspeed = speedlimits.y;
@@ -579,12 +579,12 @@ public class MHControlScript : LoadableObject
         string t = collision.gameObject.tag;
         if (t == "Laser" || t == "Rock")
         {
-            if (LoadableObjectManager.loadedLevel != 4)
+            if (LoadableObjectManager.loadedLevel != (int)LoadableObjectManager.SceneType.Tutorial)
             {
                 takeDamage(transform.position);
             }
         }
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
             QuestController.PlayerHit(t);
             if (Invincible)
@@ -672,7 +672,7 @@ public class MHControlScript : LoadableObject
         anim.SetBool("damaged", true);
         holeanim.Play("DamageHole");
         flamesanim.Play("FlamesBurning");
-        if (LoadableObjectManager.loadedLevel == 2 && CustomLoadingManager.world < 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game && CustomLoadingManager.world < 2)
         {
             ParachuteManScript.Instance.startGen();
         }
@@ -687,7 +687,7 @@ public class MHControlScript : LoadableObject
         if (Invincible || delayed)
         {
 			playSound(crash, false);
-            if (Invincible && LoadableObjectManager.loadedLevel == 2 && !SeagullShield)
+            if (Invincible && LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game && !SeagullShield)
             {
                 QuestController.BonusUsage("Shield");
             }
@@ -724,7 +724,7 @@ public class MHControlScript : LoadableObject
         // Death is only handled in scene 2. Elsewhere, reaching 0 lives just sets DeathSequence.
         if (val == 0)
         {
-            if (SceneManager.GetActiveScene().buildIndex == 2)
+            if (SceneManager.GetActiveScene().buildIndex == (int)LoadableObjectManager.SceneType.Game)
             {
                 AnalyticsManager.Instance.DeathEvent("Damage", GameState.IngameTime);
                 playSound(death, false);
@@ -744,7 +744,7 @@ public class MHControlScript : LoadableObject
             anim.Play("Receive");
             baloonAnim.Play("Receive");
             holeanim.Play("DamageHole");
-            if (LoadableObjectManager.loadedLevel == 2 && CustomLoadingManager.world != 2)
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game && CustomLoadingManager.world != 2)
             {
                 ParachuteManScript.Instance.startGen();
             }
@@ -792,7 +792,7 @@ public class MHControlScript : LoadableObject
     public void activateControls()
     {
         SetControlsActive(true, true);
-        if (LoadableObjectManager.loadedLevel == 4)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial)
         {
             Tutorial.DisableRestrictedControls();
         }
@@ -916,7 +916,7 @@ public class MHControlScript : LoadableObject
 			{
                 afterUpInvoke();
 			}
-            if (LoadableObjectManager.loadedLevel == 4)
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial)
             {
                 // Automatic tutorial play. Climbing bursts run first, then charge-and-release
                 // bursts. A new 0.4–0.5 s fire burst starts every 2.5 s, and a 1 s climb starts
@@ -949,7 +949,7 @@ public class MHControlScript : LoadableObject
                             curFireTimeout = fireTimeout;
                         }
                         curFireTimeout -= Time.deltaTime;
-                        if (SceneManager.GetActiveScene().buildIndex == 4)
+                        if (SceneManager.GetActiveScene().buildIndex == (int)LoadableObjectManager.SceneType.Tutorial)
                         {
                             if (transform.position.y < -1)
                             {

@@ -73,7 +73,7 @@ public class MenuScript : LoadableObject {
 	void OnEnable() 
     {
         // Only level 2 resets the screen, and the places start fully transparent.
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
             Init();
             foreach (GameObject place in places)
@@ -239,7 +239,7 @@ public class MenuScript : LoadableObject {
 
     public override void OnLevelLoad(int level)
     {
-        if (level == 2)
+        if (level == (int)LoadableObjectManager.SceneType.Game)
         {
             gameObject.SetActive(true);
         }

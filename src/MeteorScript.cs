@@ -61,7 +61,7 @@ public class MeteorScript : UnitBaseScript {
                 collision.gameObject.tag = "PlayerReacted";
             }
 
-            if (LoadableObjectManager.loadedLevel == 2) {
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
                 QuestController.BonusWeaponHit(tag, true);
                 QuestController.BonusUsage("Meteor");
 
@@ -82,7 +82,7 @@ public class MeteorScript : UnitBaseScript {
     void OnTriggerEnter2D(Collider2D other) {
         if(other.gameObject.tag == "Seagull" || other.gameObject.tag == "Bird") {
             CameraShakeScript.CameraShake(new Vector3(.2f, 0, 0), .1f, true);
-            if (LoadableObjectManager.loadedLevel == 2) {
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
                 QuestController.BonusWeaponHit("Seagull", true);
                 QuestController.BonusUsage("Meteor");
 
@@ -96,7 +96,7 @@ public class MeteorScript : UnitBaseScript {
         }
         else if(SpawnerScript.bosses.Contains(other.gameObject.tag)) {
             CameraShakeScript.CameraShake(new Vector3(.2f, 0, 0), .1f, true);
-            if (LoadableObjectManager.loadedLevel == 2) {
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
                 QuestController.BonusWeaponHit(other.gameObject.tag, true);
                 QuestController.BonusUsage("Meteor");
             }

@@ -56,19 +56,19 @@ public class MusicScript : LoadableObject
     void OnLevelWasLoaded(int level)
     {
         switch (level) {
-            case 1: {
+            case (int)LoadableObjectManager.SceneType.MainMenu: {
                     SetPitch(1f);
                     PlayMenuMusic();
                     break;
                 }
-            case 2: {
+            case (int)LoadableObjectManager.SceneType.Game: {
                     break;
                 }
-            case 3: {
+            case (int)LoadableObjectManager.SceneType.Comics: {
                     PlayMenuMusic();
                     break;
                 }
-            case 4: {
+            case (int)LoadableObjectManager.SceneType.Tutorial: {
                     break;
                 }
         }

@@ -440,7 +440,7 @@ public class NewMenuScript : MonoBehaviour
 	public void LoadSecretLevel()
 	{
 		CustomLoadingManager.world = 2;
-		LoadableObjectManager.LoadLevel(2);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Game);
 	}
 	void BackFromShop()
 	{
@@ -573,7 +573,7 @@ public class NewMenuScript : MonoBehaviour
 	public void StartChallengeGame()
 	{
 		ChallengeInfo.SetVisible(false);
-		LoadableObjectManager.LoadLevel(2);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Game);
 	}
 	public void StartGameFinal()
 	{
@@ -732,11 +732,11 @@ public class NewMenuScript : MonoBehaviour
 	}
 	public void loadGame()
 	{
-		LoadableObjectManager.LoadLevel(2);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Game);
 	}
 	public void loadIntro()
 	{
-		LoadableObjectManager.LoadLevel(4);
+		LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.Tutorial);
 	}
 	int GetCoinGain(int progress)
 	{
@@ -793,7 +793,7 @@ public class NewMenuScript : MonoBehaviour
 			MenuQuestDisplay.part = 0;
 			JumpToMap = true;
 			LevelClearedScript.LaunchSecret = true;
-			LoadableObjectManager.LoadLevel(1);
+			LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
 		}
 	}
 	void Update()

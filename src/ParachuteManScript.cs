@@ -22,7 +22,7 @@ public class ParachuteManScript : UnitBaseScript {
     void OnTriggerEnter2D(Collider2D collider) {
         if (collider.gameObject.tag == "Player") {
             MHControlScript.Instance.heal();
-            if(LoadableObjectManager.loadedLevel == 2) {
+            if(LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
                 QuestController.ParachuteCollect();
             }
             returnToPool();
@@ -38,7 +38,7 @@ public class ParachuteManScript : UnitBaseScript {
 
         anim.Play(clip);
 
-        if(LoadableObjectManager.loadedLevel == 4 &&
+        if(LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial &&
             Tutorial.state == Tutorial.TutorialState.Parachute) {
             new Timer(1.4f, false,
                 new Timer.ActivationDelegate(Tutorial.Instance.ParachuteHint));
@@ -62,7 +62,7 @@ public class ParachuteManScript : UnitBaseScript {
 
     void Update() {
         if (transform.position.y < -5f) {
-            if(LoadableObjectManager.loadedLevel == 2) {
+            if(LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game) {
                 QuestController.ParachuteMissed();
             }
             returnToPool();

@@ -90,7 +90,7 @@ public class PauseScript : LoadableObject
     /// </summary>
     public void ShowInfo()
     {
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
             if (!GameState.challenge)
             {
@@ -256,7 +256,7 @@ public class PauseScript : LoadableObject
         {
             GoingToMenu = false;
 
-            if (LoadableObjectManager.loadedLevel == 2)
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
             {
                 LoadableObjectManager.ResetLevel();
 
@@ -272,7 +272,7 @@ public class PauseScript : LoadableObject
                 IntroLevel.Instance.EndFinal();
             }
 
-            LoadableObjectManager.LoadLevel(1);
+            LoadableObjectManager.LoadLevel((int)LoadableObjectManager.SceneType.MainMenu);
         }
     }
 
@@ -325,7 +325,7 @@ public class PauseScript : LoadableObject
             Invoke("SetPausedFalse", .1f);
         }
 
-        if (LoadableObjectManager.loadedLevel == 4)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial)
         {
             if (paused)
             {
@@ -355,7 +355,7 @@ public class PauseScript : LoadableObject
     {
         isHidden = !isHidden;
 
-        if (LoadableObjectManager.loadedLevel == 4) 
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial) 
         {
             // Must be set before Pause, because OnGamePaused reads it during that call.
             Tutorial.pausedByButton = !isHidden;
@@ -372,7 +372,7 @@ public class PauseScript : LoadableObject
             
         } else
         {
-            if(LoadableObjectManager.loadedLevel == 2)
+            if(LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
             {
                 SetElementsVisible(false);
 

@@ -97,7 +97,7 @@ public class QuestInformer : LoadableObject {
 		resetQuests();
 	}
 	public override void OnLevelLoad(int level) {
-		if(level != 2) {
+		if(level != (int)LoadableObjectManager.SceneType.Game) {
 			active = false;
 		}
 	}

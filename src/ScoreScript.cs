@@ -83,7 +83,7 @@ public class ScoreScript : MonoBehaviour
     {
         score += 1;
 
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
             QuestController.CoinCollected();
         if (GameState.challenge)
             ChallengeScore.AddCoin();

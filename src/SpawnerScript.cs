@@ -131,11 +131,11 @@ public class SpawnerScript : LoadableObject
     {
         SpawnerScript.paused = paused;
         // Loaded level 2 is the game scene and level 4 uses the tutorial pooler from IntroLevel.
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
             Active = !paused;
         }
-        else if (LoadableObjectManager.loadedLevel == 4)
+        else if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Tutorial)
         {
             IntroLevel.Instance.tutorialPooler.Active = !paused;
         }
@@ -287,7 +287,7 @@ public class SpawnerScript : LoadableObject
     {
         // Entering the game scene starts a game right away; any other scene only stops the level
         // timer.
-        if (level == 2) {
+        if (level == (int)LoadableObjectManager.SceneType.Game) {
             ControlsScript.Instance.show();
             LoadableObjectManager.GameStart();
         } else {

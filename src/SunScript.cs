@@ -34,7 +34,7 @@ public class SunScript : MonoBehaviour
         Instance.gameObject.SetActive(false);
         FadeScript.Instance.IsNight = true;
         DayNightChange.spawnNightClouds();
-        if (LoadableObjectManager.loadedLevel == 2)
+        if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
             QuestController.Sunset();
     }
 

@@ -72,7 +72,7 @@ public class SwipeHandScript : LoadableObject {
     }
 
     public void Slow() {
-        if(LoadableObjectManager.loadedLevel == 2)
+        if(LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
             QuestController.BonusUsage("SlowTime");
 
         ProgressiveSpeedScript.Instance.SetModifier(ProgressiveSpeedScript.UnitGroup.Background, .5f);

@@ -34,7 +34,7 @@ public class TimerManager : LoadableObject {
     public override void OnLevelLoad(int level)
     {
         // Timers survive only loads of the game scene, level 2.
-        if (level != 2)
+        if (level != (int)LoadableObjectManager.SceneType.Game)
             Reset();
     }
 

@@ -502,6 +502,6 @@ public class Tutorial : MonoBehaviour
         MHControlScript.Instance.Intro = false;
         InfoPanel.Clear ();
         ControlsScript.Instance.pauseControl.Active = true;
-        LoadableObjectManager.LoadLevel (1);
+        LoadableObjectManager.LoadLevel ((int)LoadableObjectManager.SceneType.MainMenu);
     }
 }

@@ -23,7 +23,7 @@ public class VersionInfo : MonoBehaviour {
     {
         // The main camera changes with each scene, so the canvas camera is reassigned.
         GetComponent<Canvas>().worldCamera = Camera.main;
-        if (level != 1)
+        if (level != (int)LoadableObjectManager.SceneType.MainMenu)
         {
             text.enabled = false;
         }

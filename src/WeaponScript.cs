@@ -115,7 +115,7 @@ public class WeaponScript : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D col)
 	{
-		if (LoadableObjectManager.loadedLevel == 2)
+		if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
 		{
 			string tag = col.gameObject.tag;
 			if (tag == "Seagull" || tag == "Gordon" || tag == "Pterotron")
@@ -125,7 +125,7 @@ public class WeaponScript : MonoBehaviour
 
 	public void CheckCoinCondition(string tag, Vector3 position)
 	{
-        if (SwipeHandScript.slowed && !NoCoin.Contains(tag) && LoadableObjectManager.loadedLevel == 2 && !GameState.challenge)
+        if (SwipeHandScript.slowed && !NoCoin.Contains(tag) && LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game && !GameState.challenge)
         {
             SpecialEffects.Instance.createEffect(2, position, new Vector3(0, 1f, 0), 2);
             ScoreScript.Instance.addCoin();
@@ -201,7 +201,7 @@ public class WeaponScript : MonoBehaviour
 			{
 				if (rainbowTrace)
 					rainbow.gameObject.SetActive(false);
-				if (LoadableObjectManager.loadedLevel == 2)
+				if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
 					QuestController.WeaponMiss ();
 				createEffect (transform.position);
 				MHControlScript.Instance.resetWeapon();

@@ -82,7 +82,7 @@ namespace LevelLoader{
 		/// Only acts when the loaded level is 2.
 		/// </summary>
 		public static void spawnNightClouds(){
-            if (LoadableObjectManager.loadedLevel != 2) return;
+            if (LoadableObjectManager.loadedLevel != (int)LoadableObjectManager.SceneType.Game) return;
             Instance.cloudSpawn = new Timer (Instance.cloudDelay, true, new Timer.ActivationDelegate (Instance.spawn));
 		}
 
@@ -94,7 +94,7 @@ namespace LevelLoader{
         public void createDayNightTimer() {
             if (CustomLoadingManager.world == 2) return;
             SunScript.spawn();
-            if (LoadableObjectManager.loadedLevel == 2)
+            if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
 		        sunSpawn = new Timer (settings.dayDuration+settings.nightDuration, true, new Timer.ActivationDelegate (SunScript.spawn));
         }
 
@@ -105,9 +105,9 @@ namespace LevelLoader{
 		public override void OnLevelLoad (int level)
 		{
 			switch(level){
-			case 2:
+			case (int)LoadableObjectManager.SceneType.Game:
 				break;
-			case 4:
+			case (int)LoadableObjectManager.SceneType.Tutorial:
 				OnGameStart ();
 				break;
 			default:

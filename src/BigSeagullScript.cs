@@ -68,7 +68,7 @@ public class BigSeagullScript : PatternUnitScript {
 				}
 				break;
 			default:
-				this.speed += (float)(modifier * 4) * SpeedGain * speedLimit * Time.deltaTime;
+				this.speed += modifier * 4 * SpeedGain * speedLimit * Time.deltaTime;
 				if (modifier < 0 && this.speed.y < -speedLimit || modifier > 0 && this.speed.y > speedLimit) {
 					modifier = 0;
 				}

@@ -106,8 +106,8 @@ public static class GameState
         GarageGrades = sd.GarageGrades;
         MHControlScript.Brutan = sd.GarageGrades[0];
         WeaponScript.Grade = sd.GarageGrades[1];
-        StarScoreDisplay.Grade = (int)sd.GarageGrades[2];
-        ParachuteManScript.Grade = (int)sd.GarageGrades[3];
+        StarScoreDisplay.Grade = sd.GarageGrades[2];
+        ParachuteManScript.Grade = sd.GarageGrades[3];
 
         LavkaGrades = sd.LavkaGrades;
         TutorialFinished = sd.TutorialFinished;

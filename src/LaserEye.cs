@@ -21,7 +21,7 @@ public class LaserEye : PatternUnitScript
 		this.pos = Camera.main.ViewportToWorldPoint(LaserEye.ViewportPosition);
 		this.pos.z = 0f;
 		// Integer Range excludes the upper bound, so the height is -2, -1, 0 or 1.
-		this.pos.y = (float)UnityEngine.Random.Range(-2, 2);
+		this.pos.y = UnityEngine.Random.Range(-2, 2);
 		base.transform.position = this.pos + LaserEye.offset;
 	}
 

@@ -15,7 +15,7 @@ public class LayerElement
     {
         Size = prefab.GetComponent<Renderer>().bounds.extents;
         position += new Vector3(Size.x, 0);
-        obj = Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
+        obj = Object.Instantiate(prefab, position, Quaternion.identity);
         obj.transform.parent = parent.transform;
         position += new Vector3(Size.x, 0);
     }

@@ -16,7 +16,7 @@ public class NewRocketScript : UnitBaseScript
 	{
 		base.OnSpawn();
 		// Integer Range gives a launch delay of 2 or 3 seconds.
-		this.timer = (float)UnityEngine.Random.Range(2, 4);
+		this.timer = UnityEngine.Random.Range(2, 4);
 		this.isOn = true;
 		// Collider stays off until launch so the warning phase cannot be hit.
 		this.col.enabled = false;

@@ -48,7 +48,7 @@ public class PatternSpawner : Spawner{
 				// Centres the row on Position: the i-th object is shifted by offset times (i -
 				// (n-1)/2). For n = 3 the factors are -1, 0, 1; for n = 4 they are -1.5, -0.5,
 				// 0.5, 1.5.
-				Pool.Spawn(pos + offset * ((float)i - ((float)n - 1) / 2f));
+				Pool.Spawn(pos + offset * (i - ((float)n - 1) / 2f));
 			}
 		}
 

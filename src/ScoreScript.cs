@@ -52,7 +52,7 @@ public class ScoreScript : MonoBehaviour
         calcPos();
         for (int i = 0; i < size; i++)
         {
-            GameObject img = (GameObject)Instantiate(imagePrefab, Vector3.zero, Quaternion.identity);
+            GameObject img = Instantiate(imagePrefab, Vector3.zero, Quaternion.identity);
             RectTransform rimage = img.GetComponent<RectTransform>();
             rimage.SetParent(GetComponent<RectTransform>(), false);
             float x = -width / 2 + spriteWidth / 2 + offset * 2 + i * (spriteWidth + offset);

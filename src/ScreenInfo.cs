@@ -23,7 +23,7 @@ public class ScreenInfo : MonoBehaviour {
     void SetData()
     {
 
-        aspect = (float)Screen.height / (float)Screen.width;
+        aspect = (float)Screen.height / Screen.width;
         // 1 on 16:9 landscape, above 1 on wider screens, e.g. 0.5625/(1080/2340) ≈ 1.22.
         relation = defAspect / aspect;
         fontSize = Screen.width / 37;

@@ -36,7 +36,7 @@ public class ShakingObject : MonoBehaviour
 	{
 		if (this.randomDirection)
 		{
-			base.transform.DORotate(this.tar * (float)this.dir, this.timing, RotateMode.Fast).OnComplete(delegate()
+			base.transform.DORotate(this.tar * this.dir, this.timing, RotateMode.Fast).OnComplete(delegate()
 			{
 				// One shake lasts twice timing, out and back.
 				base.transform.DORotate(this.def, this.timing, RotateMode.Fast);

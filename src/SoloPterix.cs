@@ -40,17 +40,17 @@ public class SoloPterix : UnitBaseScript
             this.React();
 			if (collision.gameObject.tag == "Player")
 			{
-				MHControlScript.Instance.takeDamage((Vector3)collision.contacts[0].point, false);
+				MHControlScript.Instance.takeDamage(collision.contacts[0].point, false);
 			}
 			else
 			{
 				if (collision.gameObject.tag == "Weapon")
 				{
-					WeaponScript.Instance.collide((Vector3)collision.contacts[0].point);
+					WeaponScript.Instance.collide(collision.contacts[0].point);
 				}
 				else
 				{
-					SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+					SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 				}
 			}
 		}

@@ -34,7 +34,7 @@ public class SpecialEffects : MonoBehaviour
                 curIndex[i] = 0;
                 for (int j = 0; j < poolSize; j++)
                 {
-                    objects[i, j] = (GameObject)Instantiate(prefabs[i], Vector3.zero, Quaternion.identity);
+                    objects[i, j] = Instantiate(prefabs[i], Vector3.zero, Quaternion.identity);
                     objects[i, j].transform.SetParent(gameObject.transform);
                     anims[i, j] = objects[i, j].GetComponent<Animator>();
                     timeleft[i,j] = 0;

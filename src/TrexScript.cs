@@ -68,19 +68,19 @@ public class TrexScript : UnitBaseScript
 			}
 			if(objTag == "Player")
 			{
-				MHControlScript.Instance.takeDamage((Vector3)collision.contacts[0].point, false);
+				MHControlScript.Instance.takeDamage(collision.contacts[0].point, false);
 			}
 			else
 			{
 				if(objTag == "Weapon")
 				{
-					WeaponScript.Instance.collide((Vector3)collision.contacts[0].point);
+					WeaponScript.Instance.collide(collision.contacts[0].point);
 				}
 				else
 				{
 					if(objTag == "Dipe")
 					{
-						SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+						SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 						// Knocked toward the player only when the hit came from its right.
 						if(collision.contacts[0].point.x > this.transform.position.x)
 						{
@@ -95,7 +95,7 @@ public class TrexScript : UnitBaseScript
 							gameObject.tag = "PlayerReacted";
 						}
 
-						SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+						SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 					}
 				}
 			}

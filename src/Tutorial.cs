@@ -493,7 +493,7 @@ public class Tutorial : MonoBehaviour
         coinCheck.Destroy ();
         StopAllCoroutines ();
         CanvasScript.Instance.Hide ();
-        (IntroLevel.Instance as IntroLevel).tutorialPooler.DestroyPools ();
+        IntroLevel.Instance.tutorialPooler.DestroyPools ();
         MHControlScript.Instance.resetAnims ();
         MHControlScript.Instance.sleep ();
         MHControlScript.Instance.weapon.SetActive (false);

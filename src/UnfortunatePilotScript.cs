@@ -88,7 +88,7 @@ public class UnfortunatePilotScript : UnitBaseScript
 			if (collision.gameObject.tag == "Climber")
 			{
 				this.anim.Play("idle");
-				SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+				SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 				returnToPool();
 			}
 			else
@@ -117,17 +117,17 @@ public class UnfortunatePilotScript : UnitBaseScript
 						rig.Sleep();
 						delay = 1f;
 					}
-					MHControlScript.Instance.takeDamage((Vector3)collision.contacts[0].point, false);
+					MHControlScript.Instance.takeDamage(collision.contacts[0].point, false);
 				}
 				else
 				{
 					if (collision.gameObject.tag == "Weapon")
 					{
-						WeaponScript.Instance.collide((Vector3)collision.contacts[0].point);
+						WeaponScript.Instance.collide(collision.contacts[0].point);
 					}
 					else
 					{
-						SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+						SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 					}
 				}
 				// Sleeps the body so physics does not override the speed set above.
@@ -146,7 +146,7 @@ public class UnfortunatePilotScript : UnitBaseScript
 						QuestController.SeagullHit();
 						collision.gameObject.SendMessage("UnfortunateCollision");
 						this.anim.Play("idle");
-						SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+						SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 						returnToPool();
 					}
 					else
@@ -158,7 +158,7 @@ public class UnfortunatePilotScript : UnitBaseScript
 				{
 					QuestController.SeagullHit();
 					this.anim.Play("idle");
-					SpecialEffects.Instance.createEffect(1, (Vector3)collision.contacts[0].point);
+					SpecialEffects.Instance.createEffect(1, collision.contacts[0].point);
 					returnToPool();
 				}
 			}

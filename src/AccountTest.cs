@@ -11,24 +11,24 @@ public class AccountTest : MonoBehaviour {
     /// </summary>
     void Start()
     {
-        AndroidJavaClass clazz = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaClass clazz1 = new AndroidJavaClass("android.accounts.AccountManager");
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaClass accountManagerClass = new AndroidJavaClass("android.accounts.AccountManager");
 
-        AndroidJavaObject activity = clazz.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject appContext = activity.Call<AndroidJavaObject>("getApplication");
 
-        AndroidJavaObject manager = clazz1.CallStatic<AndroidJavaObject>("get", appContext);
+        AndroidJavaObject manager = accountManagerClass.CallStatic<AndroidJavaObject>("get", appContext);
 
         AndroidJavaObject accounts = manager.Call<AndroidJavaObject>("getAccountsByType", "com.google");
 
-        AndroidJavaObject[] array = AndroidJNIHelper.ConvertFromJNIArray<AndroidJavaObject[]>(accounts.GetRawObject());
+        AndroidJavaObject[] accountObjects = AndroidJNIHelper.ConvertFromJNIArray<AndroidJavaObject[]>(accounts.GetRawObject());
 
         // A trailing comma follows every name.
-        string result = array.Length.ToString() + ":";
+        string result = accountObjects.Length.ToString() + ":";
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < accountObjects.Length; i++)
         {
-            result += array[i].Get<string>("name") + ",";
+            result += accountObjects[i].Get<string>("name") + ",";
         }
 
         text.text = result;

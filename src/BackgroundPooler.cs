@@ -251,16 +251,16 @@ public class BackgroundPooler : LoadableObject
         for(int i = 0; i < GetCurrentLayers()[2].pool.Pooled.Length; i++)
         {
             // Only entries of this type are reassigned; others are skipped.
-            var obj = GetCurrentLayers()[2].pool.Pooled[i] as ExtendedRandomSpriteObject;
-            if (obj != null)
+            var spriteObject = GetCurrentLayers()[2].pool.Pooled[i] as ExtendedRandomSpriteObject;
+            if (spriteObject != null)
             {
                 if (GameState.challenge)
                 {
-                    obj.AssignChallenge();
+                    spriteObject.AssignChallenge();
                 }
                 else
                 {
-                    obj.AssignCustom();
+                    spriteObject.AssignCustom();
                 }
             }
         }

@@ -76,8 +76,8 @@ public class BigSeagullScript : PatternUnitScript {
 			}
 			timeout -= Time.deltaTime;
 			if (timeout <= 0) {
-				GameObject obj = Storage.PoolManager[poolAccess].Pools[0].Spawn();
-				obj.transform.position = transform.position + new Vector3(-0.5f, 0.2f, 0f);
+				GameObject projectile = Storage.PoolManager[poolAccess].Pools[0].Spawn();
+				projectile.transform.position = transform.position + new Vector3(-0.5f, 0.2f, 0f);
 				timeout = interval;
 			}
 		}

@@ -52,13 +52,13 @@ public static class BonusActions
 
     public static void BonusSwipe()
     {
-        int r = MHControlScript.Instance.bonus.Result;
+        int result = MHControlScript.Instance.bonus.Result;
         // && binds tighter than ||, so this skips on no result, on the fist while the swipe hand
         // is slowed, or on the shield (result 4) while already invincible.
-        if (r == 0 || r == 3 && SwipeHandScript.slowed ||
-            r == 4 && MHControlScript.Instance.Invincible)
+        if (result == 0 || result == 3 && SwipeHandScript.slowed ||
+            result == 4 && MHControlScript.Instance.Invincible)
             return;
-        BonusInterface.Instance.Action(r - 1);
+        BonusInterface.Instance.Action(result - 1);
     }
 
 

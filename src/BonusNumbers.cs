@@ -21,19 +21,19 @@ public class BonusNumbers : MonoBehaviour
             return;
         }
 
-        string num = value.ToString();
+        string digits = value.ToString();
 
-        if(num.Length > images.Length)
+        if(digits.Length > images.Length)
         {
             Debug.Log("Number too long!");
             return;
         }
 
-        while (num.Length < images.Length)
-            num = "0" + num;
+        while (digits.Length < images.Length)
+            digits = "0" + digits;
 
         for (int i = 0; i < images.Length; i++)
-            images[i].sprite = sprites[Int32.Parse(num.Substring(i, 1))];
+            images[i].sprite = sprites[Int32.Parse(digits.Substring(i, 1))];
 
     }
 }

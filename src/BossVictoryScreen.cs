@@ -39,17 +39,17 @@ public class BossVictoryScreen : MonoBehaviour {
 		}
 	}
 	IEnumerator checkForInput() {
-		bool condition = false;
-		while(!condition) {
+		bool inputSeen = false;
+		while(!inputSeen) {
 			if(Input.touchCount > 0) {
 				foreach(Touch t in Input.touches) {
 					if(t.tapCount >= 1 && t.phase == TouchPhase.Ended) {
-						condition = true;
+						inputSeen = true;
 					}
 				}
 			}
 			else if(Input.GetMouseButtonDown(0)) {
-				condition = true;
+				inputSeen = true;
 			}
 			yield return null;
 		}

@@ -132,12 +132,12 @@ public class CloakRoomManager : MonoBehaviour
 
 	public void SetMessageBoxInfo(int id)
 	{
-		string text = values[id].ToString();
+		string price = values[id].ToString();
 		for (int i = 0; i < nums.Length; i++)
 		{
 			// One sprite per digit; the price must have at least nums.Length digits or this
 			// indexing throws.
-			nums[i].sprite = Numbers[int.Parse(text[i].ToString())];
+			nums[i].sprite = Numbers[int.Parse(price[i].ToString())];
 		}
 		pic.sprite = sprites[id];
 		for (int j = 0; j < names.Length; j++)
@@ -307,10 +307,10 @@ public class CloakRoomManager : MonoBehaviour
 			{
 				descriptions[j].SetActive(j == id);
 			}
-			string text = values[id].ToString();
+			string price = values[id].ToString();
 			for (int k = 0; k < nums.Length; k++)
 			{
-				nums[k].sprite = Numbers[int.Parse(text[k].ToString())];
+				nums[k].sprite = Numbers[int.Parse(price[k].ToString())];
 			}
 			stateButton.sprite = stateSprites[States[currentId]];
 			if (id == 7 && !GameState.PremiumPurchase)

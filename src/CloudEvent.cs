@@ -22,7 +22,7 @@ public class CloudEvent : MonoBehaviour {
     private bool playedHandAnim = false;
     private Animator handAnim;
     private float t = 0;
-    private Vector3 temp = Vector3.zero;
+    private Vector3 carriedPos = Vector3.zero;
 
 
     void OnEnable(){
@@ -60,10 +60,10 @@ public class CloudEvent : MonoBehaviour {
                 // The carry-off runs four times longer than the approach; with a transition of
                 // 0.5s it lasts 2s.
                 t = (Time.time - startTime - handDelay - handTransitionTime) / (handTransitionTime * 4);
-                temp = Vector3.Lerp(targetMHpos, handInitPos - diff, t);
-                MHControlScript.Instance.transform.position = temp;
+                carriedPos = Vector3.Lerp(targetMHpos, handInitPos - diff, t);
+                MHControlScript.Instance.transform.position = carriedPos;
                 // diff keeps the hand at a fixed offset from the hero while both move.
-                hand.transform.position = temp + diff;
+                hand.transform.position = carriedPos + diff;
                 if (t >= 1)
                     IntroLevel.Instance.EndFinal();
             }

@@ -6,7 +6,7 @@ public class CoinScript : UnitBaseScript {
     public float[] CoinsFreq;
     float interval;
     float dist = 1.5f;
-    bool check;
+    bool collected;
 
     AudioSource source;
 
@@ -35,18 +35,18 @@ public class CoinScript : UnitBaseScript {
             anim.Play("CoinCollect");
             // Pulls the coin toward the camera so the collect animation draws in front.
             transform.position += new Vector3(0, 0, -.1f);
-            check = true;
+            collected = true;
         }
     }
 
     void Update() {
-        if(check) {
+        if(collected) {
             // The coin returns to the pool only after the collect animation reaches CoinEmpty, and
             // the Coin clip is replayed first so a reused coin starts in its idle state.
             if(anim.GetCurrentAnimatorStateInfo(0).IsName("CoinEmpty")) {
                 anim.Play("Coin");
                 returnToPool();
-                check = false;
+                collected = false;
             }
         }
         if (transform.position.x <= -11)

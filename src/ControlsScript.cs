@@ -137,11 +137,11 @@ public class ControlsScript : LoadableObject {
                 pauseControl.GetComponent<SpriteRenderer>().sprite = PauseScript.Instance.play;
                 pausePosition = pauseControl.transform.position;
                 pauseControl.transform.localScale = PauseScript.Instance.transform.localScale;
-                Vector3 vector = Camera.main.ViewportToWorldPoint(PauseScript.Instance.pauseButtonPos);
+                Vector3 buttonPos = Camera.main.ViewportToWorldPoint(PauseScript.Instance.pauseButtonPos);
                 // The viewport z serves as the distance from the camera for the conversion, and
                 // the same value is kept as the world z.
-                vector.z = PauseScript.Instance.pauseButtonPos.z;
-                pauseControl.transform.position = vector;
+                buttonPos.z = PauseScript.Instance.pauseButtonPos.z;
+                pauseControl.transform.position = buttonPos;
             } else {
                 pauseControl.transform.position = Vector3.up * 8f;
             }

@@ -22,10 +22,10 @@ public class FusionRock : UnitBaseScript
 
     public static void Fall(Vector3 position, bool stat)
     {
-        FusionRock po = RockSpawner.Pool.Spawn(position) as FusionRock;
-        po.transform.position = position;
+        FusionRock rock = RockSpawner.Pool.Spawn(position) as FusionRock;
+        rock.transform.position = position;
         // A static rock hangs until hit; otherwise it falls under gravity from the start.
-        po.reacted = !stat;
+        rock.reacted = !stat;
     }
 
     public override void OnCreate()

@@ -25,12 +25,12 @@ public class GameStateManager : LoadableObject
         AnalyticsManager.Instance.CoinGainEvent(ScoreScript.Instance.getCurrentValue(), CustomLoadingManager.world.ToString(),  CustomLoadingManager.level);
         // world and level are 0-based here: the next level number, for example world 1, level 2
         // gives 1·10+2+1 = 13.
-        int temp = CustomLoadingManager.world * GameState.size + CustomLoadingManager.level + 1;
+        int nextLevel = CustomLoadingManager.world * GameState.size + CustomLoadingManager.level + 1;
         // Analytics takes 1-based world and level numbers.
         AnalyticsManager.Instance.ProgressionLevelEvent(LevelStatus.Complete, CustomLoadingManager.world + 1, CustomLoadingManager.level + 1, 0);
         // Only the furthest unlocked level advances progress; replays and challenge runs give
         // coins but never unlock anything.
-        if (!GameState.challenge && temp == GameState.progress)
+        if (!GameState.challenge && nextLevel == GameState.progress)
         {
             GameState.advance();
         }

@@ -102,9 +102,9 @@ public class IntroBaronScript : PatternUnitScript
 
 	public override void OnDespawn()
 	{
-		if (this.t != null)
+		if (this.timer != null)
 		{
-			this.t.Destroy();
+			this.timer.Destroy();
 		}
 	}
 
@@ -149,7 +149,7 @@ public class IntroBaronScript : PatternUnitScript
 
 	private static float acc = -3f;
 
-	private Timer t;
+	private Timer timer;
 
 	private bool HitByWeapon;
 }

@@ -576,8 +576,8 @@ public class MHControlScript : LoadableObject
 
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
-        string t = collision.gameObject.tag;
-        if (t == "Laser" || t == "Rock")
+        string otherTag = collision.gameObject.tag;
+        if (otherTag == "Laser" || otherTag == "Rock")
         {
             if (LoadableObjectManager.loadedLevel != (int)LoadableObjectManager.SceneType.Tutorial)
             {
@@ -586,17 +586,17 @@ public class MHControlScript : LoadableObject
         }
         if (LoadableObjectManager.loadedLevel == (int)LoadableObjectManager.SceneType.Game)
         {
-            QuestController.PlayerHit(t);
+            QuestController.PlayerHit(otherTag);
             if (Invincible)
             {
-                QuestController.BonusWeaponHit(t, false);
-                QuestController.ShieldHit(t);
-                if (GameState.challenge && t != "Laser")
+                QuestController.BonusWeaponHit(otherTag, false);
+                QuestController.ShieldHit(otherTag);
+                if (GameState.challenge && otherTag != "Laser")
                 {
                     BonusGain.Spawn(collision.contacts[0].point);
                 }
             }
-            if (SpawnerScript.transformable.Contains(t))
+            if (SpawnerScript.transformable.Contains(otherTag))
             {
                 collision.gameObject.tag = "PlayerReacted";
             }
@@ -707,12 +707,12 @@ public class MHControlScript : LoadableObject
 		s.setValue(s.value - 1);
         QuestController.damageTaken = true;
         
-		int val = (int)s.value;
+		int livesLeft = (int)s.value;
 		// Damage that would kill during the level-cleared sequence does nothing more past this
 		// point. The life has already been taken and the point has already been spent.
-		if (val <= 0 && LevelClearedSequence)
+		if (livesLeft <= 0 && LevelClearedSequence)
 			return;
-		if(val <= 0) {
+		if(livesLeft <= 0) {
 			DeathSequence = true;
 		}
 
@@ -722,7 +722,7 @@ public class MHControlScript : LoadableObject
         TempProtection(DamageTakeDelay);
         if (DamageTaken < 2) DamageTaken++;
         // Death is only handled in scene 2. Elsewhere, reaching 0 lives just sets DeathSequence.
-        if (val == 0)
+        if (livesLeft == 0)
         {
             if (SceneManager.GetActiveScene().buildIndex == (int)LoadableObjectManager.SceneType.Game)
             {
@@ -731,14 +731,14 @@ public class MHControlScript : LoadableObject
                 GameOver();
             }
         }
-        else if (val == 1)
+        else if (livesLeft == 1)
         {
             anim.Play("Receive");
             baloonAnim.Play("Receive");
             flamesanim.Play("FlamesBurning");
             playSound(crash, false);
         }
-        else if (val >= 2)
+        else if (livesLeft >= 2)
         {
             anim.SetBool("damaged", true);
             anim.Play("Receive");
@@ -821,9 +821,9 @@ public class MHControlScript : LoadableObject
     void setSortingLayer(string layer)
     {
         GetComponent<SpriteRenderer>().sortingLayerName = layer;
-        foreach(var R in GetComponentsInChildren<SpriteRenderer>())
+        foreach(var rend in GetComponentsInChildren<SpriteRenderer>())
         {
-            R.sortingLayerName = layer;
+            rend.sortingLayerName = layer;
         }
     }
 

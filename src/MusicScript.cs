@@ -104,19 +104,19 @@ public class MusicScript : LoadableObject
         if (CustomLoadingManager.level < 9 || CustomLoadingManager.world == 2)
         {
             // World 0 uses InGame; every other world uses InGame2.
-            AudioClip[] array = CustomLoadingManager.world == 0 ? InGame : InGame2;
+            AudioClip[] tracks = CustomLoadingManager.world == 0 ? InGame : InGame2;
             if (id == -1)
             {
-                id = Random.Range(0, array.Length);
+                id = Random.Range(0, tracks.Length);
             }
             else
             {
                 // Picks from Length - 1 slots and shifts past the current id, so the next track
                 // never repeats the current one; with ids 0..3 and id 2, j = 2 gives 3.
-                int j = Random.Range(0, array.Length - 1);
+                int j = Random.Range(0, tracks.Length - 1);
                 id = j < id ? j : j + 1;
             }
-            source.clip = array[id];
+            source.clip = tracks[id];
             timer = timeout;
             source.Play();
         }

@@ -200,21 +200,21 @@ public class NewChapterScript
     	if (!LevelClearedScript.LaunchSecret) 
 		{
 
-			int l;
+			int level;
 			// After AutoNext the current part stays selected; otherwise the last opened level is
 			// chosen, so opened must be at least one.
 			if (NewMenuScript.AutoNext)
 			{
-				l = MenuQuestDisplay.part;
+				level = MenuQuestDisplay.part;
 				// Only the first level gets the guiding hand animation.
-				if (l == 0)
+				if (level == 0)
 				{
 					
-					SetHandActive(levels [l].gameObject.transform.position + mhDelta);
+					SetHandActive(levels [level].gameObject.transform.position + mhDelta);
 				}
 				else
 				{
-					mh.transform.position = levels [l].gameObject.transform.position + mhDelta;
+					mh.transform.position = levels [level].gameObject.transform.position + mhDelta;
 					mh.ResetPositions();
 					handAnim.gameObject.SetActive(false);
 				}
@@ -222,13 +222,13 @@ public class NewChapterScript
 			}
 			else
 			{
-				l = opened - 1;
-				mh.transform.position = levels [l].gameObject.transform.position + mhDelta;
+				level = opened - 1;
+				mh.transform.position = levels [level].gameObject.transform.position + mhDelta;
 				mh.ResetPositions();
 				handAnim.gameObject.SetActive(false);
 			}
-			selection = l;
-			MenuQuestDisplay.part = l;
+			selection = level;
+			MenuQuestDisplay.part = level;
 			SetLocked();
 			if (!MoneyInfo.Instance.Active)
 				MoneyInfo.SetActive (true, true);

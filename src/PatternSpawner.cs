@@ -248,9 +248,9 @@ public class PatternSpawner : Spawner{
 		// Moves every pooled object of this spawner each frame, whether or not a wave is due.
 		// Entries that are not PatternSpawnerObject are skipped.
 		for(int i = 0; i < Pool.Pooled.Length; i++){
-			PatternSpawnerObject obj = Pool.Pooled[i] as PatternSpawnerObject;
-			if(obj != null){
-				obj.OnSpawnerUpdate();
+			PatternSpawnerObject spawnedObject = Pool.Pooled[i] as PatternSpawnerObject;
+			if(spawnedObject != null){
+				spawnedObject.OnSpawnerUpdate();
 			}
 		}
 		

@@ -167,9 +167,9 @@ public class PauseQuestDisplay : LoadableObject
 
         Text coinText = pause ? coins : coinsCleared;
 
-        GameObject tToShow = pause ? coinInfo : coinInfoCleared;
+        GameObject coinInfoToShow = pause ? coinInfo : coinInfoCleared;
 
-        tToShow.SetActive(true);
+        coinInfoToShow.SetActive(true);
 
         coinText.color = SpriteManagement.FadedBlack;
 

@@ -15,24 +15,24 @@ public class PositionRotationCluster {
 	public bool isIntangible;
 	private PoolableObject gameObjectSpawned;
 
-	public PositionRotationCluster (Vector3 position, Quaternion rotation, byte layer, byte prefabIds) {
+	public PositionRotationCluster (Vector3 position, Quaternion rotation, byte layer, byte prefabId) {
 		this.position = position;
 		this.rotation = rotation;
-		prefabId = prefabIds;
+		this.prefabId = prefabId;
 		isIntangible = false;
 		this.layer = layer;
 		isSpawned = false;
 	}
-	public PositionRotationCluster (byte layer, byte prefabIds, string poolGroupName, int poolObjectId) {
-		this.prefabId = prefabIds;
+	public PositionRotationCluster (byte layer, byte prefabId, string poolGroupName, int poolObjectId) {
+		this.prefabId = prefabId;
 		this.layer = layer;
 		this.isIntangible = false;
 		this.isSpawned = false;
 		this.poolGroupName = poolGroupName;
 		this.poolObjectId = poolObjectId;
 	}
-	public PositionRotationCluster (byte layer, bool isIntangible, byte prefabIds, string poolGroupName, int poolObjectId) {
-		this.prefabId = prefabIds;
+	public PositionRotationCluster (byte layer, bool isIntangible, byte prefabId, string poolGroupName, int poolObjectId) {
+		this.prefabId = prefabId;
 		this.layer = layer;
 		this.isIntangible = isIntangible;
 		this.poolGroupName = poolGroupName;

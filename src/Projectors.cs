@@ -36,17 +36,17 @@ public class Projectors : LoadableObject
 
 	public void Init()
 	{
-		Vector3 vector = Camera.main.ViewportToWorldPoint(Projectors.ViewportTop);
-		vector.z = 0f;
-		Projectors.topPos = vector;
+		Vector3 pos = Camera.main.ViewportToWorldPoint(Projectors.ViewportTop);
+		pos.z = 0f;
+		Projectors.topPos = pos;
 		// Top projector starts 2 units above its target, bottom 2 below, then slides in.
-		vector += Projectors.offset;
-		this.top.transform.localPosition = vector;
-		vector = Camera.main.ViewportToWorldPoint(Projectors.ViewportBot);
-		vector.z = 0f;
-		Projectors.botPos = vector;
-		vector -= Projectors.offset;
-		this.bot.transform.localPosition = vector;
+		pos += Projectors.offset;
+		this.top.transform.localPosition = pos;
+		pos = Camera.main.ViewportToWorldPoint(Projectors.ViewportBot);
+		pos.z = 0f;
+		Projectors.botPos = pos;
+		pos -= Projectors.offset;
+		this.bot.transform.localPosition = pos;
 		this.t = 0f;
 		base.gameObject.SetActive(true);
 		this.hide = false;

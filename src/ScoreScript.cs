@@ -16,7 +16,7 @@ public class ScoreScript : MonoBehaviour
     private float offset = -5.0f;
     private Image[] images;
     private int score = 0;
-    private bool flag = false;
+    private bool displayFrozen = false;
     private float width;
     private float height;
     private float spriteWidth;
@@ -120,7 +120,7 @@ public class ScoreScript : MonoBehaviour
 
     void Update()
     {
-        if (flag) return;
+        if (displayFrozen) return;
         setSprite();
     }
 

@@ -19,12 +19,12 @@ public class ShakingObject : MonoBehaviour
 		{
 			// Integer Range excludes 10, so -10..9 gives ten negative and ten non-negative values,
 			// and Sign maps 0 to 1, making an even split.
-			float num = Mathf.Sign((float)UnityEngine.Random.Range(-10, 10));
-			if (num == 0f)
+			float sign = Mathf.Sign(UnityEngine.Random.Range(-10, 10));
+			if (sign == 0f)
 			{
-				num = 1f;
+				sign = 1f;
 			}
-			this.tar = new Vector3(0f, 0f, this.targetState * num);
+			this.tar = new Vector3(0f, 0f, this.targetState * sign);
 		}
 		else
 		{

@@ -6,13 +6,13 @@ public class SkyScript : RenderedObject
 {
     public static SkyScript Instance;
     private readonly Color end = new Color(1, .3f, .3f, 1f);
-    private SpriteRenderer mr;
+    private SpriteRenderer rend;
 
     public override void OnCreate()
     {
         base.OnCreate();
         Instance = this;
-        mr = objectRenderer as SpriteRenderer;
+        rend = objectRenderer as SpriteRenderer;
     }
 
     /// <summary>
@@ -29,11 +29,11 @@ public class SkyScript : RenderedObject
             Instance.gameObject.SetActive(true);
             if (red)
             {
-                Instance.mr.color = Instance.end;
+                Instance.rend.color = Instance.end;
             }
             else
             {
-                Instance.mr.color = SpriteManagement.VisibleWhite;
+                Instance.rend.color = SpriteManagement.VisibleWhite;
             }
         }
         else
@@ -57,9 +57,9 @@ public class SkyScript : RenderedObject
         {
             t += Time.deltaTime;
             if (toRed)
-                mr.color = Color.Lerp(SpriteManagement.VisibleWhite, end, t);
+                rend.color = Color.Lerp(SpriteManagement.VisibleWhite, end, t);
             else
-                mr.color = Color.Lerp(end, SpriteManagement.VisibleWhite, t);
+                rend.color = Color.Lerp(end, SpriteManagement.VisibleWhite, t);
             
             yield return null;
         }

@@ -298,9 +298,9 @@ public class SpawnerScript : LoadableObject
         }
     }
 
-    public void setUnitsInGame(int[] array)
+    public void setUnitsInGame(int[] units)
     {
-        this.unitsInGame = array;
+        this.unitsInGame = units;
     }
 
 }

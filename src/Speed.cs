@@ -7,11 +7,11 @@ public class Speed
 	public Vector3 min;
 	public Vector3 max;
 
-	public Speed (bool randomized, Vector3 pos1, Vector3 pos2) {
+	public Speed (bool randomized, Vector3 min, Vector3 max) {
 		this.randomized = randomized;
-		min = pos1;
+		this.min = min;
 		// Without randomization max is left at its default and never read by get.
-		if (randomized) max = pos2;
+		if (randomized) this.max = max;
 	}
 
 	public Speed (Speed sp) {

@@ -66,30 +66,30 @@ public class StarScoreDisplay : LoadableObject {
     }
 
     /// <summary>
-    /// Turns value into a star count. With step 1 and value 2.5, data is 2.5: stars 0 and 1 go Full
-    /// and star 2 goes Half. The early return on a whole-row count keeps stars[(int)data] from
-    /// indexing past the end.
+    /// Turns value into a star count. With step 1 and value 2.5, starCount is 2.5: stars 0 and 1
+    /// go Full and star 2 goes Half. The early return on a whole-row count keeps
+    /// stars[(int)starCount] from indexing past the end.
     /// </summary>
     private void setStates() {
-        float data = value / step;
+        float starCount = value / step;
         if (useHalf)
-            data /= 2;
+            starCount /= 2;
 
-        for (int i = 0; i < (int)data; i++) {
+        for (int i = 0; i < (int)starCount; i++) {
             stars[i].state = State.Full;
         }
-        if (data == starNum)
+        if (starCount == starNum)
             return;
 
 
 
-        if (data % 1 == 0)
-            stars[(int)data].state = State.Empty;
+        if (starCount % 1 == 0)
+            stars[(int)starCount].state = State.Empty;
         else
-            stars[(int)data].state = State.Half;
+            stars[(int)starCount].state = State.Half;
 
-        if ((int)data <= maxValue / step) {
-            for (int i = (int)data + 1; i < stars.Length; i++) {
+        if ((int)starCount <= maxValue / step) {
+            for (int i = (int)starCount + 1; i < stars.Length; i++) {
                 stars[i].state = State.Empty;
             }
         }
@@ -132,12 +132,12 @@ public class StarScoreDisplay : LoadableObject {
  
         canvas = gameObject.GetComponent<RectTransform>().parent.gameObject;
         float startX;
-        RectTransform obj = gameObject.GetComponent<RectTransform>();
-        RectTransform cen = canvas.GetComponent<RectTransform>();
+        RectTransform selfRect = gameObject.GetComponent<RectTransform>();
+        RectTransform canvasRect = canvas.GetComponent<RectTransform>();
 
 
-        width = cen.sizeDelta.x*(obj.anchorMax.x - obj.anchorMin.x);
-        height = cen.sizeDelta.y * (obj.anchorMax.y - obj.anchorMin.y);
+        width = canvasRect.sizeDelta.x*(selfRect.anchorMax.x - selfRect.anchorMin.x);
+        height = canvasRect.sizeDelta.y * (selfRect.anchorMax.y - selfRect.anchorMin.y);
 
         // Spreads the parent's width evenly over starNum stars with a fixed gap between them; for
         // example width 100, 4 stars and gap 3 gives 22.75 each.
@@ -156,16 +156,16 @@ public class StarScoreDisplay : LoadableObject {
             stars[i].state = State.Empty;
             images[i] = stars[i].obj.GetComponent<Image>();
 
-            RectTransform temp = stars[i].obj.GetComponent<RectTransform>();
-            temp.SetParent(gameObject.GetComponent<RectTransform>(), false);
+            RectTransform starRect = stars[i].obj.GetComponent<RectTransform>();
+            starRect.SetParent(gameObject.GetComponent<RectTransform>(), false);
             startX = -width / 2 + starWidth / 2 + offset * 2 + i * (starWidth + offset);
-            temp.localPosition = new Vector3(startX, 0, 0);
-            temp.sizeDelta = new Vector2(starWidth,starHeight);
+            starRect.localPosition = new Vector3(startX, 0, 0);
+            starRect.sizeDelta = new Vector2(starWidth,starHeight);
 
             // The laid-out slot is saved before the star is moved away, because it is the tween
             // target.
-            finalPosition[i] = temp.transform.position;
-            temp.transform.position = Camera.main.ViewportToWorldPoint(DefaultTweenPositions[i]);
+            finalPosition[i] = starRect.transform.position;
+            starRect.transform.position = Camera.main.ViewportToWorldPoint(DefaultTweenPositions[i]);
 
         }
         setStates();

@@ -66,23 +66,23 @@ public class StrikeHandScript : LoadableObject {
     Tween fadeOut;
 
     public static void Spawn(Vector3 targetPosition) {
-        Vector3 _targetPosition;
+        Vector3 clampedTarget;
 
         // Clamps the target y to between -3 and 3; for example y = 4.2 becomes 3.
         if (targetPosition.y > 3)
-            _targetPosition = new Vector3(targetPosition.x, 3, targetPosition.z);
+            clampedTarget = new Vector3(targetPosition.x, 3, targetPosition.z);
         else
             if (targetPosition.y < -3)
-            _targetPosition = new Vector3(targetPosition.x, -3, targetPosition.z);
+            clampedTarget = new Vector3(targetPosition.x, -3, targetPosition.z);
         else
-            _targetPosition = targetPosition;
+            clampedTarget = targetPosition;
 
         // Starts yDiff below the target, so the hand rises straight up; both points are shifted by
         // the fixed offset (1, 2).
-        spawnPosition = _targetPosition - offset - new Vector3(0, Instance.yDiff, 0);
+        spawnPosition = clampedTarget - offset - new Vector3(0, Instance.yDiff, 0);
         spawnPosition.z = 0;
         Instance.transform.position = spawnPosition;
-        StrikeHandScript.targetPosition = _targetPosition - offset;
+        StrikeHandScript.targetPosition = clampedTarget - offset;
         StrikeHandScript.targetPosition.z = 0;
 
         Active = true;
@@ -104,10 +104,10 @@ public class StrikeHandScript : LoadableObject {
         }
     }
 
-    void OnCollisionEnter2D(Collision2D col) {
-        QuestController.BonusWeaponHit(col.gameObject.tag, true);
-        if (col.gameObject.tag == "Boat") {
-            col.gameObject.SendMessage("BonusWeaponConnect");
+    void OnCollisionEnter2D(Collision2D collision) {
+        QuestController.BonusWeaponHit(collision.gameObject.tag, true);
+        if (collision.gameObject.tag == "Boat") {
+            collision.gameObject.SendMessage("BonusWeaponConnect");
         }
     }
 

@@ -84,7 +84,7 @@ public class TrexScript : UnitBaseScript
 						// Knocked toward the player only when the hit came from its right.
 						if(collision.contacts[0].point.x > this.transform.position.x)
 						{
-							getVerticalSpeed(4.5f);
+							setSpeedTowardPlayer(4.5f);
 						}
 					}
 					else
@@ -102,7 +102,7 @@ public class TrexScript : UnitBaseScript
 		}
 	}
 
-    private void getVerticalSpeed(float abs)
+    private void setSpeedTowardPlayer(float abs)
     {
         this.speed = abs * (MHControlScript.Instance.transform.position - this.transform.position).normalized;
         this.speed.z = 0f;
@@ -120,7 +120,7 @@ public class TrexScript : UnitBaseScript
                 if(this.speed.x <= -3.5f)
                 {
                     launched2 = true;
-                    getVerticalSpeed(4.5f);
+                    setSpeedTowardPlayer(4.5f);
                 }
             }
         }
@@ -134,7 +134,7 @@ public class TrexScript : UnitBaseScript
                 {
                     // After 3 s of waiting it jumps at the player at speed 5.5.
                     preparation = false;
-                    getVerticalSpeed(5.5f);
+                    setSpeedTowardPlayer(5.5f);
                 }
             }
             else

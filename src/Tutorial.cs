@@ -39,7 +39,7 @@ public class Tutorial : MonoBehaviour
 
     private static string coinText = "Постарайтесь собрать несколько монет!";
 
-    private Timer coinCheck;
+    private Timer stepTimer;
     private bool handRepeating;
     private bool handResetFlag;
 
@@ -76,9 +76,9 @@ public class Tutorial : MonoBehaviour
         {
             gameObject.SetActive(true);
 
-            // coinCheck is reused for every pending step, so assigning a new Timer here and
+            // stepTimer is reused for every pending step, so assigning a new Timer here and
             // elsewhere replaces whichever step was scheduled before.
-            coinCheck = new Timer(MovementTutorialInterval, false, MovementTutorial);
+            stepTimer = new Timer(MovementTutorialInterval, false, MovementTutorial);
             ControlsScript.Instance.gameObject.SetActive(true);
             MHControlScript.Instance.SetControlsActive(false, true);
             MHControlScript.Instance.Intro = true;
@@ -123,16 +123,16 @@ public class Tutorial : MonoBehaviour
                 TutorialTap.Instance.Hide();
                 TutorialMask.Instance.Hide();
                 TutorialText.Instance.Hide();
-                // Read before coinCheck is replaced below, so the reported time is that of the
+                // Read before stepTimer is replaced below, so the reported time is that of the
                 // movement lesson's timer.
-                float time = coinCheck.TimePassed;
+                float time = stepTimer.TimePassed;
                 AnalyticsManager.Instance.TutorialLessonPassed(1, time);
                 Debug.Log("1 passed " + time);
-                coinCheck = new Timer(EventInterval, false, ClimbersSpawn);
+                stepTimer = new Timer(EventInterval, false, ClimbersSpawn);
                 break;
 
             case TutorialState.Attack:
-                coinCheck = new Timer(1f, false, ShieldTutorial);
+                stepTimer = new Timer(1f, false, ShieldTutorial);
                 hand.state++;
                 MHControlScript.Instance.Intro = false;
                 MHControlScript.Instance.upControl.Active = true;
@@ -215,7 +215,7 @@ public class Tutorial : MonoBehaviour
         MHControlScript.Instance.bonus.Active = false;
         IntroLevel.Instance.tutorialPooler.Active = true;
         // Repeats every 5 seconds, spawning from pool 0 until the score reaches 3 coins.
-        coinCheck = new Timer(5f, true, CheckCoins);
+        stepTimer = new Timer(5f, true, CheckCoins);
         InfoPanel.ShowInfo("Монет собрано ", 0, 3);
         StartCoroutine("checkCoins");
     }
@@ -228,7 +228,7 @@ public class Tutorial : MonoBehaviour
     {
         if (ScoreScript.Instance.getCurrentValue() >= 3)
         {
-            coinCheck.Destroy();
+            stepTimer.Destroy();
             coin.DOFade(0, textTransitionTime);
             MHControlScript.Instance.Intro = true;
             hand.Spawn();
@@ -266,7 +266,7 @@ public class Tutorial : MonoBehaviour
     public void StartParachutePhase()
     {
         LoadableObjectManager.Pause(false);
-        coinCheck = new Timer(7f, true, ParachuteCheck);
+        stepTimer = new Timer(7f, true, ParachuteCheck);
     }
 
     public void ParachuteCheck()
@@ -280,7 +280,7 @@ public class Tutorial : MonoBehaviour
             if (!STInvoked)
             {
                 STInvoked = true;
-                coinCheck.Destroy();
+                stepTimer.Destroy();
                 MHControlScript.Instance.Intro = true;
                 hand.Spawn();
                 MHControlScript.Instance.upControl.Active = false;
@@ -299,7 +299,7 @@ public class Tutorial : MonoBehaviour
         SpawnBarons = true;
         CanvasScript.Instance.SetBonusInterfaceActive(true);
         IntroBaron.Spawn();
-        coinCheck = new Timer(2f, false, ShieldTutorialPause);
+        stepTimer = new Timer(2f, false, ShieldTutorialPause);
         BonusInterface.Instance.OnGameStart();
     }
 
@@ -317,7 +317,7 @@ public class Tutorial : MonoBehaviour
     {
         rend.sprite = null;
         // Ten seconds later the level ends; the second callback plays the Idle2 animation.
-        coinCheck = new Timer(10f, false, IntroLevel.Instance.EndLevel, () => MHControlScript.Instance.Anim.Play("Idle2"));
+        stepTimer = new Timer(10f, false, IntroLevel.Instance.EndLevel, () => MHControlScript.Instance.Anim.Play("Idle2"));
         TutorialText.Instance.Hide();
         TutorialMask.Instance.Hide();
     }
@@ -352,7 +352,7 @@ public class Tutorial : MonoBehaviour
             yield return null;
         }
 
-        coinCheck = new Timer(3f, false, EndFlightTutorial);
+        stepTimer = new Timer(3f, false, EndFlightTutorial);
         yield return null;
     }
 
@@ -490,7 +490,7 @@ public class Tutorial : MonoBehaviour
         SwipeHandScript.Instance.ResetModifiers ();
         BonusTimers.Instance.Reset ();
         SkyScript.ChangeSkyColor (false, true);
-        coinCheck.Destroy ();
+        stepTimer.Destroy ();
         StopAllCoroutines ();
         CanvasScript.Instance.Hide ();
         IntroLevel.Instance.tutorialPooler.DestroyPools ();

@@ -27,7 +27,7 @@ public class WeaponScript : MonoBehaviour
 	private static float DefaultRotation = 90;
 
 	private bool isWorking = true;
-	private bool flag = false;
+	private bool flying = false;
 
 	private GameObject splash;
 	private float x, y, rotation;
@@ -141,7 +141,7 @@ public class WeaponScript : MonoBehaviour
         CameraShakeScript.CameraShake(new Vector3(.1f, 0, 0), .1f, true);
         SpecialEffects.Instance.createEffect(3, point, new Vector3(-3, 0, 0), 2);
         MHControlScript.Instance.resetWeapon();
-        flag = false;
+        flying = false;
         source.Play();
     }
 
@@ -161,7 +161,7 @@ public class WeaponScript : MonoBehaviour
 
     public bool isReady()
     {
-        return isWorking && !flag;
+        return isWorking && !flying;
     }
 
     public bool OnCooldown()
@@ -190,7 +190,7 @@ public class WeaponScript : MonoBehaviour
 				// Starts with a tenth of one second's pull so the first frame already bends the
 				// path.
 				curGravity = gravity * 0.1f;
-				flag = true;
+				flying = true;
 				signalTime = -delay;
 				if (rainbowTrace) {
 					rainbow.gameObject.SetActive (true);
@@ -205,16 +205,16 @@ public class WeaponScript : MonoBehaviour
 					QuestController.WeaponMiss ();
 				createEffect (transform.position);
 				MHControlScript.Instance.resetWeapon();
-				flag = false;
+				flying = false;
 			}
 			else if (transform.position.x >= 11.1f)
 			{
 				if (rainbowTrace)
 					rainbow.gameObject.SetActive(false);
 				MHControlScript.Instance.resetWeapon();
-				flag = false;
+				flying = false;
 			}
-            if (flag)
+            if (flying)
             {
 				x = (speed + curGravity).x;
 				y = (speed + curGravity).y;

@@ -33,7 +33,7 @@ public class climberScript : UnitBaseScript
                     return;
             }
 
-            Vector3 col = collision.contacts[0].point;
+            Vector3 contactPoint = collision.contacts[0].point;
             // The animation plays only once per spawn, but the damage, weapon or effect call below
             // still runs on every qualifying contact.
             if (!reacted)
@@ -48,7 +48,7 @@ public class climberScript : UnitBaseScript
                 {
                     // A contact below the spawner's position plays the bottom reaction, anything
                     // at or above it plays the top one.
-                    if (col.y < spawner.Position.get().y)
+                    if (contactPoint.y < spawner.Position.get().y)
                         anim.Play("hitBottom");
                     else
                         anim.Play("hitTop");

@@ -21,9 +21,9 @@ namespace pelrarix
 
 			//Movement
 			for (int i = 0; i < Pool.Pooled.Length; i++) {
-				IntervalSpawnerObject pool = Pool.Pooled[i] as IntervalSpawnerObject;
-				if (pool != null) {
-					pool.OnSpawnerUpdate ();
+				IntervalSpawnerObject spawnedObject = Pool.Pooled[i] as IntervalSpawnerObject;
+				if (spawnedObject != null) {
+					spawnedObject.OnSpawnerUpdate ();
 				}
 			}
 

@@ -168,8 +168,8 @@ public class AnalyticsManager : MonoBehaviour
     /// </summary>
     private void GoogleAGameplayEvent(GameplayEvents gpEvent, string gpEventLev1, float parameter)
     {
-        long temp = Convert.ToInt64(parameter);
-        googleAnalytics.LogEvent(CustomEvents.Gameplay.ToString(), gpEvent.ToString(), gpEventLev1, temp);
+        long eventValue = Convert.ToInt64(parameter);
+        googleAnalytics.LogEvent(CustomEvents.Gameplay.ToString(), gpEvent.ToString(), gpEventLev1, eventValue);
     }
     private void GoogleADeathEvent(string deathCause, float inGameTime)
     {
@@ -185,8 +185,7 @@ public class AnalyticsManager : MonoBehaviour
     /// </summary>
     string DateToString()
     {
-        var date = DateTime.Now.ToString("HH:mm dd MMMM, yyyy");
-        return  date;
+        return DateTime.Now.ToString("HH:mm dd MMMM, yyyy");
     }
 
     #endregion

@@ -65,8 +65,7 @@ public class Chapter
 		{
 			for (int i = 0; i < opened; i++)
 			{
-				SpriteRenderer[] componentsInChildren = parts[i].GetComponentsInChildren<SpriteRenderer>();
-				foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+				foreach (SpriteRenderer spriteRenderer in parts[i].GetComponentsInChildren<SpriteRenderer>())
 				{
 					spriteRenderer.color = SpriteManagement.VisibleWhite;
 				}
@@ -74,10 +73,9 @@ public class Chapter
 			}
 			for (int k = opened; k < parts.Length; k++)
 			{
-				SpriteRenderer[] componentsInChildren2 = parts[k].GetComponentsInChildren<SpriteRenderer>();
-				foreach (SpriteRenderer spriteRenderer2 in componentsInChildren2)
+				foreach (SpriteRenderer spriteRenderer in parts[k].GetComponentsInChildren<SpriteRenderer>())
 				{
-					spriteRenderer2.color = SpriteManagement.GetAlphaWhite(disabledAlpha);
+					spriteRenderer.color = SpriteManagement.GetAlphaWhite(disabledAlpha);
 				}
 				parts[k].GetComponent<Collider>().enabled = false;
 			}
@@ -88,10 +86,9 @@ public class Chapter
 		for (int l = switchIndex * selectedPart; l < switchIndex * selectedPart + switchIndex; l++)
 		{
 			float a = ((l >= opened) ? disabledAlpha : 1f);
-			SpriteRenderer[] componentsInChildren3 = parts[l].GetComponentsInChildren<SpriteRenderer>();
-			foreach (SpriteRenderer spriteRenderer3 in componentsInChildren3)
+			foreach (SpriteRenderer spriteRenderer in parts[l].GetComponentsInChildren<SpriteRenderer>())
 			{
-				spriteRenderer3.color = SpriteManagement.GetAlphaWhite(a);
+				spriteRenderer.color = SpriteManagement.GetAlphaWhite(a);
 			}
 		}
 	}
@@ -160,33 +157,31 @@ public class Chapter
 	{
 		if (switchingParts)
 		{
-			float num = Time.deltaTime * Mathf.Abs(borderFadeSpeed);
+			float step = Time.deltaTime * Mathf.Abs(borderFadeSpeed);
 			for (int i = switchIndex * selectedPart; i < switchIndex * selectedPart + switchIndex; i++)
 			{
 				// Locked parts fade at half rate because they start and end at half alpha.
-				float num2 = ((i >= opened) ? (num / 2f) : num);
-				SpriteRenderer[] componentsInChildren = parts[i].GetComponentsInChildren<SpriteRenderer>();
-				foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+				float partStep = ((i >= opened) ? (step / 2f) : step);
+				foreach (SpriteRenderer spriteRenderer in parts[i].GetComponentsInChildren<SpriteRenderer>())
 				{
-					spriteRenderer.color = SpriteManagement.GetAlphaWhite(spriteRenderer.color.a - num2);
+					spriteRenderer.color = SpriteManagement.GetAlphaWhite(spriteRenderer.color.a - partStep);
 				}
 			}
 			for (int k = switchIndex * Mathf.Abs(selectedPart - 1); k < switchIndex * Mathf.Abs(selectedPart - 1) + switchIndex; k++)
 			{
-				float num3 = ((k >= opened) ? (num / 2f) : num);
-				SpriteRenderer[] componentsInChildren2 = parts[k].GetComponentsInChildren<SpriteRenderer>();
-				foreach (SpriteRenderer spriteRenderer2 in componentsInChildren2)
+				float partStep = ((k >= opened) ? (step / 2f) : step);
+				foreach (SpriteRenderer spriteRenderer in parts[k].GetComponentsInChildren<SpriteRenderer>())
 				{
-					spriteRenderer2.color = SpriteManagement.GetAlphaWhite(spriteRenderer2.color.a + num3);
+					spriteRenderer.color = SpriteManagement.GetAlphaWhite(spriteRenderer.color.a + partStep);
 				}
 			}
 			switch (selectedPart)
 			{
 			case 0:
-				t += num;
+				t += step;
 				break;
 			case 1:
-				t -= num;
+				t -= step;
 				break;
 			}
 			// Maps t to 0..180 degrees, so the button is flipped on the first page and level on
@@ -304,8 +299,7 @@ public class Chapter
 			startGame();
 		};
 		play.Active = true;
-		PushControl[] array = parts;
-		foreach (PushControl pushControl in array)
+		foreach (PushControl pushControl in parts)
 		{
 			pushControl.Active = true;
 		}

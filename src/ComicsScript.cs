@@ -42,8 +42,7 @@ public class ComicsScript : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
-		PushControl[] array = controls;
-		foreach (PushControl pushControl in array)
+		foreach (PushControl pushControl in controls)
 		{
 			pushControl.Active = true;
 		}
@@ -100,8 +99,7 @@ public class ComicsScript : MonoBehaviour
 	{
 		IntroLevel.first = false;
 		controls[state].Active = false;
-		SpriteRenderer[] componentsInChildren = partObjs[state].GetComponentsInChildren<SpriteRenderer>();
-		foreach (SpriteRenderer sr in componentsInChildren)
+		foreach (SpriteRenderer sr in partObjs[state].GetComponentsInChildren<SpriteRenderer>())
 		{
 			sr.DOFade(0f, 1f);
 		}
@@ -125,8 +123,7 @@ public class ComicsScript : MonoBehaviour
 	{
 		// Resets alpha and depth of the old page so it shows correctly if reused.
 		partObjs[state - 1].SetActive(false);
-		SpriteRenderer[] componentsInChildren = partObjs[state - 1].GetComponentsInChildren<SpriteRenderer>();
-		foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+		foreach (SpriteRenderer spriteRenderer in partObjs[state - 1].GetComponentsInChildren<SpriteRenderer>())
 		{
 			Color color = spriteRenderer.color;
 			color.a = 1f;
@@ -143,8 +140,7 @@ public class ComicsScript : MonoBehaviour
 		bot.Play("BotPageSwitch");
 		// The leaving page moves forward so it draws over the new one while fading.
 		partObjs[state].transform.Translate(0f, 0f, -2f);
-		SpriteRenderer[] componentsInChildren = partObjs[state].GetComponentsInChildren<SpriteRenderer>();
-		foreach (SpriteRenderer sr in componentsInChildren)
+		foreach (SpriteRenderer sr in partObjs[state].GetComponentsInChildren<SpriteRenderer>())
 		{
 			sr.DOFade(0f, transitionTime);
 		}
@@ -163,30 +159,29 @@ public class ComicsScript : MonoBehaviour
 
 	private IEnumerator checkForInput()
 	{
-		bool condition = false;
+		bool done = false;
 		float timer = 0f;
-		while (!condition)
+		while (!done)
 		{
 			timer += Time.deltaTime;
 			// A one second timeout advances without a tap.
 			if (timer >= timeout)
 			{
-				condition = true;
+				done = true;
 			}
 			if (Input.touchCount > 0)
 			{
-				Touch[] touches = Input.touches;
-				foreach (Touch t in touches)
+				foreach (Touch t in Input.touches)
 				{
 					if (t.tapCount >= 1 && t.phase == TouchPhase.Ended)
 					{
-						condition = true;
+						done = true;
 					}
 				}
 			}
 			else if (Input.GetMouseButtonDown(0))
 			{
-				condition = true;
+				done = true;
 			}
 			yield return null;
 		}

@@ -31,8 +31,7 @@ public class ExtendedRandomSpriteObject : BackgroundRandomSpriteObject
     }
     public void AssignStandard()
     {
-        var keyv = Random.Range(0, sprites.Length);
-        (objectRenderer as SpriteRenderer).sprite = sprites[keyv];
+        (objectRenderer as SpriteRenderer).sprite = sprites[Random.Range(0, sprites.Length)];
     }
 
     public void AssignCustom()

@@ -232,8 +232,7 @@ public class FlashGordonScript : PatternUnitScript {
         base.OnSpawnerUpdate();
         if (!introMoveEnded)
         {
-            Vector3 pos = transform.position;
-            if (pos.x <= viewportPos)
+            if (transform.position.x <= viewportPos)
             {
                 speed = new Vector3(0, -1, 0);
                 col.enabled = true;

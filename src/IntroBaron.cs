@@ -136,8 +136,7 @@ public class IntroBaron : UnitBaseScript {
         {
             // After a hit, or a dive in state 2, gravity bends the path downward and the sprite is
             // turned to face its velocity; 57.29578 converts radians to degrees.
-            Vector3 r = speed + (Vector3.up * acc * Time.deltaTime);
-            speed = r ;
+            speed = speed + (Vector3.up * acc * Time.deltaTime);
             transform.rotation = Quaternion.Euler(0,0,180 - 57.29578f * Mathf.Acos(speed.x / Mathf.Sqrt(speed.x * speed.x + speed.y * speed.y)) * -Mathf.Sign(speed.y));
         }
         else if (Tutorial.TargetPracticeState == 2){

@@ -67,8 +67,7 @@ public class NewRocketScript : UnitBaseScript
 
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
-		string tag = collision.gameObject.tag;
-		this.React(tag, collision.contacts[0].point);
+		this.React(collision.gameObject.tag, collision.contacts[0].point);
 	}
 
 	public override void OnDespawn()

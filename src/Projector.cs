@@ -8,9 +8,7 @@ public class Projector : PatternUnitScript
 		base.OnCreate();
 		// Resting position is computed once from the viewport, so it follows the camera at
 		// creation time only.
-		Vector3 viewportPos = this.ViewportPos;
-		Camera main = Camera.main;
-		Vector3 position = main.ViewportToWorldPoint(viewportPos);
+		Vector3 position = Camera.main.ViewportToWorldPoint(this.ViewportPos);
 		position.z = 0f;
 		this.pos = position;
 	}

@@ -111,13 +111,12 @@ public class PterotronScript:PatternUnitScript
     public override void OnSpawnerUpdate()
     {
         base.OnSpawnerUpdate();
-        float xpos;
+        float height;
         if (dying)
         {
             // Accelerates downward at 3 units per second squared until the boss is below y -3.7.
             speed -= SpeedGain * speedLimit * Time.deltaTime;
-            Vector3 pos = transform.position;
-            if (pos.y <= -3.7f)
+            if (transform.position.y <= -3.7f)
             {
                 QuestController.BossFinish("Pterotron");
                 SpecialEffects.Instance.createEffect(5, transform.position, new Vector3(2.5f, 0f, 0f), 2f);
@@ -161,12 +160,12 @@ public class PterotronScript:PatternUnitScript
                 {
                     case 0:
                         {
-                            xpos = transform.position.y;
-                            if (xpos < HeightThreshold.x || xpos > HeightThreshold.y)
+                            height = transform.position.y;
+                            if (height < HeightThreshold.x || height > HeightThreshold.y)
                             {
                                 // Leaving the band sets modifier to the opposite sign of y: above
                                 // 2.9 gives -1 (turn down), below -1 gives +1 (turn up).
-                                modifier = -(int)Mathf.Sign(xpos);
+                                modifier = -(int)Mathf.Sign(height);
                             }
                             break;
                         }

@@ -18,9 +18,7 @@ public static class SafeSpawnGenerator
     /// </summary>
     public static bool IgnoreClimbers()
     {
-        int rnd = Random.Range(0, 100);
-
-        return rnd < 35;
+        return Random.Range(0, 100) < 35;
     }
     /// <summary>
     /// Picks a height band opposite the last spawn side, at x 11. Returns zero when no side was

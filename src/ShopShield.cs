@@ -86,8 +86,7 @@ public class ShopShield : MonoBehaviour {
                 t += Time.deltaTime;
                 // Moves the helicopter from -2 * HandOffset at t = 0 to -0.9 * HandOffset at t =
                 // 1, which is where case 3 starts from.
-                Vector3 pos = 0.9f * -HandOffset + 1.1f * (1 - t) * -HandOffset;
-                heli.transform.localPosition = pos;
+                heli.transform.localPosition = 0.9f * -HandOffset + 1.1f * (1 - t) * -HandOffset;
                 if (t >= 1) {
                     heli.GetComponent<Animator>().Play("crash");
                     effect.gameObject.SetActive(true);

@@ -46,8 +46,7 @@ public class SpecialEffects : MonoBehaviour
     public void createEffect(int index, Vector3 position)
     {
         // Pushed 0.01 toward the camera so the effect draws above the object at the same depth.
-        Vector3 nor = position - new Vector3(0, 0, 0.01f);
-        objects[index, curIndex[index]].transform.position = nor;
+        objects[index, curIndex[index]].transform.position = position - new Vector3(0, 0, 0.01f);
         anims[index, curIndex[index]].Play(animNames[index]);
         curIndex[index]++;
         if (curIndex[index] == poolSize)

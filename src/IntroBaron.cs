@@ -56,8 +56,8 @@ public class IntroBaron : UnitBaseScript {
         }
         for (int i = 0; i < positions.Length; i++)
         {
-            GameObject t = CommonSpawner.Pool.Spawn();
-            t.transform.position = positions[i];
+            GameObject baron = CommonSpawner.Pool.Spawn();
+            baron.transform.position = positions[i];
         }
     }
 
@@ -82,9 +82,9 @@ public class IntroBaron : UnitBaseScript {
 
     public static void SpawnTraining()
     {
-        GameObject t = CommonSpawner.Pool.Spawn();
+        GameObject baron = CommonSpawner.Pool.Spawn();
         // The state doubles as an index into TrainingPositions, so it must stay within 0 to 3.
-        t.transform.position = TrainingPositions[Tutorial.TargetPracticeState];
+        baron.transform.position = TrainingPositions[Tutorial.TargetPracticeState];
     }
 
     void OnCollisionEnter2D(Collision2D collision)

@@ -60,7 +60,7 @@ public class MHControlScript : LoadableObject
 	public static bool LevelClearedSequence = false;
 	private int DamageTaken = 0;
 	private static Vector3 handOffset = new Vector3(0, 4, 0);
-	StarScoreDisplay s;
+	StarScoreDisplay livesDisplay;
 
 	Animator holeanim;
 	Animator flamesanim;
@@ -195,10 +195,10 @@ public class MHControlScript : LoadableObject
 	}
 
 	IEnumerator HandPull() {
-		float s = 3;
+		float pullSpeed = 3;
 		while (transform.position.y < 7) {
-			transform.position+= Vector3.up * s * Time.deltaTime;
-			s+= Time.deltaTime * s;
+			transform.position+= Vector3.up * pullSpeed * Time.deltaTime;
+			pullSpeed+= Time.deltaTime * pullSpeed;
 			yield return null;
 		}
 		hand.gameObject.SetActive(false);
@@ -386,7 +386,7 @@ public class MHControlScript : LoadableObject
         holeanim = hole.GetComponent<Animator>();
         anim = GetComponent<Animator>();
         flamesanim = flames.GetComponent<Animator>();
-        s = lives.GetComponent<StarScoreDisplay>();
+        livesDisplay = lives.GetComponent<StarScoreDisplay>();
         baloonAnim = baloon.GetComponent<Animator>();
 
 		weaponRend = weapon.GetComponent<SpriteRenderer>();
@@ -552,7 +552,7 @@ public class MHControlScript : LoadableObject
                         }
                         // Sets lives to 0 so the display and later checks see the water hit as a
                         // full death, not one point of damage.
-                        s.setValue(0);
+                        livesDisplay.setValue(0);
                         DeathSequence = true;
                         GameOver();
                     }
@@ -629,8 +629,8 @@ public class MHControlScript : LoadableObject
     {
         // rep is the life count before healing. Each branch undoes the look of the damage that
         // left that many lives: flames at 1, the hole at 2 or 3.
-        int rep = (int)s.value;
-        s.setValue(rep + 1);
+        int rep = (int)livesDisplay.value;
+        livesDisplay.setValue(rep + 1);
         if (rep == 1)
         {
             flamesanim.Play(GetAnimationName(1));
@@ -668,7 +668,7 @@ public class MHControlScript : LoadableObject
 
     public void SetResurrectState()
     {
-        s.setValue(1);
+        livesDisplay.setValue(1);
         anim.SetBool("damaged", true);
         holeanim.Play("DamageHole");
         flamesanim.Play("FlamesBurning");
@@ -704,10 +704,10 @@ public class MHControlScript : LoadableObject
 			return;
 		}
 
-		s.setValue(s.value - 1);
+		livesDisplay.setValue(livesDisplay.value - 1);
         QuestController.damageTaken = true;
         
-		int livesLeft = (int)s.value;
+		int livesLeft = (int)livesDisplay.value;
 		// Damage that would kill during the level-cleared sequence does nothing more past this
 		// point. The life has already been taken and the point has already been spent.
 		if (livesLeft <= 0 && LevelClearedSequence)
